@@ -1,0 +1,18 @@
+namespace ControlSoftware.Helper
+{
+    public class ConnectionLostHandler
+    {
+        public event EventHandler? ConnectionLost;
+        private bool connectionLostEventRaised = false;
+        internal void OnConnectionLost(object obj)
+        {
+            if (this.connectionLostEventRaised == true)
+                return;
+
+            this.connectionLostEventRaised = true;
+
+            if (this.ConnectionLost is not null)
+                this.ConnectionLost(obj, new EventArgs());
+        }
+    }
+}

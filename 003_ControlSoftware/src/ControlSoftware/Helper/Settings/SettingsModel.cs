@@ -1,0 +1,6 @@
+namespace ControlSoftware.Helper.Settings;
+
+public class SettingsModel
+{
+    public Dictionary<SettingsKey, SettingsModelItem> SettingsItems { get; set; } = [];
+}

@@ -1,0 +1,19 @@
+using ControlSoftware.Models.Sensor;
+using GALLANIX.Framework.Communication20.Interface;
+
+namespace ControlSoftware.Models.LCPB;
+
+public class LCPBOneWire : ISensor
+{
+    public int SensorNo { get; private set; }
+    public static InterfaceVoltage InterfaceVoltage => InterfaceVoltage._5V;
+    public static TransmissionType TransmissionType => TransmissionType.OneWire;
+
+    public IConnect CreateSensor(int sensorNo)
+    {
+        SensorNo = sensorNo;
+        return LCPBBase.Create(
+            InterfaceVoltage,
+            TransmissionType, SensorNo);
+    }
+}

@@ -1,0 +1,20 @@
+using GALLANIX.Framework.Communication20.Interface;
+using GALLANIX.Framework.Communication20.Protocol.ES2P;
+
+namespace ControlSoftware.Models.XCRX
+{
+    public class QCRB001D : Sensor.ISensor
+    {
+        public int SensorNo { get; private set; }
+
+        public static InterfaceVoltage InterfaceVoltage => InterfaceVoltage.TTL;
+
+        public static TransmissionType TransmissionType => TransmissionType.SENT_ONCE;
+
+        public Sensor.IConnect CreateSensor(int sensorNo)
+        {
+            SensorNo = sensorNo;
+            return XCRX_Base.Create(Helper.SensorTypeModel.FromGALLANIXSensorType(SensorType.QCRB), InterfaceVoltage, TransmissionType, SensorNo);
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using ControlSoftware.Helper;
+using ControlSoftware.Models.Sensor;
+using DevExpress.Mvvm;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using static ControlSoftware.Helper.SensorInterfaceHelper;
+using ControlSoftware.Models.SensorInterface;
+using ControlSoftware.Models.XCRX;
+using GALLANIX.Framework.Communication20.Device.DT200Serial;
+using XCRXM = ControlSoftware.Models.XCRX.XCRXM;
+
+namespace ControlSoftware.ViewModels
+{
+    public class AddSensorViewModel : ViewModelBase
+    {
+        public DelegateCommand PreviewMouseLeftButtonDownCommand { get; private set; }
+        public ObservableCollection<string> SerialNumberList { get; private set; }
+        public string? SelectedSensorInterfaceSerialNumber
+        {
+            get => GetValue<string?>();
+            set => SetValue(value, () => 
+            { 
+                if(value != null) EnableSensorType = true; 
+                RaisePropertiesChanged(nameof(SelectedSensorInterfaceSerialNumber)); 
+            });
+        }
+        List<string> ports = [];
+        public List<SensorItem> SensorList { get; }
+        public SensorItem SelectedSensor { get; set; }
+        public bool EnableSensorType
+        {
+            get => GetValue<bool>();
+            set => SetValue(value, () => { RaisePropertiesChanged(nameof(EnableSensorType)); });
+        }
+
+        private void UpdatePorts()
+        {
+            ports = SensorInterfaceHelper.UpdatePorts();
+            ObservableCollection<string> serialNumbers = [];
+
+            foreach (var port in ports)
+            {
+                serialNumbers.Add(port);
+            }
+
+            SerialNumberList = serialNumbers;
+            RaisePropertiesChanged(nameof(SerialNumberList));
+
+            if (ports.Count > 0)
+            {
+                SelectedSensorInterfaceSerialNumber = ports[0];
+            }
+        }
+    }
+
+    public class SensorItem
+    {
+        public string Name => Sensor.GetType().Name.Replace("_", " ");
+
+        public ISensor Sensor { get; }
+
+        public SensorItem(ISensor sensor)
+        {
+            Sensor = sensor;
+        }
+    }
+}

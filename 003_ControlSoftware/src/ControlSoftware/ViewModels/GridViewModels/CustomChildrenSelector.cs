@@ -1,0 +1,23 @@
+using DevExpress.Xpf.Grid;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace ControlSoftware.ViewModels
+{
+    public class CustomChildrenSelector : IChildNodesSelector
+    {
+        public IEnumerable SelectChildren(object item)
+        {
+            if (item is not null)
+            {
+                if(item is not ValueObject)
+                {
+                    return null;
+                }
+                IEnumerable children = ((ValueObject)item).SubValues;
+                return children;
+            }
+            return null;
+        }
+    }
+}

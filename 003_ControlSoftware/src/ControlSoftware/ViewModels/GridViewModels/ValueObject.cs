@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace ControlSoftware.ViewModels
+{
+    public class ValueObject : BaseObject
+    {
+        public ObservableCollection<BaseObject> SubValues { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using ControlSoftware.Helper.Settings;
+using ControlSoftware.Managers;
+using ControlSoftware.Models.XCRX;
+using ControlSoftware.ViewModels.XCRX;
+using DevExpress.Charts.Designer.Native;
+using DevExpress.Mvvm;
+using DevExpress.Xpf.Docking;
+using static GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType;
+
+namespace ControlSoftware.ViewModels
+	{
+	public class UserControlViewModel : DevExpress.Charts.Designer.Native.ViewModelBase
+		{
+		public XCRXSensorViewModel Sensor2 { get; set; }
+
+		public UserControlViewModel()
+			{
+			}
+
+		public UserControlViewModel( ISettingsService settingsService )
+			{
+			Sensor2 = new XCRXSensorViewModel(
+							XCRX_BaseMock.Create(
+								Models.Helper.SensorTypeModel.FromGALLANIXSensorType( IMP7x4ULCST ),
+								GALLANIX.Framework.Communication20.Interface.InterfaceVoltage._5V0,
+								GALLANIX.Framework.Communication20.Interface.TransmissionType.OnDemand,
+								1 ),
+							1,
+							 settingsService );
+			}
+		}
+	}

@@ -1,0 +1,8 @@
+namespace ControlSoftware.Helper.Settings;
+
+public enum SettingsItemState
+{
+    Init,
+    Default,
+    Changed
+}

@@ -1,0 +1,8 @@
+namespace ControlSoftware.Helper.Settings;
+
+public enum SettingsKey
+{
+    ViewModelLogPath,
+    ViewModelLoggingMode,
+    QCRACatFountainLabJack
+}

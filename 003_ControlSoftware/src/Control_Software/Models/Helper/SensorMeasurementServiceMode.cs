@@ -1,0 +1,7 @@
+namespace ControlSoftware.Models;
+
+public enum SensorMeasurementItemServiceMode
+{
+    Logging,
+    Charting
+}

@@ -1,0 +1,7 @@
+namespace ControlSoftware.Models.LCPB;
+
+public enum CalibrationType
+{
+    Factory,
+    Customer
+}

@@ -1,0 +1,10 @@
+namespace ControlSoftware.ViewModels.XCRX
+{
+    public class MatchingTypeModel
+    {
+        public MatchingType MatchingType { get; set; }
+        public string Name { get; set; } = string.Empty;
+        public MatchingTypeModel()
+        { }
+    }
+}

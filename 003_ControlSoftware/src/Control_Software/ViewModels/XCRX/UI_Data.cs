@@ -1,0 +1,9 @@
+namespace ControlSoftware.ViewModels.XCRX;
+
+public enum MatchingType
+{
+    CandR,
+    CorR,
+    C,
+    R,
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ControlSoftware.Views
+{
+    public partial class UcOutputTypeView : UserControl
+    {
+        public UcOutputTypeView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace ControlSoftware.Views.XCRX {
+	public partial class XCRXAddCloudeMediaItemDataPointView : UserControl {
+		public XCRXAddCloudeMediaItemDataPointView() {
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace GALLANIX.Framework.Communication20.Protocol.ES2P
+{
+    public interface IES2PProtocolConnectionHandler
+    {
+        bool CheckSumActive { get; }
+
+        void ClearBuffers();
+        byte[] CommandSender(string command, int responseLenght, params byte[] payload);
+        bool Connect();
+        bool Disconnect();
+    }
+}

@@ -1,0 +1,9 @@
+namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
+{
+    public enum VersionVersion
+    {
+        MajorMinorRevisionBuild = 0,
+        MajorMinorRevision = 1,
+        Major = 2,
+    }
+}
