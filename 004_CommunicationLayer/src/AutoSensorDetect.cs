@@ -1,5 +1,4 @@
 using System;
-using GALLANIX.Framework.Communication20.Comm;
 using GALLANIX.Framework.Communication20.Interface;
 
 namespace GALLANIX.Framework.Communication20.Protocol.ES2P

@@ -31,7 +31,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 
         public Interface.TransmissionType TransmissionType { get; }
 
-        public bool CheckSumActive { get; private set; } = true;
+        public bool CheckSumActive { get; set; } = true;
 
         public ES2PProtocolConnectionHandler(ITransportLayer transportLayer, byte senderAddress, byte targetAddress, Interface.TransmissionType type)
         {

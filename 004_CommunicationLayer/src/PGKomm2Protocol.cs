@@ -1,6 +1,5 @@
 using GALLANIX.Framework.Communication20.Interface;
 using GALLANIX.Framework.Communication20.TransportLayer;
-using GALLANIX.Framework.Communication20.TransportLayer.SerialPort;
 
 namespace GALLANIX.Framework.Communication20.Protocol.PGKomm2
 {

@@ -77,7 +77,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
                 Resource = new Resource(bArry[0], bArry[2], bArry[3], bArry[4]);
 
                 bArry = new BitArray(new byte[] { data[3] });
-                CommModeBasic = new CommModeBasic(bArry[0], new BitArray(new[] { bArry[2], bArry[1] }), bArry[6], bArry[7]);
+                CommModeBasic = new CommModeBasic(bArry[0], new BitArray(new[] { bArry[1], bArry[2] }), bArry[6], bArry[7]);
                 MaxCto = data[4];
                 MaxDto = BitConverter.ToUInt16(data, 5);
                 Version = $"{data[7]}.{data[8]}";

@@ -3,6 +3,7 @@ using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
 using System;
 using System.Globalization;
 using System.Text;
+using Version = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version;
 
 namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 {
@@ -255,6 +256,28 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         }
 
         /// <summary>
+        /// This function reads the error state of the sensor: bit 0 a CRC error, bit 1 a failed parameter write.
+        /// </summary>
+        /// <returns></returns>
+        public ES2PResult<ErrorState> GetErrorState_IE()
+        {
+            return ExecuteCommand(
+                commandInvoker: () => ConnectionHandler.CommandSender("IE", 10),
+                successMapper: raw =>
+                {
+                    if (!TryParseByte(raw, 0, 1, out var errors))
+                    {
+                        throw new ES2PException("Response is not a valid number. Unable to parse. Response: " + ReadAsciiString(raw, 0, 1));
+                    }
+                    return new ES2PResult<ErrorState>
+                    {
+                        Result = new ErrorState { CrcCheck = (errors & 0x01) != 0, WriteParameter = (errors & 0x02) != 0 },
+                        IsSuccess = true
+                    };
+                });
+        }
+
+        /// <summary>
         /// This function read the hardware version of the product
         /// </summary>
         /// <returns></returns>
@@ -502,6 +525,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             try
             {
                 var response = ConnectionHandler.CommandSender("SC", 10, 1);
+                if (response[0] == '0')
+                {
+                    ConnectionHandler.CheckSumActive = true;
+                }
                 return new ES2PResult<bool>()
                 {
                     Exception = null,
@@ -538,6 +565,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             try
             {
                 var response = ConnectionHandler.CommandSender("SC", 10, 2);
+                if (response[0] == '0')
+                {
+                    ConnectionHandler.CheckSumActive = false;
+                }
                 return new ES2PResult<bool>()
                 {
                     Exception = null,
@@ -739,6 +770,17 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                     Exception = e
                 };
             }
+        }
+
+        /// <summary>
+        /// This function switches the sensor to its boot loader. The sensor does not answer.
+        /// </summary>
+        /// <returns></returns>
+        public ES2PResult<object> SwitchToBootLoaderState_PB()
+        {
+            return ExecuteCommand<object>(
+                commandInvoker: () => ConnectionHandler.CommandSender("PB", 0),
+                successMapper: _ => new ES2PResult<object> { IsSuccess = true });
         }
 
         /// <summary>

@@ -65,6 +65,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             try
             {
                 var response = ConnectionHandler.CommandSender("SC", 10, 1);
+                if (response[0] == '0')
+                {
+                    ConnectionHandler.CheckSumActive = true;
+                }
                 return new ES2PResult<bool>()
                 {
                     Exception = null,
@@ -101,6 +105,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             try
             {
                 var response = ConnectionHandler.CommandSender("SC", 10, 2);
+                if (response[0] == '0')
+                {
+                    ConnectionHandler.CheckSumActive = false;
+                }
                 return new ES2PResult<bool>()
                 {
                     Exception = null,

@@ -304,11 +304,11 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         {
             try
             {
-                if (outputType == OutputType.Digital || outputType == OutputType.PWM)
+                if (outputType == OutputType.NA || outputType == OutputType.PWM)
                     throw new ES2PException(string.Format("Output type '{0}' is not allowed for this sensor.", outputType));
 
                 byte toSend = Convert.ToByte(outputType);
-                SetOutputType_SO_Raw(toSend);
+                SetOutputType_SO_Raw(toSend, 0);
                 return new ES2PResult<bool> { Result = true, IsSuccess = true };
             }
             catch (Exception ex)
@@ -316,6 +316,24 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 ClearBuffers();
                 return new ES2PResult<bool> { Result = false, IsSuccess = false, Exception = ex };
             }
+        }
+        public override ES2PResult<TValue> ReadFactoryCalibration_PR<TValue>()
+        {
+            return new ES2PResult<TValue>
+            {
+                Result = default,
+                IsSuccess = false,
+                Exception = new NotSupportedException("Reading the factory calibration is not supported by XCRX sensors.")
+            };
+        }
+        public override ES2PResult<bool> WriteFactoryCalibration_PW<TValue>(TValue value)
+        {
+            return new ES2PResult<bool>
+            {
+                Result = false,
+                IsSuccess = false,
+                Exception = new NotSupportedException("Writing the factory calibration is not supported by XCRX sensors.")
+            };
         }
         public override ES2PResult<bool> SetPwmThreshold_SB(long lowerLimit, long upperLimit)
         {

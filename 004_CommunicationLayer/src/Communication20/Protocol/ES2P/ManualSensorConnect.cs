@@ -30,7 +30,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 lcpbProtocol = new ES2PProtocol_LCPB(
                     new ES2PProtocolConnectionHandler(
                         transportLayer: new D2XXLayer(
-                            ftdiDevice: SensorInterface.FtdiConnection,
+                            ftdiCommunication: SensorInterface.FtdiConnection,
                             baudRate: 115200,
                             parity: FTParity.None,
                             dataBits: FTDataBits.Eight,
@@ -103,7 +103,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 SensorInterface.PowerUp(TransmissionType, InterfaceVoltage);
                 protocol = new ES2PProtocol_XCRX(
                     transportLayer: new D2XXLayer(
-                            ftdiDevice: SensorInterface.FtdiConnection,
+                            ftdiCommunication: SensorInterface.FtdiConnection,
                             baudRate: 115200,
                             parity: FTParity.None,
                             dataBits: FTDataBits.Eight,

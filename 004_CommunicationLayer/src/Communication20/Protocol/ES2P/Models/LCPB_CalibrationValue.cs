@@ -4,9 +4,9 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
 {
     public class LCPB_CalibrationValue : IEquatable<LCPB_CalibrationValue>
     {
-        public float Gain { get; }
-        public long Offset { get; }
-        public float Temperature { get; }
+        public float Gain { get; set; }
+        public long Offset { get; set; }
+        public float Temperature { get; set; }
         public LCPB_CalibrationValue() : this(0, 0, 0) { }
 
         public LCPB_CalibrationValue(float gain, long offset, float temperature)

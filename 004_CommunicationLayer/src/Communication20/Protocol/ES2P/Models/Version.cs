@@ -75,7 +75,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
                 };
             }
         }
-        public string GetVersion(VersionVersion versionVersion)
+        public string GetVersion(VersionVersion versionVersion = VersionVersion.MajorMinorRevisionBuild)
         {
             switch (versionVersion)
             {
@@ -103,6 +103,18 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
                     {
                         return Major ?? "";
                     }
+                case VersionVersion.MajorMinor:
+                    if (!IsValid)
+                    {
+                        return "NA";
+                    }
+                    return Major + "." + Minor;
+                case VersionVersion.Minor:
+                    if (!IsValid)
+                    {
+                        return "NA";
+                    }
+                    return Minor;
                 default:
                     return "NA";
             }

@@ -2,7 +2,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 {
     public interface IES2PProtocolConnectionHandler
     {
-        bool CheckSumActive { get; }
+        bool CheckSumActive { get; set; }
 
         void ClearBuffers();
         byte[] CommandSender(string command, int responseLenght, params byte[] payload);

@@ -46,8 +46,8 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 		}
 
 		public override ES2PResult<OutputType> GetOutputType_IO() => ExecuteCommand(
-			sendToSensor: () => GetOutputType_IO_Raw(responseLength: 10),
-			getResultFromResponse: raw =>
+			commandInvoker: () => GetOutputType_IO_Raw(responseLength: 10),
+			successMapper: raw =>
 			{
 				string resultAsString = ReadAsciiString(raw, 0, 1);
 
@@ -157,8 +157,8 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 		}
 
 		public override ES2PResult<double> GetSensorTemperature_IC() => ExecuteCommand(
-			sendToSensor: () => GetSensorTemperature_IC_Raw(responseLength: 17),
-			getResultFromResponse: raw =>
+			commandInvoker: () => GetSensorTemperature_IC_Raw(responseLength: 17),
+			successMapper: raw =>
 			{
 				if (!TryParseDouble(raw, 0, 8, out double temperature))
 				{
@@ -170,8 +170,8 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 			});
 
 		public override ES2PResult<TValue> GetCustomerCalibrationDataset_IK<TValue>() => ExecuteCommand(
-			sendToSensor: () => GetCustomerCalibrationDataset_IK_Raw(responseLength: 41),
-			getResultFromResponse: raw =>
+			commandInvoker: () => GetCustomerCalibrationDataset_IK_Raw(responseLength: 41),
+			successMapper: raw =>
 			{
 				if (!TryParseFloat(raw, 0, 8, out float gain2))
 				{
@@ -202,8 +202,8 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 			});
 
 		public override ES2PResult<TValue> ReadOutputValue_RO<TValue>() => ExecuteCommand(
-			sendToSensor: () => ReadOutputValue_RO_Raw(responseLength: 41),
-			getResultFromResponse: raw =>
+			commandInvoker: () => ReadOutputValue_RO_Raw(responseLength: 41),
+			successMapper: raw =>
 			{
 				var registers = new List<long>();
 

@@ -1,0 +1,112 @@
+using FTD2XX_NET;
+using GALLANIX.Framework.Communication20.Interface;
+using GALLANIX.Framework.Communication20.Protocol.ES2P;
+using GALLANIX.Framework.Communication20.Protocol.XCP;
+
+namespace Program.Tests.Communication
+{
+    /// <summary>
+    /// Auto-detect, manual connect and the interface power, with a fake FT232R handed to every <see cref="SensorInterface"/>.
+    /// </summary>
+    public class SensorConnectionTests : IDisposable
+    {
+        private readonly FakeFtdi _ftdi = new();
+
+        public SensorConnectionTests()
+        {
+            SensorInterface.ConnectionFactory = _ => _ftdi;
+        }
+
+        public void Dispose()
+        {
+            SensorInterface.ConnectionFactory = serialNo => new FtdiCommunication(serialNo);
+        }
+
+        [Theory]
+        [InlineData("1", SensorType.CapFill96, typeof(ES2PProtocol_LCPB))]
+        [InlineData("7", SensorType.QCRA, typeof(ES2PProtocol_XCRX))]
+        public void AutoDetect_FindsTheSensor_AndPowersTheInterfaceDown(string answer, SensorType type, Type protocolType)
+        {
+            _ftdi.Device = FakeFtdi.Sensor(c => c == "IT" ? answer : null);
+
+            var protocol = new AutoSensorDetect(_ftdi.SerialNumber).AutoDetectAsync(disconnect: true);
+
+            Assert.IsType(protocolType, protocol);
+            Assert.Equal(type, protocol.SensorType);
+            Assert.Equal(new byte[] { 0xFA, 0xF8 }, _ftdi.CbusMasks);
+            Assert.False(_ftdi.IsOpen);
+        }
+
+        [Fact]
+        public void ManualConnect_ConnectsLcpbAndXcrx()
+        {
+            _ftdi.Device = FakeFtdi.Sensor(c => c == "IT" ? "2" : null);
+            var connect = new ManualSensorConnect(TransmissionType.TwoWire, InterfaceVoltage.V5_0);
+
+            Assert.True(connect.LCPB_Connect(_ftdi.SerialNumber).done);
+            Assert.True(connect.XCRX_Connect(_ftdi.SerialNumber).done);
+        }
+
+        [Fact]
+        public void ManualConnect_WithoutAnswer_GivesNoSensor()
+        {
+            var connect = new ManualSensorConnect(TransmissionType.TwoWire, InterfaceVoltage.V5_0);
+
+            var error = Assert.Throws<Exception>(() => connect.XCRX_Connect(_ftdi.SerialNumber));
+
+            Assert.Equal("Sensor not ready!", error.Message);
+            Assert.Equal(0xF8, _ftdi.CbusMasks.Last());
+        }
+
+        [Fact]
+        public void PowerUpAndDown_DriveTheCbusPins()
+        {
+            var sensorInterface = new SensorInterface(_ftdi.SerialNumber);
+
+            sensorInterface.PowerUp(TransmissionType.OneWire, InterfaceVoltage.V3_3);
+            sensorInterface.PowerUp(TransmissionType.TwoWire, InterfaceVoltage.Extern);
+            sensorInterface.PowerDown();
+
+            // high nibble: CBUS0..3 are outputs; bit 0 one-wire, bit 1 power, bit 2 3.3 V, bit 3 5 V, both extern
+            Assert.Equal(new byte[] { 0xF7, 0xFE, 0xFC }, _ftdi.CbusMasks);
+        }
+
+        [Fact]
+        public void WithoutAnInterfaceAttached_PowerUpFails()
+        {
+            Dispose();
+
+            var error = Assert.Throws<FTDI.FT_EXCEPTION>(() => new SensorInterface("FT000001").PowerUp(TransmissionType.TwoWire, InterfaceVoltage.V5_0));
+
+            Assert.Contains("FT_DEVICE_NOT_FOUND", error.Message);
+            Assert.Empty(FtdiCommunication.GetPorts());
+        }
+
+        [Fact]
+        public void TransportLayer_ThrowsFtExceptionOnAFailedFtdiCall()
+        {
+            var layer = _ftdi.Layer();
+            _ftdi.Status = FTDI.FT_STATUS.FT_IO_ERROR;
+
+            Assert.Throws<FTDI.FT_EXCEPTION>(() => layer.Write(new byte[] { 0xAA }));
+            Assert.Throws<FTDI.FT_EXCEPTION>(() => _ftdi.Layer());
+        }
+
+        [Fact]
+        public void XcpConnect_ParsesTheReply_AndTheErrorReply()
+        {
+            var xcp = new XcpProtocol(_ftdi.Layer(), TransmissionType.TwoWire);
+            _ftdi.Device = _ => [8, 0xFF, 0x15, 0x02, 8, 0x00, 0x01, 1, 2];
+
+            Assert.True(xcp.Connect(userMode: false));
+            Assert.Equal((8, 256, "1.2"), (xcp.MaxCto, xcp.MaxDto, xcp.Version));
+            Assert.Equal(AddressGranularity.Word, xcp.CommModeBasic.AddressGranularity);
+            Assert.True(xcp.Resource.Programming);
+            Assert.Equal(new byte[] { 2, 0xFF, 0 }, _ftdi.Written.Last());
+
+            _ftdi.Device = _ => [2, 0xFE, 0x10];
+            Assert.False(xcp.Connect(userMode: true));
+            Assert.Equal(ErrorCode.CmdBusy, xcp.ErrorCode);
+        }
+    }
+}
