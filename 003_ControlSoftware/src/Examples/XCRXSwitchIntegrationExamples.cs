@@ -19,9 +19,9 @@ namespace ControlSoftware.Examples
         {
             // Create and configure ViewModel
             var viewModel = new XCRXSwitchViewModel();
-            viewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.AutomaticReset;
-            viewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.Hysteresis;
-            viewModel.SelectedSwitchHardwareTypeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchHardwareType.x;
+            viewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.SinglePoint;
+            viewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.NO;
+            viewModel.SelectedSwitchHardwareTypeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchHardwareType.PNP;
             viewModel.SwitchPoint_X = 500000;
             viewModel.SwitchPoint_Y = 450000;
             viewModel.SwitchTime_dS = 100;
@@ -103,9 +103,9 @@ namespace ControlSoftware.Examples
             {
                 // Step 1: Create ViewModel with desired configuration
                 var configViewModel = new XCRXSwitchViewModel();
-                configViewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.AutomaticReset;
-                configViewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.Hysteresis;
-                configViewModel.SelectedSwitchHardwareTypeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchHardwareType.x;
+                configViewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.SinglePoint;
+                configViewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.NO;
+                configViewModel.SelectedSwitchHardwareTypeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchHardwareType.PNP;
                 configViewModel.SwitchPoint_X = 500000;
                 configViewModel.ResetPoint_X = 450000;
                 configViewModel.SwitchTime_minP = 10000;
@@ -153,14 +153,14 @@ namespace ControlSoftware.Examples
             {
                 // Configure Switch 1
                 var switch1ViewModel = new XCRXSwitchViewModel();
-                switch1ViewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.AutomaticReset;
-                switch1ViewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.And;
+                switch1ViewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.SinglePoint;
+                switch1ViewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.NC;
                 switch1ViewModel.SwitchPoint_X = 600000;
                 
                 // Configure Switch 2
                 var switch2ViewModel = new XCRXSwitchViewModel();
-                switch2ViewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.ManualReset;
-                switch2ViewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.Hysteresis;
+                switch2ViewModel.SelectedSwitchModeOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode.Window;
+                switch2ViewModel.SelectedSwitchLogicOption = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchLogic.NO;
                 switch2ViewModel.SwitchPoint_X = 400000;
                 
                 // Generate commands for each switch

@@ -239,11 +239,11 @@ namespace ControlSoftware.Models.LCPB
                     if (pollingTask2.IsSuccess == false || pollingTask2.Exception is not null)
                         throw pollingTask2.Exception;
 
-                    SensorMeasurementItem = new LCPB_MeasurementItem(DateTime: startTime,
-                        Temperature: pollingTask2.Result,
-                        OutputValue: pollingTask.Result,
-                        DutyCyclePercentage: dutyCycle,
-                        Percentage: percentage);                   
+                    SensorMeasurementItem = new LCPB_MeasurementItem(startTime,
+                        pollingTask2.Result,
+                        pollingTask.Result,
+                        dutyCycle,
+                        percentage);                   
 
                     sensorMeasurementItemsLogging.AddItem(SensorMeasurementItem, startTime, false);
                     sensorMeasurementItemsLiveChart.AddItem(SensorMeasurementItem, startTime, isAveragingEnabled);
@@ -444,9 +444,9 @@ namespace ControlSoftware.Models.LCPB
 
             var manualSensorConnect = new ManualSensorConnect(transmissionType: TransmissionType, interfaceVoltage: InterfaceVoltage);
 
-            _sensorInterface = manualSensorConnect.SensorInterface;
+            var manualConnectRes = manualSensorConnect.LCPB_Connect(serialNo: serialNumber);
 
-            var manualConnectRes = manualSensorConnect.LCPB_Connect(serialNumber: serialNumber);
+            _sensorInterface = manualSensorConnect.SensorInterface;
 
             if (!manualConnectRes.Item1)
                 throw new Exception("Connection failed!");
@@ -487,7 +487,7 @@ namespace ControlSoftware.Models.LCPB
             {
                 lock (es2pLock)
                 {
-                    if (_es2p.SetMeasurementMode_SM(measurementMode: mode.MeasurementMode).Result)
+                    if (_es2p.SetMeasurementMode_SM(mode: mode.MeasurementMode).Result)
                     {
                         var res = _es2p.GetMeasurementMode_IM<GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode>().Result;
                         MeasurementMode = MeasurementModeModel.FromGALLANIXMeasurementMode(res);
@@ -505,7 +505,7 @@ namespace ControlSoftware.Models.LCPB
             {
                 lock (es2pLock)
                 {
-                    if (_es2p.SetPwmThreshold_SB(pwmValuesUnten: PwmLimit.Lower, pwmValueOben: PwmLimit.Upper).Result)
+                    if (_es2p.SetPwmThreshold_SB(lowerLimit: PwmLimit.Lower, upperLimit: PwmLimit.Upper).Result)
                     {
                         var res = _es2p.GetPwmThresholdValues_IB().Result;
                         this.PwmLimit = PwmLimitModel.FromGALLANIXPwmLimit(res);

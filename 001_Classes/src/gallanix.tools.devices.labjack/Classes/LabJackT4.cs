@@ -10,6 +10,7 @@ public class LabJackT4 : LabJackInterface
     /// </summary>
     public enum DIO
     {
+        _None = 0,
         FIO4 = 4, FIO5, FIO6, FIO7,
         EIO0, EIO1, EIO2, EIO3, EIO4, EIO5, EIO6, EIO7,
         CIO0, CIO1, CIO2, CIO3

@@ -1,5 +1,4 @@
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.Native;
 using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
 using ControlSoftware.Helper;
 using ControlSoftware.Helper.Settings;
@@ -489,7 +488,7 @@ namespace ControlSoftware.ViewModels.LCPB
             try
             {
                 int dutyCycle = Convert.ToInt32(_sensor.SensorMeasurementItem.DutyCycle);
-                float percentageMeasurement = _sensor.SensorMeasurementItem.PercentageMeasurement;
+                float percentageMeasurement = (float)_sensor.SensorMeasurementItem.PercentageMeasurement;
 
                 _ = Task.Run(() =>
                 {
@@ -615,7 +614,7 @@ namespace ControlSoftware.ViewModels.LCPB
                     "Customer" => CalibrationType.Customer,
                     _ => CalibrationType.Customer
                 };
-            var viewModel = new LCPBOnePointCalibrationWizardViewModel(_sensor, isSimulation: false, calibrationType: selectedCalibrationType);
+            var viewModel = new LCPBOnePointCalibrationWizardViewModel(_sensor, isStandAloneWizard: false, calibrationType: selectedCalibrationType);
             viewModel.ConnectionLostHandler.ConnectionLost += (s, e) =>
             {
                 ConnectionLostHandler.OnConnectionLost(this);

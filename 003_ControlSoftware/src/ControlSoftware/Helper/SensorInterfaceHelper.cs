@@ -1,4 +1,4 @@
-using GALLANIX.Framework.Communication20.Interface.FtdiCommunication;
+using GALLANIX.Framework.Communication20.Interface;
 
 namespace ControlSoftware.Helper
 {

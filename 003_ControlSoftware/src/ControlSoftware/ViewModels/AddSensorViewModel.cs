@@ -5,10 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using static ControlSoftware.Helper.SensorInterfaceHelper;
-using ControlSoftware.Models.SensorInterface;
 using ControlSoftware.Models.XCRX;
-using GALLANIX.Framework.Communication20.Device.DT200Serial;
-using XCRXM = ControlSoftware.Models.XCRX.XCRXM;
+using XCRXM = ControlSoftware.Models.XCRX;
 
 namespace ControlSoftware.ViewModels
 {

@@ -7,7 +7,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using DevExpress.DataProcessing;
 
 namespace ControlSoftware.ViewModels
 {

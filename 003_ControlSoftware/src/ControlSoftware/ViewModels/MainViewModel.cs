@@ -10,15 +10,11 @@ using ControlSoftware.ViewModels.Interfaces;
 using ControlSoftware.ViewModels.LCPB;
 using ControlSoftware.ViewModels.XCRX;
 using DevExpress.Mvvm;
-using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.WindowsUI;
-using DevExpress.Xpf.WindowsUI.Internal;
 using DevExpress.Xpf.WindowsUI.Navigation;
 using GALLANIX.Framework.Communication20;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
-using HashLib;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -353,7 +349,7 @@ namespace ControlSoftware.ViewModels
         private static async Task<IConnect> DetectSensorAsync(int sensorNo, string port)
         {
             var autoDetectSensor = new Models.Sensor.AutoSensorDetect();
-            return await Task.Run(() => autoDetectSensor.AutoDetect(sensorNo, port));
+            return await Task.Run(() => autoDetectSensor.AutoDetect(sensorNo, port, false));
         }
 
         private void HandleAutoDetectError(Exception e)
@@ -579,8 +575,8 @@ namespace ControlSoftware.ViewModels
             };
             _ = btn.Command = new DevExpress.Mvvm.DelegateCommand(() =>
             {
-                var newTheme = themeCheckBox.IsChecked.GetValueOrDefault() ? ThemeHelper.Theme.Dark : ThemeHelper.Theme.Default;
-                _ = ThemeHelper.SetAppTheme(newTheme);
+                var newTheme = themeCheckBox.IsChecked.GetValueOrDefault() ? ThemeHelper.Theme.Dark : ThemeHelper.Theme.Light;
+                ThemeHelper.SetAppTheme(newTheme);
                 themeCheckBox.Glyph = GetGlyph(newTheme);
             });
             return btn;

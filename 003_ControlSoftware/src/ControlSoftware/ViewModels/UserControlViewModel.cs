@@ -1,15 +1,12 @@
 using ControlSoftware.Helper.Settings;
-using ControlSoftware.Managers;
 using ControlSoftware.Models.XCRX;
 using ControlSoftware.ViewModels.XCRX;
-using DevExpress.Charts.Designer.Native;
 using DevExpress.Mvvm;
-using DevExpress.Xpf.Docking;
 using static GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType;
 
 namespace ControlSoftware.ViewModels
 	{
-	public class UserControlViewModel : DevExpress.Charts.Designer.Native.ViewModelBase
+	public class UserControlViewModel : DevExpress.Mvvm.ViewModelBase
 		{
 		public XCRXSensorViewModel Sensor2 { get; set; }
 

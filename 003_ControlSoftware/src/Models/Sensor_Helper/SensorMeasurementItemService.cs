@@ -53,7 +53,7 @@ namespace ControlSoftware.Models
         {
             lock (lockObject)
             {
-                this.windowSize = windowSize < 5 ? 5 : windowSize > 1000 ? 100 : windowSize;
+                this.windowSize = windowSize < 5 ? 5 : windowSize > 1000 ? 1000 : windowSize;
             }
         }
         /// <summary>

@@ -1,5 +1,4 @@
 using ControlSoftware.Models.XCRX;
-using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Grid;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using Microsoft.Win32;
@@ -316,7 +315,7 @@ namespace ControlSoftware.ViewModels.XCRX
                    },
                    (cancelArgs) => vm.HasChanges),
                     Glyph = new Uri("pack://application:,,,/DevExpress.Images.v25.2;component/SvgImages/Spreadsheet/Hyperlink.svg"),
-                    AsyncDisplayMode = AsyncDisplayMode.NonExecuting,
+                    AsyncDisplayMode = AsyncDisplayMode.None,
                     IsDefault = true,
                     IsCancel = false,
                 };
@@ -337,7 +336,7 @@ namespace ControlSoftware.ViewModels.XCRX
                     },
                    (cancelArgs) => vm.HasRecordingChanges),
                     Glyph = new Uri("pack://application:,,,/DevExpress.Images.v25.2;component/SvgImages/Spreadsheet/Hyperlink.svg"),
-                    AsyncDisplayMode = AsyncDisplayMode.NonExecuting,
+                    AsyncDisplayMode = AsyncDisplayMode.None,
                     IsDefault = true,
                     IsCancel = false,
                 };

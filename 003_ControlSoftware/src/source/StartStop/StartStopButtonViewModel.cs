@@ -93,7 +93,7 @@ public class StartStopButtonViewModel : ViewModelBase
             this.StartStopButtonGlyph = new SvgImageSourceExtension()
             {
                 Uri = new Uri("pack://application:,,,/DevExpress.Images.v25.2;component/SvgImages/Arrows/Pause.svg")
-            }.ProvideValue(null);
+            }.ProvideValue(null) as ImageSource;
         }
         else
         {
@@ -101,7 +101,7 @@ public class StartStopButtonViewModel : ViewModelBase
             this.StartStopButtonGlyph = new SvgImageSourceExtension()
             {
                 Uri = new Uri("pack://application:,,,/DevExpress.Images.v25.2;component/SvgImages/Outlook Inspired/Icon_PageNext.svg")
-            }.ProvideValue(null);
+            }.ProvideValue(null) as ImageSource;
         }
     }
 }

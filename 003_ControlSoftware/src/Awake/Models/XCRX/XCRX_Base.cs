@@ -379,8 +379,8 @@ namespace ControlSoftware.Models.XCRX
 
             ManualSensorConnect manSensor = new(TransmissionType, InterfaceVoltage);
 
-            _sensorInterface = manSensor.SensorInterface;
             (bool isConnected, IES2PProtocolDifBase es2pProtocolDifBase) = manSensor.XCRX_Connect(serialNumber);
+            _sensorInterface = manSensor.SensorInterface;
             if (!isConnected)
             {
                 throw new Exception("Connection failed!");

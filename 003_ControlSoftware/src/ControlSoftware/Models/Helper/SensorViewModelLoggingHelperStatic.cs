@@ -26,7 +26,7 @@ namespace ControlSoftware.Models.Helper
             return items;
         }
 
-        public static List<T> ToMeasurementItems<T>(string fileName) where T : ISensorMeasurementItem
+        public static List<T> ToMeasurementItems<T>(this string fileName) where T : ISensorMeasurementItem
         {
             ArgumentNullException.ThrowIfNull(fileName, nameof(fileName));
 
@@ -204,7 +204,7 @@ namespace ControlSoftware.Models.Helper
             return result;
         }
 
-        internal static (bool, string[]) AreAllFilesPresent(SensorViewModelLoggingFileResult input)
+        internal static (bool AllFilesPresent, string[] MissedFilesNames) AreAllFilesPresent(SensorViewModelLoggingFileResult input)
         {
             ArgumentNullException.ThrowIfNull(input, nameof(input));
 

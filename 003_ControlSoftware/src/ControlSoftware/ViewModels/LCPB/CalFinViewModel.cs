@@ -52,7 +52,7 @@ namespace ControlSoftware.ViewModels.LCPB
 
         private void SetCalibrationType()
         {
-            if (calibrationType == LCPBTwoPointCalibrationWizardViewModel.CalibrationType.New)
+            if (calibrationType == LCPBTwoPointCalibrationWizardViewModel.CalibrationType.PWM)
             {
                 BtnPanelVisibility = Visibility.Visible;
             }

@@ -147,7 +147,7 @@ namespace ControlSoftware.ViewModels.LCPB
             TargetValueCT2Label = calibrationConstants.TargetValueCT2Name;
             TargetValueCT4Label = calibrationConstants.TargetValueCT4Name;
 
-            if (calibrationType == CalibrationType.OnePointRange)
+            if (calibrationType == CalibrationType.Factory)
             {
                 Temp2IsReadonly = false;
                 Temp4IsReadonly = false;

@@ -187,7 +187,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
                 SensorMeasurementItem = new LCPB_MeasurementItem(timestamp, temperature, result.Result, dutyCycle, percentageMeasurementValue);
 
                 var timestamp2 = DateTime.Now;
-                sensorMeasurementItemsLogging.AddItem(SensorMeasurementItem, timestamp2);
+                sensorMeasurementItemsLogging.AddItem(SensorMeasurementItem, timestamp2, false);
                 sensorMeasurementItemsLiveChart.AddItem(SensorMeasurementItem, timestamp2, isAveragingEnabled);
             }
             badMessagesPolling = 0;

@@ -369,12 +369,12 @@ namespace ControlSoftware.ViewModels.XCRX
                         CheckSettings();
                         //Set Dios to standard
                         if (dio_normally_off != LabJackT4.DIO._None) {
-                            labJackHelper.ConfigureDigitalIO(dio_normally_off, LabJackInterface.DIRECTION.OUTPUT);
+                            labJackHelper.ConfigureDigitalIO(dio_normally_off, LabJackInterface.DIRECTION.Output);
                             labJackHelper.WriteDigitalIO(dio_normally_off, false);
                         }
 
                         if (dio_normally_on != LabJackT4.DIO._None) {
-                            labJackHelper.ConfigureDigitalIO(dio_normally_on, LabJackInterface.DIRECTION.OUTPUT);
+                            labJackHelper.ConfigureDigitalIO(dio_normally_on, LabJackInterface.DIRECTION.Output);
                             labJackHelper.WriteDigitalIO(dio_normally_on, false);
                         }
                     }

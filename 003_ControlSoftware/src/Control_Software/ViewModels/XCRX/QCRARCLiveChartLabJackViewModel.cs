@@ -1,12 +1,9 @@
-using Controls;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Xpf.DXBinding;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
 using gallanix.tools.devices.labjack;
-using gallanix.tools.devices.labjack.LabJackT4;
-using Modules;
+using static gallanix.tools.devices.labjack.LabJackT4;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -322,7 +319,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 {
                     var (capHysteresisStart, capHysteresisEnd, resHysteresisStart, resHysteresisEnd) = CalculateHysteresisValues();
 
-                    if (qCRARCLiveChartLabJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.Flexible && currentMeasurementValue.Resistance < resHysteresisEnd && currentMeasurementValue.Resistance > resHysteresisStart && currentMeasurementValue.Capacitive < capHysteresisEnd && currentMeasurementValue.Capacitive > capHysteresisStart)
+                    if (qCRARCLiveChartLabJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.CandR && currentMeasurementValue.Resistance < resHysteresisEnd && currentMeasurementValue.Resistance > resHysteresisStart && currentMeasurementValue.Capacitive < capHysteresisEnd && currentMeasurementValue.Capacitive > capHysteresisStart)
                     {
                         SetOutputState(true);
                     }

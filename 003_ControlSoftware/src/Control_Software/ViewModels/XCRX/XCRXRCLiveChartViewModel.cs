@@ -1,3 +1,5 @@
+using ControlSoftware.Views.XCRX;
+
 namespace ControlSoftware.ViewModels.XCRX
 {
     using ControlSoftware.Models.XCRX;

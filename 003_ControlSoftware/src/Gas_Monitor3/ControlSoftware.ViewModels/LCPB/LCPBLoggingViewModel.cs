@@ -2,7 +2,6 @@ using ControlSoftware.Models;
 using ControlSoftware.Models.Helper;
 using DevExpress.Mvvm;
 using System.Windows;
-using static ControlSoftware.Models.Extensions.IISensorMeasurementItemExtensions;
 
 namespace ControlSoftware.ViewModels.LCPB;
 

@@ -1,10 +1,8 @@
-using ControlSoftware.Failures;
 using ControlSoftware.Helper;
 using ControlSoftware.Models;
 using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.LCPB;
 using ControlSoftware.Models.Sensor;
-using ControlSoftware.Models.Utils;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Controls;
 using DevExpress.Xpf.Core;

@@ -1,8 +1,6 @@
 using ControlSoftware.Models.XCRX;
 using DevExpress.Mvvm;
-using DevExpress.Xpf.Core.Native;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
-using GALLANIX.Framework.Communication20.SensorConnection;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;

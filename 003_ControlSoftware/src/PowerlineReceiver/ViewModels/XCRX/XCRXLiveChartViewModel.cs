@@ -4,7 +4,6 @@ using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
-using static ControlSoftware.UserControls.XCRX.UcXCRX;
 
 namespace ControlSoftware.ViewModels.XCRX
 {

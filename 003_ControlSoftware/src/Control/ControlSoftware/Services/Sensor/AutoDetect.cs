@@ -15,7 +15,7 @@ namespace ControlSoftware.Models.Sensor
 
         public IConnect AutoDetect(int sensorNo, string serialNo, bool disconnect)
         {
-            var detector = new ES2P.AutoSensorDetect(serialNumber: serialNo);
+            var detector = new ES2P.AutoSensorDetect(serialNo: serialNo);
             var ES2PSensor = detector.AutoDetectAsync(disconnect);
 
             if (ES2PSensor != null)

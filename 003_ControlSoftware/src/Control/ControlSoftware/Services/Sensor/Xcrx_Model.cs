@@ -223,7 +223,7 @@ namespace ControlSoftware.Models.XCRX
                     SensorMeasurementItem = new XCRXMeasurementItem(dateTime, outputValue.Result.Temperature, outputValue.Result);
 
                     // add item to logging measurement item service
-                    sensorMeasurementItemsLogging.AddItem(SensorMeasurementItem,measureTime,isAveragingEnabled: false);
+                    sensorMeasurementItemsLogging.AddItem(SensorMeasurementItem,measureTime,enableAverage: false);
 
                     // add item to live chart measurement item service
                     sensorMeasurementItemsLiveChart.AddItem(SensorMeasurementItem, measureTime, isAveragingEnabled);

@@ -1,7 +1,6 @@
 using ControlSoftware.Models.XCRX;
 using ControlSoftware.ViewModels.XCRX;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.Native;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
+using ControlSoftware.Views.LCPB;
 using I18N = ControlSoftware.Properties.I18N;
 
 namespace ControlSoftware.ViewModels.LCPB
@@ -133,7 +134,7 @@ namespace ControlSoftware.ViewModels.LCPB
 
                     if (OpenFileDialogService.ShowDialog() == true)
                     {
-                        var selectedCalibrationFileModel = TwoPointCalibrationModel.ReadFile(OpenFileDialogService.Files.First().GetFullName()) ?? throw new Exception("Error while reading calibration file.");
+                        var selectedCalibrationFileModel = ExportImportJsonFileHelperBase<TwoPointCalibrationModel>.ReadFile(OpenFileDialogService.Files.First().GetFullName()) ?? throw new Exception("Error while reading calibration file.");
 
                         if (selectedCalibrationFileModel.SensorType != sensorType.SensorType)
                         {
@@ -174,7 +175,7 @@ namespace ControlSoftware.ViewModels.LCPB
 
                     if (SaveFileDialogService.ShowDialog() == true)
                     {
-                        TwoPointCalibrationModel.GenerateFile(SaveFileDialogService.GetFullFileName(), calibrationModel);
+                        ExportImportJsonFileHelperBase<TwoPointCalibrationModel>.GenerateFile(SaveFileDialogService.GetFullFileName(), calibrationModel);
                     }
                 }
                 catch (Exception exc)

@@ -17,6 +17,18 @@ public class MeasurementModeModel
     public MeasurementMode MeasurementMode { get; private set; }
 
     /// <summary>
+    /// Measurement modes an LCPB sensor offers
+    /// </summary>
+    public static MeasurementMode[] MeasurementModeCollection_LCRX => [MeasurementMode.capaTEC2, MeasurementMode.capaTEC4];
+
+    /// <summary>
+    /// Measurement modes an X-CRX sensor offers: the raw modes only in developer mode
+    /// </summary>
+    public static MeasurementMode[] MeasurementModeCollectionByAppMode() => AppMode.IsDevMode
+        ? [MeasurementMode.MUTUAL_CALIBRATED, MeasurementMode.SELF_CALIBRATED, MeasurementMode.MUTUAL_RAW, MeasurementMode.SELF_RAW]
+        : [MeasurementMode.MUTUAL_CALIBRATED, MeasurementMode.SELF_CALIBRATED];
+
+    /// <summary>
     /// Name of the <see cref="MeasurementModeModel"/>
     /// </summary>
     public string Name()

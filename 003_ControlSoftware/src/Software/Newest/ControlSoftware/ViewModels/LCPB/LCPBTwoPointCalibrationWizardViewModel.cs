@@ -2,11 +2,7 @@ using ControlSoftware.Helper;
 using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.LCPB;
 using ControlSoftware.Models.Sensor;
-using ControlSoftware.ViewModels.Helper;
-using ControlSoftware.ViewModels.LCPBLO;
-using ControlSoftware.ViewModels.MDM;
 using DevExpress.Mvvm;
-using DevExpress.Utils.About;
 using DevExpress.Xpf.Controls;
 using DevExpress.Xpf.Core;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
@@ -16,10 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static ControlSoftware.ViewModels.Helper.LowHighPageViewModel;
-using ControlSoftware.Models.MDM;
-using ControlSoftware.ViewModels.Helper.Adaption;
-using ControlSoftware.Models.LCPB_LO;
 using GALLANIX.Framework.Communication20.Interface;
 
 namespace ControlSoftware.ViewModels.LCPB

@@ -1,9 +1,6 @@
 using ControlSoftware.Helper;
 using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.LCPB;
-using ControlSoftware.ViewModels.Helper;
-using ControlSoftware.ViewModels.LCPBLO;
-using ControlSoftware.ViewModels.MDM;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
