@@ -8,6 +8,7 @@ namespace Program.Tests.Communication
     /// <summary>
     /// Auto-detect, manual connect and the interface power, with a fake FT232R handed to every <see cref="SensorInterface"/>.
     /// </summary>
+    [Collection("Sensor interface")]
     public class SensorConnectionTests : IDisposable
     {
         private readonly FakeFtdi _ftdi = new();
