@@ -1,4 +1,5 @@
 using ControlSoftware.Helper;
+using ControlSoftware.Models.LCPB;
 using ControlSoftware.Models.Sensor;
 using DevExpress.Mvvm;
 using System;
@@ -30,6 +31,20 @@ namespace ControlSoftware.ViewModels
         {
             get => GetValue<bool>();
             set => SetValue(value, () => { RaisePropertiesChanged(nameof(EnableSensorType)); });
+        }
+
+        public AddSensorViewModel()
+        {
+            PreviewMouseLeftButtonDownCommand = new DelegateCommand(UpdatePorts);
+            SensorList =
+            [
+                new(new LCPBOneWire()),
+                new(new LCPBTwoWire()),
+                new(new XCRXM.QCRA()),
+                new(new XCRXM.QCRB001D()),
+                new(new XCRXM.LCRB001D()),
+            ];
+            UpdatePorts();
         }
 
         private void UpdatePorts()

@@ -36,6 +36,14 @@ namespace ControlSoftware.ViewModels
 
         public List<SensorInterfaceItem> InterfaceSettings { get; }
 
+        public DevViewModel()
+        {
+            PreviewMouseLeftButtonDownCommand = new DelegateCommand(UpdatePorts);
+            InterfaceSettings = Enum.GetValues<InterfaceVoltage>().Distinct()
+                .SelectMany(voltage => Enum.GetValues<TransmissionType>().Distinct().Select(transmissionType => new SensorInterfaceItem(voltage, transmissionType)))
+                .ToList();
+        }
+
         public bool InterfaceSettingsIsEnabled
         {
             get => GetValue<bool>();

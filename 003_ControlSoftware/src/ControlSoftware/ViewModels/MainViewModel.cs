@@ -812,7 +812,7 @@ namespace ControlSoftware.ViewModels
                 {
                     if (isCreated)
                     {
-                        NavigationService.Navigate("UserControlView", null, null, null, false);
+                        NavigationService.Navigate("UserControlView", new UserControlViewModel(settingsService), null, null, false);
                         return;
                     }
 

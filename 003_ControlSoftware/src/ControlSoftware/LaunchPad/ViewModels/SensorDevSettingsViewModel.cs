@@ -123,7 +123,7 @@ namespace ControlSoftware.ViewModels
             }
             else
             {
-                new UcSerialNumberViewModel();
+                UcSerialNumberViewModel = new UcSerialNumberViewModel();
                 UcSerialNumberViewVisibility = Visibility.Collapsed;
 
                 RaisePropertiesChanged(
