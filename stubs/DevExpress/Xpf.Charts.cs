@@ -140,10 +140,11 @@ namespace DevExpress.Xpf.Charts
     public abstract class Series : Freezable
     {
         public static readonly DependencyProperty DataSourceProperty = DependencyProperty.Register(nameof(DataSource), typeof(object), typeof(Series));
+        public static readonly DependencyProperty ValueDataMemberProperty = DependencyProperty.Register(nameof(ValueDataMember), typeof(string), typeof(Series));
 
         public object DataSource { get => GetValue(DataSourceProperty); set => SetValue(DataSourceProperty, value); }
         public string ArgumentDataMember { get; set; }
-        public string ValueDataMember { get; set; }
+        public string ValueDataMember { get => (string)GetValue(ValueDataMemberProperty); set => SetValue(ValueDataMemberProperty, value); }
 
         public IReadOnlyList<SeriesPoint> Points => (DataSource as IEnumerable)?.Cast<object>().ToList()
             .Select(item => new SeriesPoint(Member(item, ArgumentDataMember), Convert.ToDouble(Member(item, ValueDataMember) ?? 0.0)) { Tag = item })
