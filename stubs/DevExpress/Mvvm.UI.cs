@@ -319,7 +319,8 @@ namespace DevExpress.Mvvm.UI
     }
 
     // Runs Command when the element raises the event EventName; the parameter is the event args
-    // (PassEventArgsToCommand) or CommandParameter.
+    // (PassEventArgsToCommand) or CommandParameter. With a DispatcherPriority the command runs later through the
+    // dispatcher (e.g. after the bindings of the raising change have updated their sources).
     public class EventToCommand : Behavior
     {
         public static readonly DependencyProperty CommandProperty =
@@ -333,6 +334,7 @@ namespace DevExpress.Mvvm.UI
 
         public string EventName { get; set; }
         public bool PassEventArgsToCommand { get; set; }
+        public DispatcherPriority? DispatcherPriority { get; set; }
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 
@@ -356,6 +358,16 @@ namespace DevExpress.Mvvm.UI
         private void OnEvent(object eventArgs)
         {
             var parameter = PassEventArgsToCommand ? eventArgs : CommandParameter;
+            if (DispatcherPriority is DispatcherPriority priority)
+            {
+                Dispatcher.InvokeAsync(() => Run(parameter), priority);
+                return;
+            }
+            Run(parameter);
+        }
+
+        private void Run(object parameter)
+        {
             if (Command != null && Command.CanExecute(parameter))
             {
                 Command.Execute(parameter);
