@@ -43,7 +43,7 @@ public class OnePointCalibrationModel
     public CalibrationType CalibrationType { get; private set; }
 
     [JsonRequired]
-    public LCPB_CalibrationModel CalibrationValuesModel { get; private set; }
+    public LCPB_CalibrationModel CalibrationValuesModel { get; internal set; }
     private LCPB_CalibrationModel defaultCalData;
 
     [JsonRequired]

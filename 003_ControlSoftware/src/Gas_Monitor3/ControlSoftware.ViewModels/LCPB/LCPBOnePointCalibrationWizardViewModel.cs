@@ -178,6 +178,7 @@ public class LCPBOnePointCalibrationWizardViewModel : ViewModelBase
             SplashScreenManager.CreateWaitIndicator().Show();
             WizardIsEnabled = false;
             onePointCalModel?.ResetCalSteps();
+            calibrationModel.CalibrationValuesModel = onePointSetupModel.LCPB_CalibrationModel;
 
             var result = await calibrationModel.StartCalibrationAsync();
 
