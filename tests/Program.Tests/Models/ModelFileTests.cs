@@ -15,8 +15,9 @@ namespace Program.Tests.Models
 {
     /// <summary>
     /// Settings, model files and session logs; every test writes below its own temporary folder.
+    /// Shares the collection of the tests that change global state (AppMode, the settings).
     /// </summary>
-    [Collection("Settings file")]
+    [Collection("AppMode")]
     public class ModelFileTests : IDisposable
     {
         private readonly string folder = Directory.CreateTempSubdirectory().FullName;

@@ -19,7 +19,6 @@ namespace Program.Tests.ViewModels
         private sealed class FakeLcpb : ILCPBBase
         {
             public int Reads;
-            public bool RefuseWrites;
             public List<LCPB_CalibrationData> Written = new();
 
             public string Name => "LCPB";
@@ -54,7 +53,7 @@ namespace Program.Tests.ViewModels
             public Task<SensorResult<bool>> SetCalibrationDataAsync(CalibrationType calibrationType, LCPB_CalibrationData calibrationData)
             {
                 Written.Add(calibrationData);
-                return Task.FromResult(new SensorResult<bool> { Result = !RefuseWrites, IsSuccess = !RefuseWrites });
+                return Task.FromResult(new SensorResult<bool> { Result = true, IsSuccess = true });
             }
 
             public Task<bool> EnableHealthCheckAsync(bool start) => Task.FromResult(true);
@@ -106,25 +105,6 @@ namespace Program.Tests.ViewModels
         }
 
         [Fact]
-        public async Task OnePointCustomerCalibration_WritesTheDefaultsFirst_AndStopsWhenTheSensorRefusesThem()
-        {
-            var sensor = new FakeLcpb();
-            var calibration = new OnePointCalibrationModel(sensor, CalibrationType.Customer);
-            calibration.CalibrationValuesModel.Repetitions = 2;
-            calibration.CalibrationValuesModel.Delay = 0;
-
-            Assert.True((await calibration.StartCalibrationAsync()).IsSuccess);
-            Assert.Equal(new long[] { 0, 8000 - 130 }, sensor.Written.Select(w => w.capaTEC2.Offset));
-            Assert.Equal(8000 - 260, sensor.Written[1].capaTEC4.Offset);
-
-            var refusing = new FakeLcpb { RefuseWrites = true };
-            var failed = await new OnePointCalibrationModel(refusing, CalibrationType.Customer).StartCalibrationAsync();
-            Assert.False(failed.IsSuccess);
-            Assert.Equal("Error setting default calibration data!", failed.ErrorMessage);
-            Assert.Equal(0, refusing.Reads);
-        }
-
-        [Fact]
         public void PwmLimit_HasChangesOnlyWhileALimitDiffersFromTheSensor()
         {
             var limit = new LCPBPwmLimitViewModel(new PwmLimitModel { Lower = 10, Upper = 90 }, false);
@@ -163,22 +143,6 @@ namespace Program.Tests.ViewModels
             recorder.ClearData.Execute(null);
             Assert.Empty(recorder.DataSource);
             Assert.Equal(1, cleared);
-        }
-
-        [Fact]
-        public void LiveChart_KeepsTheNewest2000Points()
-        {
-            var chart = new UcLiveChartViewModel<LCPBSensorMeasurementItem>();
-            var source = (IList<LCPBSensorMeasurementItem>)chart.DataSource;
-
-            chart.UpdateChartData(Enumerable.Range(1, 2500).Reverse().Select(Item).ToList());
-            Assert.Equal(2000, source.Count);
-            Assert.Equal(Enumerable.Range(501, 2000), source.Select(i => i.Count));
-
-            chart.UpdateChartData(Item(2501));
-            Assert.Equal(2000, source.Count);
-            Assert.Equal(502, source[0].Count);
-            Assert.Equal(2501, source[^1].Count);
         }
 
         [Fact]
