@@ -200,7 +200,9 @@ namespace ControlSoftware.ViewModels
             }
             catch
             {
-                // Fehler beim Update-Check ignorieren
+                // Fehler beim Update-Check meldet der Aufrufer (beim Start still)
+                DevExpress.Xpf.Core.SplashScreenManager.CloseAll(ignoreLiveTime: false);
+                throw;
             }
             DevExpress.Xpf.Core.SplashScreenManager.CloseAll(ignoreLiveTime: false);
             return null;
