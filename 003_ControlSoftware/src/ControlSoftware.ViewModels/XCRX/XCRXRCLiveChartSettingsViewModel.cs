@@ -399,7 +399,7 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
     internal void SetAvgSettingsVisibility(bool visibility)
     {
         AvgSettingsVisibility = visibility ? Visibility.Visible : Visibility.Collapsed;
-        if (visibility)
+        if (!visibility)
         {
             AverageMode = AvgMode.None;
         }

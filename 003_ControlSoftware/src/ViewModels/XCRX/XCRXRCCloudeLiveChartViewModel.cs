@@ -367,11 +367,11 @@ namespace ControlSoftware.ViewModels.XCRX
                 // Check if the style has a Height setter
                 bool hasHeightSetter = DialogStyle.Setters.Any(c => c.GetType() == typeof(Setter) && ((Setter)c).Property == FrameworkElement.HeightProperty);
 
-                if (hasWidthSetter)
+                if (!hasWidthSetter && !DialogStyle.IsSealed)
                 {
                     DialogStyle.Setters.Add(new Setter(FrameworkElement.WidthProperty, 800.0));
                 }
-                if (hasHeightSetter)
+                if (!hasHeightSetter && !DialogStyle.IsSealed)
                 {
                     DialogStyle.Setters.Add(new Setter(FrameworkElement.HeightProperty, 400.0));
                 }

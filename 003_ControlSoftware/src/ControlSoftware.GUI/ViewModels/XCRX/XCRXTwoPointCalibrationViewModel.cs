@@ -279,7 +279,7 @@ namespace ControlSoftware.ViewModels.XCRX
 
         public ICommand SetActualTo => new DelegateCommand<object>((s) =>
         {
-            if (s is SimpleButton button)
+            if (s is SimpleButton button && measurementValueItem is not null)
             {
                 if (button.Name == "setActualUpper")
                 {

@@ -15,6 +15,7 @@ using System.Windows;
 
 namespace ControlSoftware.ViewModels.XCRX
 {
+    [JsonObject(MemberSerialization.OptIn)]
     public class XCRXSensorViewModel : ViewModelBase, ISensorViewModel, IDisposable
     {
         // =================================================================================
@@ -389,6 +390,9 @@ namespace ControlSoftware.ViewModels.XCRX
                     SettingsTabVisibility = Visibility.Collapsed,
                     RCLiveChartVisibility = Visibility.Collapsed,
                     RCCloudeLiveChartVisibility = Visibility.Collapsed,
+                    QCRARCLiveChartLabJackVisibility = Visibility.Collapsed,
+                    QCRACatFountainV2Visibility = Visibility.Collapsed,
+                    XCRXTwoPointCalibrationTabVisibility = Visibility.Collapsed,
                     XCRXLiveChartViewModel = new XCRXLiveChartViewModel(sensorMetaData.SensorType),
                     XCRXLoggingViewModel = new XCRXLoggingViewModel<XCRXSensorMeasurementItem>(sensorMetaData, sampleRate) { Enable = true },
                     XCRXRCLiveChartViewModel = new XCRXRCLiveChartViewModel(sensorMetaData.SensorType),

@@ -188,10 +188,6 @@ namespace ControlSoftware.ViewModels.XCRX
         private static bool IsDefaultValue(object? value) => value switch
         {
             null => true,
-            0 => true,
-            0L => true,
-            0m => true,
-            SwitchMode.Disabled => true,
             _ => false
         };
 

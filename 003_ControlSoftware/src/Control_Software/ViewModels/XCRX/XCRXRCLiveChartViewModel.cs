@@ -338,8 +338,8 @@ namespace ControlSoftware.ViewModels.XCRX
                     // Set size of dialog
                     bool hasSizeWidthSetter = DialogStyle.Setters.Any(c => c.GetType() == typeof(Setter) && ((Setter)c).Property == FrameworkElement.WidthProperty);
                     bool hasSizeHeightSetter = DialogStyle.Setters.Any(c => c.GetType() == typeof(Setter) && ((Setter)c).Property == FrameworkElement.HeightProperty);
-                    if (hasSizeWidthSetter) DialogStyle.Setters.Add(new Setter(FrameworkElement.WidthProperty, 800.0));
-                    if (hasSizeHeightSetter) DialogStyle.Setters.Add(new Setter(FrameworkElement.HeightProperty, 400.0));
+                    if (!hasSizeWidthSetter && !DialogStyle.IsSealed) DialogStyle.Setters.Add(new Setter(FrameworkElement.WidthProperty, 800.0));
+                    if (!hasSizeHeightSetter && !DialogStyle.IsSealed) DialogStyle.Setters.Add(new Setter(FrameworkElement.HeightProperty, 400.0));
                     RaisePropertiesChanged(nameof(DialogStyle));
                     var okCommand = new UICommand() { Id = "ok", Caption = "OK", IsDefault = true, IsCancel = false };
                     DialogService.ShowDialog(
