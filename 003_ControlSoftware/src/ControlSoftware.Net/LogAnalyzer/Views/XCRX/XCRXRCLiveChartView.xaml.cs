@@ -23,8 +23,8 @@ namespace ControlSoftware.Views.XCRX
             {
                 if (chart.Diagram is XYDiagram2D diagram)
                 {
-                    Range xWhole = diagram.AxisX.WholeRange;
-                    Range yWhole = diagram.AxisY.WholeRange;
+                    DevExpress.Xpf.Charts.Range xWhole = diagram.AxisX.WholeRange;
+                    DevExpress.Xpf.Charts.Range yWhole = diagram.AxisY.WholeRange;
 
                     ControlCoordinates xStart = diagram.DiagramToPoint(Convert.ToDouble(xWhole.MinValue), 0);
                     ControlCoordinates xEnd = diagram.DiagramToPoint(Convert.ToDouble(xWhole.MaxValue), 0);
