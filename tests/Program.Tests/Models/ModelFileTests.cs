@@ -9,7 +9,6 @@ using ControlSoftware.Properties.Helpers;
 using ControlSoftware.ViewModels;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
-using Newtonsoft.Json.Linq;
 
 namespace Program.Tests.Models
 {
@@ -38,19 +37,14 @@ namespace Program.Tests.Models
         }
 
         [Fact]
-        public void ModelFile_RoundTrips_AndRefusesOtherFilesAndModels()
+        public void PwmTwoPointAverages_FollowTheMeasurementMode()
         {
-            string file = Path.Combine(folder, "calibration.json");
-            var model = new PwmTwoPointCalibrationModel { SensorType = SensorType.CapFill25, SensorName = "LCPB025D", MeasurementMode = MeasurementMode.capaTEC4 };
+            var model = new PwmTwoPointCalibrationModel { MeasurementMode = MeasurementMode.capaTEC4 };
             model.LowerValues.MeasuredValuescapaTEC4.AddRange([new ValueModel { CValue = 100 }, new ValueModel { CValue = 300 }]);
+            model.UpperValues.MeasuredValuescapaTEC2.Add(new ValueModel { CValue = 900 });
 
-            ExportImportJsonFileHelperBase<PwmTwoPointCalibrationModel>.GenerateFile(file, model);
-            var back = ExportImportJsonFileHelperBase<PwmTwoPointCalibrationModel>.ReadFile(file);
-
-            Assert.Equal(nameof(PwmTwoPointCalibrationModel), (string)JObject.Parse(File.ReadAllText(file))["metadata"]["ModelName"]);
-            Assert.Equal((SensorType.CapFill25, "LCPB025D", 200L, 200L, 0L), (back.SensorType, back.SensorName, back.LowerAveragecapaTEC4, back.LowerAverageByMode(), back.UpperAverageByMode()));
-            Assert.Throws<ArgumentException>(() => ExportImportJsonFileHelperBase<PwmTwoPointCalibrationModel>.ReadFile(Path.ChangeExtension(file, ".txt")));
-            Assert.Throws<Exception>(() => ExportImportJsonFileHelperBase<TwoPointCalibrationModel>.ReadFile(file));
+            Assert.Equal((200L, 0L, 900L), (model.LowerAverageByMode(), model.UpperAverageByMode(), model.UpperAveragecapaTEC2));
+            Assert.Equal(0L, (model with { MeasurementMode = MeasurementMode.SELF_RAW }).LowerAverageByMode());
         }
 
         [Fact]

@@ -18,6 +18,7 @@ using ControlSoftware.Properties;
 
 namespace ControlSoftware.ViewModels.LCPB
 {
+    [JsonObject(MemberSerialization.OptIn)]
     public class LCPBSensorViewModel : ViewModelBase, ISensorViewModel, IDisposable
     {
         private long dispatcherCounter1 = 0;
