@@ -168,8 +168,8 @@ namespace ControlSoftware.Examples
                 List<GALLANIX.Framework.Communication20.Protocol.ES2P.Models.ISwitchParameterValue> switch2Commands = switch2ViewModel.GenerateSwitchCommands();
                 
                 // Write both switches to XCRXM sensor
-                var task1 = sensor.WriteSwitchParametersAsync(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId.Switch1, switch1Commands);
-                var task2 = sensor.WriteSwitchParametersAsync(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId.Switch2, switch2Commands);
+                var task1 = sensor.WriteSwitchParametersAsync(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId.SW1, switch1Commands);
+                var task2 = sensor.WriteSwitchParametersAsync(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId.SW2, switch2Commands);
                 
                 await Task.WhenAll(task1, task2);
 

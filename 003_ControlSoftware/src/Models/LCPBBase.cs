@@ -48,7 +48,7 @@ namespace ControlSoftware.Models.LCPB
         public LCPB_CalibrationData FactoryCalibrationData { get; private set; } = new LCPB_CalibrationData();
         public LCPB_CalibrationData CustomerCalibrationData { get; private set; } = new LCPB_CalibrationData();
         public TransmissionType TransmissionType { get; private set; }
-        public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage._5_0_4V;
+        public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage.V5_0;
         public int SensorNo { get; }
 
         public int PollingInterval
@@ -324,15 +324,15 @@ namespace ControlSoftware.Models.LCPB
                 {
                     switch (SensorType.SensorType)
                     {
-                        case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB025D:
+                        case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25:
                             Name = "LCPB025D";
                             break;
 
-                        case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB096D:
+                        case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96:
                             Name = "LCPB096D";
                             break;
 
-                        case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB_Custom:
+                        case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Custom:
                             Name = "LCPB Custom";
                             break;
 
@@ -369,11 +369,11 @@ namespace ControlSoftware.Models.LCPB
 
             switch (measurementMode)
             {
-                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC2:
+                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2:
                     kapChannelValue = output.capaTEC2.Compensated;
                     break;
 
-                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC4:
+                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4:
                     kapChannelValue = output.capaTEC4.Compensated;
                     break;
             }
@@ -416,11 +416,11 @@ namespace ControlSoftware.Models.LCPB
 
             switch (measurementMode)
             {
-                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC2:
+                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2:
                     kapChannelValue = output.capaTEC2.Compensated;
                     break;
 
-                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC4:
+                case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4:
                     kapChannelValue = output.capaTEC4.Compensated;
                     break;
             }
@@ -669,7 +669,7 @@ namespace ControlSoftware.Models.LCPB
                         s.Add($"Type: {sensorTypeTask.Result.ToString()}");
 
                         var hardWareVersionTask = _es2p.GetHardwareVersion_IH();
-                        s.Add($"Hardware version: {hardWareVersionTask.Result.GetVersion(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.VersionVersion.HW)}");
+                        s.Add($"Hardware version: {hardWareVersionTask.Result.GetVersion(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.VersionVersion.Major)}");
 
                         var outputTypeTask = _es2p.GetOutputType_IO();
                         s.Add($"Output type: {outputTypeTask.Result.ToString()}");

@@ -18,6 +18,7 @@ namespace Program.Tests.Common
             Assert.Equal("06.05.2024 07:08:10.510\t1.02:03:04.500\t21.5\t5\t6\t7\t8", LCPBResultFormatter.FormatOutputValue(Time, Elapsed, value, 21.5));
             Assert.StartsWith("Time(ms)\tTemperature\tcapaTEC2 Raw", LCPBResultTsFormatter.GetTestSuiteTableHeader(SensorType.Custom));
             Assert.Equal("93784500\t21.5\t5\t6\t7\t8", LCPBResultTsFormatter.FormatOutputValueToTestSuite(Elapsed, value, 21.5));
+            Assert.Contains("*\tName: CapFill96\r\n", LCPBResultTsFormatter.GetTestSuiteMetaData_CS(200, SensorType.CapFill96));
             Assert.Contains("*\tTrigger: Timer, 200ms", LCPBResultTsFormatter.GetTestSuiteMetaData_CS(200, SensorType.CapFill96));
             Assert.Throws<NotImplementedException>(() => LCPBResultFormatter.GetTableHeader(SensorType.QCRA));
         }
@@ -27,9 +28,10 @@ namespace Program.Tests.Common
         {
             var value = new XCRX_OutputValue(12345, 123, 21.5f);
 
-            Assert.Equal("Time\tTimestamp\tTemperature\tCapacitive\tResistance", XCRXResultFormatter.GetTableHeader(SensorType.QCRX));
+            Assert.Equal("Time\tTimestamp\tTemperature\tCapacitive\tResistance", XCRXResultFormatter.GetTableHeader(SensorType.LCRX));
             Assert.Equal("06.05.2024 07:08:10.510\t1.02:03:04.500\t21.5\t12345\t123", XCRXResultFormatter.FormatOutputValue(Time, Elapsed, value));
-            Assert.Equal("Time(ms)\tTemperature\tCapacitive\tResistance", XCRXResultTsFormatter.GetTestSuiteTableHeader(SensorType.QCRA));
+            Assert.Equal("Time(ms)\tTemperature\tCapacitive\tResistance", XCRXResultTsFormatter.GetTestSuiteTableHeader(SensorType.LCRX));
+            Assert.Contains("*\tName: QCRA; 123456\r\n", XCRXResultTsFormatter.GetTestSuiteMetaData("SI1", "COM3", 200, "123456", SensorType.QCRA));
             Assert.Equal("93784500\t21.5\t12345\t123", XCRXResultTsFormatter.FormatOutputValueToTestSuite(Elapsed, value));
             Assert.Throws<NotImplementedException>(() => XCRXResultTsFormatter.GetTestSuiteTableHeader(SensorType.CapFill96));
         }

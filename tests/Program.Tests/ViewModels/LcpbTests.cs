@@ -22,7 +22,7 @@ namespace Program.Tests.ViewModels
             public List<LCPB_CalibrationData> Written = new();
 
             public string Name => "LCPB";
-            public SensorTypeModel SensorType => SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB025D);
+            public SensorTypeModel SensorType => SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25);
             public FirmwareProtocolVersion FirmwareProtocolVersion => new();
             public GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version HardwareVersion => new();
             public InterfaceVoltage InterfaceVoltage => InterfaceVoltage.V5_0;

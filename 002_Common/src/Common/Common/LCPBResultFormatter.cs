@@ -7,8 +7,8 @@ namespace Common
     {
         public static string GetTableHeader(SensorType sensorType)
         {
-            if (sensorType is not SensorType.LCPB_Sensor && sensorType is not SensorType.LCPB_Sensor_Gen2
-                                                              && sensorType is not SensorType.LCPB_Raw)
+            if (sensorType is not SensorType.CapFill96 && sensorType is not SensorType.CapFill25
+                                                              && sensorType is not SensorType.Custom)
             {
                 throw new NotImplementedException();
             }

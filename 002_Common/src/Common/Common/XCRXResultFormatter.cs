@@ -7,7 +7,7 @@ namespace Common
     {
         public static string GetTableHeader(SensorType sensorType)
         {
-            if (sensorType is not SensorType.XCRX_Sensor && sensorType is not SensorType.XCRX_Sensor_Gen2)
+            if (sensorType is not SensorType.LCRX && sensorType is not SensorType.QCRX && sensorType is not SensorType.QCRA)
             {
                 throw new NotImplementedException();
             }

@@ -39,8 +39,8 @@ namespace ControlSoftware.ViewModels
         public DevViewModel()
         {
             PreviewMouseLeftButtonDownCommand = new DelegateCommand(UpdatePorts);
-            InterfaceSettings = Enum.GetValues<InterfaceVoltage>().Distinct()
-                .SelectMany(voltage => Enum.GetValues<TransmissionType>().Distinct().Select(transmissionType => new SensorInterfaceItem(voltage, transmissionType)))
+            InterfaceSettings = Enum.GetValues<InterfaceVoltage>()
+                .SelectMany(voltage => Enum.GetValues<TransmissionType>().Select(transmissionType => new SensorInterfaceItem(voltage, transmissionType)))
                 .ToList();
         }
 

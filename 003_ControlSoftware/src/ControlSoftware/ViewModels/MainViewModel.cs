@@ -691,16 +691,16 @@ namespace ControlSoftware.ViewModels
 
                 switch (e.SensorType)
                 {
-                    case SensorType.Series_1:
-                    case SensorType.Series_2:
-                    case SensorType.Series_4:
+                    case SensorType.CapFill96:
+                    case SensorType.CapFill25:
+                    case SensorType.Custom:
                         LCPBSensorViewModel lCPBSensorViewModel = await LCPBSensorViewModel.CreateFromLogAsync(e);
                         sensorViewModel = lCPBSensorViewModel;
                         break;
 
-                    case SensorType.Series_5:
-                    case SensorType.Series_6:
-                    case SensorType.Series_7:
+                    case SensorType.LCRX:
+                    case SensorType.QCRX:
+                    case SensorType.QCRA:
                         XCRXSensorViewModel xCRXSensorViewModel = await XCRXSensorViewModel.CreateFromLogAsync(e);
                         sensorViewModel = xCRXSensorViewModel;
                         break;

@@ -165,7 +165,7 @@ namespace ControlSoftware.ViewModels
 			data.SensorName = sensor.Name;
 			data.SensorNameVisibility = Visibility.Visible;
 			data.SensorType = sensor.SensorType.SensorType;
-			if ( sensor.HasMeasurementMode && sensor.SensorType.SensorType == SensorType.IMP7x4ULCST )
+			if ( sensor.HasMeasurementMode && sensor.SensorType.SensorType == SensorType.QCRA )
 				{
 				data.MeasurementMode = sensor.MeasurementMode.MeasurementMode.ToString();
 				data.MeasurementModeVisibility = Visibility.Visible;
@@ -177,14 +177,14 @@ namespace ControlSoftware.ViewModels
 				data.HasMeasurementMode = false;
 				}
 			FirmwareProtocolVersion versionObj = sensor.FirmwareProtocolVersion;
-			data.ProtocolVersion = versionObj.ProtocolVersion.GetVersion( VersionVersion.PreAmble );
+			data.ProtocolVersion = versionObj.ProtocolVersion.GetVersion( VersionVersion.MajorMinorRevisionBuild );
 			data.ProtocolVersionVisibility = Visibility.Collapsed;
 			data.ProtocolVersionIsValid = versionObj.ProtocolVersion.IsValid;
-			data.FirmwareVersion = versionObj.FirmwareVersion.GetVersion( VersionVersion.PreAmble );
+			data.FirmwareVersion = versionObj.FirmwareVersion.GetVersion( VersionVersion.MajorMinorRevisionBuild );
 			data.FirmwareVersionVisibility = Visibility.Visible;
 			data.FirmwareVersionIsValid = versionObj.FirmwareVersion.IsValid;
 			GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version hardwareVersion = sensor.HardwareVersion;
-			data.HardwareVersion = hardwareVersion.GetVersion( VersionVersion.PostAmble );
+			data.HardwareVersion = hardwareVersion.GetVersion( VersionVersion.Major );
 			data.HardwareVersionVisibility = Visibility.Collapsed;
 			data.HardwareVersionIsValid = hardwareVersion.IsValid;
 			data.InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString( sensor.InterfaceVoltage );
@@ -209,14 +209,14 @@ namespace ControlSoftware.ViewModels
 				};
 
 			FirmwareProtocolVersion versionObj = sensor.FirmwareProtocolVersion;
-			data.ProtocolVersion = versionObj.ProtocolVersion.GetVersion( VersionVersion.PreAmble );
+			data.ProtocolVersion = versionObj.ProtocolVersion.GetVersion( VersionVersion.MajorMinorRevisionBuild );
 			data.ProtocolVersionVisibility = Visibility.Collapsed;
 			data.ProtocolVersionIsValid = versionObj.ProtocolVersion.IsValid;
-			data.FirmwareVersion = versionObj.FirmwareVersion.GetVersion( VersionVersion.PreAmble );
+			data.FirmwareVersion = versionObj.FirmwareVersion.GetVersion( VersionVersion.MajorMinorRevisionBuild );
 			data.FirmwareVersionVisibility = Visibility.Visible;
 			data.FirmwareVersionIsValid = versionObj.FirmwareVersion.IsValid;
 			GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version hardwareVersion = sensor.HardwareVersion;
-			data.HardwareVersion = hardwareVersion.GetVersion( VersionVersion.PostAmble );
+			data.HardwareVersion = hardwareVersion.GetVersion( VersionVersion.Major );
 			data.HardwareVersionVisibility = Visibility.Collapsed;
 			data.HardwareVersionIsValid = hardwareVersion.IsValid;
 			data.InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString( sensor.InterfaceVoltage );

@@ -18,9 +18,9 @@ namespace ControlSoftware.ViewModels
 			{
 			Sensor2 = new XCRXSensorViewModel(
 							XCRX_BaseMock.Create(
-								Models.Helper.SensorTypeModel.FromGALLANIXSensorType( IMP7x4ULCST ),
-								GALLANIX.Framework.Communication20.Interface.InterfaceVoltage._5V0,
-								GALLANIX.Framework.Communication20.Interface.TransmissionType.OnDemand,
+								Models.Helper.SensorTypeModel.FromGALLANIXSensorType( GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.QCRA ),
+								GALLANIX.Framework.Communication20.Interface.InterfaceVoltage.V5_0,
+								GALLANIX.Framework.Communication20.Interface.TransmissionType.TwoWire,
 								1 ),
 							1,
 							 settingsService );

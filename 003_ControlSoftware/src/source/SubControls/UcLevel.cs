@@ -204,7 +204,7 @@ public class UcLevelViewModel : ViewModelBase
         PercentageVisibility = Visibility.Collapsed;
 
         // default image
-        SensorType = GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapDefault;
+        SensorType = GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25;
         Bitmap logo = Resources.CapFill25;
         LogoMaxWitdth = 200;
 
@@ -217,21 +217,21 @@ public class UcLevelViewModel : ViewModelBase
         Bitmap? logo = null;
         switch (sensorType)
         {
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapDefault:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25:
                 logo = Resources.CapFill25;
                 LogoMaxWitdth = 200;
                 break;
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Cap96:
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapToF881:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Custom:
                 logo = Resources.CapFill96;
                 LogoMaxWitdth = logo.Width;
                 break;
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CRC:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.QCRA:
                 logo = Resources.QCRC;
                 LogoMaxWitdth = 200;
                 break;
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.MicroCapMCR:
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.MicroCapMLC:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.QCRX:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCRX:
                 logo = Resources.QCRB_CoreTec_Gen2;
                 this.ImageMargin = new Thickness(0, 0, -450, 0);
                 this.ControlMargin = new Thickness(0, 0, 450, 0);

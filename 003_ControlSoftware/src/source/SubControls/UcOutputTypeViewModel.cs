@@ -36,7 +36,7 @@ public class UcOutputTypeViewModel : ViewModelBase
     public UcOutputTypeViewModel()
     {
         this.DefaultIsChecked = true;
-        this.OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.Default;
+        this.OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.NA;
         this.HasChanges = false;
         this.UartVisibility = Visibility.Visible;
         this.PwmVisibility = Visibility.Visible;
@@ -56,18 +56,18 @@ public class UcOutputTypeViewModel : ViewModelBase
             {
                 if (s == "rbDefault")
                 {
-                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.Default;
+                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.NA;
                     HasChanges = false;
                 }
 
                 if (s == "rbUART")
                 {
-                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.Uart;
+                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.Serial;
                     HasChanges = true;
                 }
                 else if (s == "rbPWM")
                 {
-                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.Pwm;
+                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.PWM;
                     HasChanges = true;
                 }
                 else if (s == "rbI2C")
@@ -77,7 +77,7 @@ public class UcOutputTypeViewModel : ViewModelBase
                 }
                 else if (s == "rbSwitch")
                 {
-                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.Switch;
+                    OutputType = GALLANIX.Framework.Communication20.Protocol.ES2P.OutputType.SWITCH;
                     HasChanges = true;
                 }
 

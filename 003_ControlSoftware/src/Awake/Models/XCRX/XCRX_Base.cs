@@ -40,7 +40,7 @@ namespace ControlSoftware.Models.XCRX
 
         public Version HardwareVersion { get; private set; } = new Version();
 
-        public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage.V5;
+        public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage.V5_0;
 
         public TransmissionType TransmissionType { get; private set; }
 
@@ -295,11 +295,11 @@ namespace ControlSoftware.Models.XCRX
                 FirmwareProtocolVersion = _es2p.GetFirmwareVersion_IV().Result;
 
                 SensorTypeModel sensorTypeModel = SensorTypeModel.FromGALLANIXSensorType(_es2p.GetSensorType_IT().Result);
-                if (sensorTypeModel.SensorType >= ES2PSensorType.XEN50
-                    && sensorTypeModel.SensorType <= ES2PSensorType.QCR50)
+                if (sensorTypeModel.SensorType >= ES2PSensorType.LCRX
+                    && sensorTypeModel.SensorType <= ES2PSensorType.QCRA)
                 {
-                    if (SensorType.SensorType >= ES2PSensorType.XEN50
-                        && SensorType.SensorType <= ES2PSensorType.QCR50)
+                    if (SensorType.SensorType >= ES2PSensorType.LCRX
+                        && SensorType.SensorType <= ES2PSensorType.QCRA)
                     {
                         if (SensorType.SensorType != sensorTypeModel.SensorType)
                         {
@@ -311,7 +311,7 @@ namespace ControlSoftware.Models.XCRX
 
                     SensorType = sensorTypeModel;
 
-                    if (SensorType.SensorType == ES2PSensorType.QCR50
+                    if (SensorType.SensorType == ES2PSensorType.QCRA
                         && FirmwareProtocolVersion.FirmwareVersion.IsValid)
                     {
                         if (FirmwareProtocolVersion.IsMajorVersion(XCRXConstants.QCRC_A1_MajorVersion))
@@ -344,7 +344,7 @@ namespace ControlSoftware.Models.XCRX
                         }
                     }
                 }
-                else if (sensorTypeModel.SensorType != ES2PSensorType.NoSensor)
+                else if (sensorTypeModel.SensorType != ES2PSensorType.NA)
                 {
                     throw new Exception("Wrong sensor type!");
                 }
@@ -359,9 +359,9 @@ namespace ControlSoftware.Models.XCRX
                 {
                     if (HasMeasurementMode)
                     {
-                        if (MeasurementMode.MeasurementMode != ES2PMeasurementMode.MedianOf67)
+                        if (MeasurementMode.MeasurementMode != ES2PMeasurementMode.MUTUAL_CALIBRATED)
                         {
-                            _es2p.SetMeasurementMode_SM(ES2PMeasurementMode.MedianOf67);
+                            _es2p.SetMeasurementMode_SM(ES2PMeasurementMode.MUTUAL_CALIBRATED);
                             MeasurementMode =
                                 MeasurementModeModel.FromGALLANIXMeasurementMode(_es2p.GetMeasurementMode_IM<ES2PMeasurementMode>().Result);
                         }
@@ -641,17 +641,17 @@ namespace ControlSoftware.Models.XCRX
 
                         SwitchParameterId[] parameterIds = new[]
                         {
-                            SwitchParameterId.ReadSwitchLogic,
-                            SwitchParameterId.ReadSwitchMode,
-                            SwitchParameterId.ReadSwitchHardwareType,
-                            SwitchParameterId.ReadLowerThreshold,
-                            SwitchParameterId.ReadUpperThreshold,
-                            SwitchParameterId.ReadSampleCount,
-                            SwitchParameterId.ReadFastOnTimeMilliseconds,
-                            SwitchParameterId.ReadFastOffTimeMilliseconds,
-                            SwitchParameterId.ReadSlowOnTimeSeconds,
-                            SwitchParameterId.ReadSlowOffTimeSeconds,
-                            SwitchParameterId.ReadSwitchDelayTimeMilliseconds
+                            SwitchParameterId.Logic,
+                            SwitchParameterId.Mode,
+                            SwitchParameterId.HardwareType,
+                            SwitchParameterId.SetPointXValue,
+                            SwitchParameterId.SetPointYValue,
+                            SwitchParameterId.ResetPointXValue,
+                            SwitchParameterId.ResetPointYValue,
+                            SwitchParameterId.Hysteresis,
+                            SwitchParameterId.DelaySetPoint,
+                            SwitchParameterId.DelayResetPoint,
+                            SwitchParameterId.MinimumPulseWidth
                         };
 
                         foreach (var parameterId in parameterIds)
@@ -695,16 +695,16 @@ namespace ControlSoftware.Models.XCRX
             {
                 return parameterId switch
                 {
-                    SwitchParameterId.ReadSwitchLogic =>
+                    SwitchParameterId.Logic =>
                         _es2p.ReadSwitchParameter_SW<SwitchLogicParameter>(switchId, parameterId).Result,
-                    SwitchParameterId.ReadSwitchMode =>
+                    SwitchParameterId.Mode =>
                         _es2p.ReadSwitchParameter_SW<SwitchModeParameter>(switchId, parameterId).Result,
-                    SwitchParameterId.ReadSwitchHardwareType =>
+                    SwitchParameterId.HardwareType =>
                         _es2p.ReadSwitchParameter_SW<SwitchHardwareTypeParameter>(switchId, parameterId).Result,
-                    SwitchParameterId.ReadLowerThreshold or SwitchParameterId.ReadUpperThreshold or
-                    SwitchParameterId.ReadSampleCount or SwitchParameterId.ReadFastOnTimeMilliseconds or
-                    SwitchParameterId.ReadFastOffTimeMilliseconds or SwitchParameterId.ReadSlowOnTimeSeconds or
-                    SwitchParameterId.ReadSlowOffTimeSeconds or SwitchParameterId.ReadSwitchDelayTimeMilliseconds =>
+                    SwitchParameterId.SetPointXValue or SwitchParameterId.SetPointYValue or
+                    SwitchParameterId.ResetPointXValue or SwitchParameterId.ResetPointYValue or
+                    SwitchParameterId.Hysteresis or SwitchParameterId.DelaySetPoint or
+                    SwitchParameterId.DelayResetPoint or SwitchParameterId.MinimumPulseWidth =>
                         _es2p.ReadSwitchParameter_SW<NumericSwitchParameter>(switchId, parameterId).Result,
                     _ => null
                 };

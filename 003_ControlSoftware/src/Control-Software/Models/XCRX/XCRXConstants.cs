@@ -27,7 +27,7 @@ public static class XCRXConstants
     {
         return sensorType switch
         {
-            SensorType.LARIC_XCRX => // LCR-B001D  
+            SensorType.LCRX => // LCR-B001D  
                 new MinMaxValues(
                     rcMediaInfoCapacitiveMin: 0,
                     rcMediaInfoCapacitiveMax: 200000,
@@ -44,7 +44,7 @@ public static class XCRXConstants
                     qcrACatFountainResistanceMin: 0,       //only for QCR-A-Sensors
                     qcrACatFountainResistanceMax: 200000), //only for QCR-A-Sensors
 
-            SensorType.QUADRA_XCRX => // QCR-B001D
+            SensorType.QCRX => // QCR-B001D
                 new MinMaxValues(
                     rcMediaInfoCapacitiveMin: 0,
                     rcMediaInfoCapacitiveMax: 200000,
@@ -62,7 +62,7 @@ public static class XCRXConstants
                     qcrACatFountainResistanceMax: 200000), //only for QCR-A-Sensors
 
             // QCR-C
-            SensorType.QCR_C_XCRX =>
+            SensorType.QCRA =>
                 new MinMaxValues(
                     rcMediaInfoCapacitiveMin: -100000,
                     rcMediaInfoCapacitiveMax: 200000,
@@ -87,11 +87,11 @@ public static class XCRXConstants
 
         switch (sensorTypes)
         {
-            case SensorType.QUADRA_XCRX:
+            case SensorType.QCRX:
                 return "QCRB001D";
-            case SensorType.LARIC_XCRX:
+            case SensorType.LCRX:
                 return "LCRB001D";
-            case SensorType.QCR_C_XCRX:
+            case SensorType.QCRA:
                 return "QCRC";
             default:
                 throw new NotSupportedException(sensorTypes.ToString());

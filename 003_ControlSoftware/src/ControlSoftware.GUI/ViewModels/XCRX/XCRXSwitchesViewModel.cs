@@ -132,11 +132,11 @@ public class XCRXSwitchesViewModel : ViewModelBase
             if (IsReadEnabled)
             {
                 // Switch 1
-                List<ISwitchParameterValue> switch1Commands = await _sensor.ReadSwitchParametersAsync(SwitchId.Switch1) ?? [];
+                List<ISwitchParameterValue> switch1Commands = await _sensor.ReadSwitchParametersAsync(SwitchId.SW1) ?? [];
                 XCRXSwitch1.ApplySwitchCommands(switch1Commands);
                 
                 // Switch 2
-                List<ISwitchParameterValue> switch2Commands = await _sensor.ReadSwitchParametersAsync(SwitchId.Switch2) ?? [];
+                List<ISwitchParameterValue> switch2Commands = await _sensor.ReadSwitchParametersAsync(SwitchId.SW2) ?? [];
                 XCRXSwitch2.ApplySwitchCommands(switch2Commands);
                 
                 // Probe Diagnostic
@@ -154,11 +154,11 @@ public class XCRXSwitchesViewModel : ViewModelBase
             {
                 // Switch 1
                 List<ISwitchParameterValue> switch1Commands = XCRXSwitch1.GenerateSwitchCommands();
-                await _sensor.WriteSwitchParametersAsync(SwitchId.Switch1, switch1Commands);
+                await _sensor.WriteSwitchParametersAsync(SwitchId.SW1, switch1Commands);
                 
                 // Switch 2
                 List<ISwitchParameterValue> switch2Commands = XCRXSwitch2.GenerateSwitchCommands();
-                await _sensor.WriteSwitchParametersAsync(SwitchId.Switch2, switch2Commands);
+                await _sensor.WriteSwitchParametersAsync(SwitchId.SW2, switch2Commands);
                 
                 // Probe Diagnostic
                 await _sensor.AutoRequestSwitchStatusAsync(true);

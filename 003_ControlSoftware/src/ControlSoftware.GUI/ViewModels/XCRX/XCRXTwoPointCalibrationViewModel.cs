@@ -128,17 +128,17 @@ namespace ControlSoftware.ViewModels.XCRX
 
             switch (sensorType.SensorType)
             {
-                case SensorType.Two_Point_Calibration_Water_Resistance_And_Capacitive:
+                case SensorType.QCRX:
                     ResistanceVisibility = Visibility.Visible;
                     isCapacitiveAndResistance = true;
                     break;
 
-                case SensorType.Two_Point_Calibration_Water:
+                case SensorType.LCRX:
                     ResistanceVisibility = Visibility.Hidden;
                     isCapacitiveAndResistance = false;
                     break;
 
-                case SensorType.Two_Point_Calibration_Urea_Resistance_And_Capacitive:
+                case SensorType.QCRA:
                     ResistanceVisibility = Visibility.Visible;
                     isCapacitiveAndResistance = true;
                     break;
@@ -154,8 +154,8 @@ namespace ControlSoftware.ViewModels.XCRX
             {
                 SensorName = sensor.Name,
                 SensorType = sensorType.SensorType,
-                ProtocolVersion = versions.ProtocolVersion.GetVersion(VersionVersion.MajorMinorBuildRevision),
-                FirmwareVersion = versions.FirmwareVersion.GetVersion(VersionVersion.MajorMinorBuildRevision),
+                ProtocolVersion = versions.ProtocolVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild),
+                FirmwareVersion = versions.FirmwareVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild),
                 HardwareVersion = hardwareVersion.GetVersion(VersionVersion.MajorMinor),
                 InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(sensor.InterfaceVoltage),
                 TransmissionType = sensor.TransmissionType.ToString(),

@@ -6,7 +6,7 @@ namespace ControlSoftware.Models.LCPB;
 public class LCPBOneWire : ISensor
 {
     public int SensorNo { get; private set; }
-    public static InterfaceVoltage InterfaceVoltage => InterfaceVoltage._5V;
+    public static InterfaceVoltage InterfaceVoltage => InterfaceVoltage.V5_0;
     public static TransmissionType TransmissionType => TransmissionType.OneWire;
 
     public IConnect CreateSensor(int sensorNo)

@@ -31,21 +31,21 @@ public abstract class LCPB_CustomerCalibrationConstants : LCPB_CalibrationConsta
 
 public class LCPB025D_CustomerCalibrationConstants : LCPB_CustomerCalibrationConstants
 {
-    public override SensorType SensorType => SensorType.LCPB025D;
+    public override SensorType SensorType => SensorType.CapFill25;
 
     public override float Temp2 => -0.1f;
 }
 
 public class LCPB096D_CustomerCalibrationConstants : LCPB_CustomerCalibrationConstants
 {
-    public override SensorType SensorType => SensorType.LCPB096D;
+    public override SensorType SensorType => SensorType.CapFill96;
 
     public override float Temp2 => 9.4f;
 }
 
 public class LCPBCustom_CustomerCalibrationConstants : LCPB_CustomerCalibrationConstants
 {
-    public override SensorType SensorType => SensorType.LCPBCustom;
+    public override SensorType SensorType => SensorType.Custom;
 
     public override float Temp2 => 9.4f;
 }

@@ -93,10 +93,10 @@ public class OnePointCalibrationModel
         SensorName = sensor.SensorType.Name;
         SensorType = sensor.SensorType.SensorType;
         firmwareVersion = sensor.FirmwareProtocolVersion;
-        ProtocolVersion = firmwareVersion.ProtocolVersion.GetVersion(VersionVersion.Hex);
-        FirmwareVersion = firmwareVersion.FirmwareVersion.GetVersion(VersionVersion.Hex);
+        ProtocolVersion = firmwareVersion.ProtocolVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild);
+        FirmwareVersion = firmwareVersion.FirmwareVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild);
         hardwareVersion = sensor.HardwareVersion;
-        HardwareVersion = hardwareVersion.GetVersion(VersionVersion.HardwareOrder);
+        HardwareVersion = hardwareVersion.GetVersion(VersionVersion.Major);
         MeasurementMode = sensor.MeasurementMode.MeasurementMode;
         InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(sensor.InterfaceVoltage);
         TransmissionType = sensor.TransmissionType.ToString();

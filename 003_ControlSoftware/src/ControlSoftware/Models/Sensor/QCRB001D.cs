@@ -7,14 +7,14 @@ namespace ControlSoftware.Models.XCRX
     {
         public int SensorNo { get; private set; }
 
-        public static InterfaceVoltage InterfaceVoltage => InterfaceVoltage.TTL;
+        public static InterfaceVoltage InterfaceVoltage => InterfaceVoltage.V5_0;
 
-        public static TransmissionType TransmissionType => TransmissionType.SENT_ONCE;
+        public static TransmissionType TransmissionType => TransmissionType.TwoWire;
 
         public Sensor.IConnect CreateSensor(int sensorNo)
         {
             SensorNo = sensorNo;
-            return XCRX_Base.Create(Helper.SensorTypeModel.FromGALLANIXSensorType(SensorType.QCRB), InterfaceVoltage, TransmissionType, SensorNo);
+            return XCRX_Base.Create(Helper.SensorTypeModel.FromGALLANIXSensorType(SensorType.QCRX), InterfaceVoltage, TransmissionType, SensorNo);
         }
     }
 }

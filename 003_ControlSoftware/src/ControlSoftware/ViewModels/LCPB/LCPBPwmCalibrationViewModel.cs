@@ -30,7 +30,7 @@ namespace ControlSoftware.ViewModels.LCPB
         private LCPBPwmLimitViewModel pwmLimitViewModel;
         private LCPB_MeasurementItem measurementValueItem;
         private double measurementValue = 0;
-        private MeasurementMode measurementMode = MeasurementMode.Temp2;
+        private MeasurementMode measurementMode = MeasurementMode.capaTEC2;
         private double percentage = 0;
 
         public string CurrentMeasurementValue { get => GetValue<string>(); set => SetValue(value); }
@@ -168,11 +168,11 @@ namespace ControlSoftware.ViewModels.LCPB
             {
                 measurementValueItem = measurementValue;
 
-                if (measurementMode == MeasurementMode.Temp2)
+                if (measurementMode == MeasurementMode.capaTEC2)
                 {
                     this.measurementValue = measurementValue.OutputValue.capaTEC2.Compensated;
                 }
-                else if (measurementMode == MeasurementMode.Temp4)
+                else if (measurementMode == MeasurementMode.capaTEC4)
                 {
                     this.measurementValue = measurementValue.OutputValue.capaTEC4.Compensated;
                 }
@@ -218,12 +218,12 @@ namespace ControlSoftware.ViewModels.LCPB
                 {
                     if (s == "rbCT2")
                     {
-                        this.measurementMode = MeasurementMode.Temp2;
+                        this.measurementMode = MeasurementMode.capaTEC2;
                     }
 
                     if (s == "rbCT4")
                     {
-                        this.measurementMode = MeasurementMode.Temp4;
+                        this.measurementMode = MeasurementMode.capaTEC4;
                     }
                 });
             }

@@ -179,9 +179,9 @@ namespace ControlSoftware.ViewModels.XCRX
 
             RCLiveChartVisibility = sensor.SensorType.SensorType switch
             {
-                SensorType.XCRX_RC => Visibility.Collapsed,
+                SensorType.LCRX => Visibility.Collapsed,
                 SensorType.QCRA => Visibility.Visible,
-                SensorType.QCRA_Fountain => Visibility.Visible,
+                SensorType.QCRX => Visibility.Visible,
                 _ => RCLiveChartVisibility
             };
 
@@ -190,9 +190,9 @@ namespace ControlSoftware.ViewModels.XCRX
 
             RCCloudeLiveChartVisibility = sensor.SensorType.SensorType switch
             {
-                SensorType.XCRX_RC => Visibility.Collapsed,
+                SensorType.LCRX => Visibility.Collapsed,
                 SensorType.QCRA => Visibility.Visible,
-                SensorType.QCRA_Fountain => Visibility.Visible,
+                SensorType.QCRX => Visibility.Visible,
                 _ => RCCloudeLiveChartVisibility
             };
 
@@ -215,15 +215,15 @@ namespace ControlSoftware.ViewModels.XCRX
             // measurement values
             XCRXMeasurementValuesViewModel = new XCRXMeasurementValuesViewModel(sensor.SensorType.SensorType);
 
-            if (sensor.SensorType.SensorType == SensorType.QCRA_Fountain)
+            if (sensor.SensorType.SensorType == SensorType.QCRX)
             {
                 QCRARCLiveChartLabJackViewModel = new QCRARCLiveChartLabJackViewModel(settingsService, _sensor);
 
                 QCRACatFountainVisibility = sensor.SensorType.SensorType switch
                 {
-                    SensorType.XCRX_RC => Visibility.Collapsed,
+                    SensorType.LCRX => Visibility.Collapsed,
                     SensorType.QCRA => Visibility.Collapsed,
-                    SensorType.QCRA_Fountain => Visibility.Visible,
+                    SensorType.QCRX => Visibility.Visible,
                     _ => QCRACatFountainVisibility
                 };
 
@@ -233,9 +233,9 @@ namespace ControlSoftware.ViewModels.XCRX
 
                     QCRACatFountainV2Visibility = sensor.SensorType.SensorType switch
                     {
-                        SensorType.XCRX_RC => Visibility.Collapsed,
+                        SensorType.LCRX => Visibility.Collapsed,
                         SensorType.QCRA => Visibility.Collapsed,
-                        SensorType.QCRA_Fountain => Visibility.Visible,
+                        SensorType.QCRX => Visibility.Visible,
                         _ => QCRACatFountainV2Visibility
                     };
                 }
@@ -246,9 +246,9 @@ namespace ControlSoftware.ViewModels.XCRX
 
                 QCRARCLiveChartLabJackVisibility = sensor.SensorType.SensorType switch
                 {
-                    SensorType.XCRX_RC => Visibility.Collapsed,
+                    SensorType.LCRX => Visibility.Collapsed,
                     SensorType.QCRA => Visibility.Collapsed,
-                    SensorType.QCRA_Fountain => Visibility.Visible,
+                    SensorType.QCRX => Visibility.Visible,
                     _ => QCRARCLiveChartLabJackVisibility
                 };
             }

@@ -14,7 +14,7 @@ public static class InterfaceVoltageTypeModel
         {
             InterfaceVoltage.V5_0 => V5_0,
             InterfaceVoltage.V3_3 => V3_3,
-            InterfaceVoltage.EXTERN => Extern,
+            InterfaceVoltage.Extern => Extern,
             _ => throw new NotImplementedException(),
         };
     }

@@ -33,7 +33,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
     public LCPB_CalibrationData FactoryCalibrationData { get; private set; } = new LCPB_CalibrationData();
     public LCPB_CalibrationData CustomerCalibrationData { get; private set; } = new LCPB_CalibrationData();
     public SerialNoProdWeekModel SerialNoProdWeek { get; private set; } = new SerialNoProdWeekModel();
-    public GALLANIX.Framework.Communication20.Interface.InterfaceVoltage InterfaceVoltage { get; private set; } = GALLANIX.Framework.Communication20.Interface.InterfaceVoltage.Sensor050_090V;
+    public GALLANIX.Framework.Communication20.Interface.InterfaceVoltage InterfaceVoltage { get; private set; } = GALLANIX.Framework.Communication20.Interface.InterfaceVoltage.V5_0;
     public TransmissionType TransmissionType { get; private set; }
     public int SensorNo { get; }
     public int PollingInterval
@@ -248,21 +248,21 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             var firmwareProtocolVersion = new FirmwareProtocolVersion();
             FirmwareProtocolVersion = firmwareProtocolVersion;
 
-            this.SensorType = SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB096D);
-            if (SensorType != null && SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Unknwon)
+            this.SensorType = SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96);
+            if (SensorType != null && SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.NA)
             {
-                if (SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB025D &&
-                    SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB096D &&
+                if (SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25 &&
+                    SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96 &&
                     SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Custom)
                     throw new Exception("SensorType not supported!");
 
                 switch (SensorType.SensorType)
                 {
-                    case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB025D:
+                    case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25:
                         Name = LCPBConstants.LCPB025D;
                         break;
 
-                    case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB096D:
+                    case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96:
                         Name = LCPBConstants.LCPB096D;
                         break;
 
@@ -278,7 +278,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             }
 
             this.HardwareVersion = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version.Create("1", "0", "0", "0");
-            MeasurementMode = new MeasurementModeModel(GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC2);
+            MeasurementMode = new MeasurementModeModel(GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2);
 
             this.PwmLimit = PwmLimitModel.FromGALLANIXPwmLimit(new PwmThreshold(1234, 5678));
 
@@ -300,11 +300,11 @@ public class LCPBBaseMock : ILCPBBase, IConnect
 
         switch (measurementMode)
         {
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC2:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2:
                 value = output.capaTEC2.Compensated;
                 break;
 
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC4:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4:
                 value = output.capaTEC4.Compensated;
                 break;
         }
@@ -334,11 +334,11 @@ public class LCPBBaseMock : ILCPBBase, IConnect
 
         switch (measurementMode)
         {
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC2:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2:
                 value = output.capaTEC2.Compensated;
                 break;
 
-            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.TEC4:
+            case GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4:
                 value = output.capaTEC4.Compensated;
                 break;
         }

@@ -7,13 +7,13 @@ public static class LCPBConstants
 {
     private static Dictionary<SensorType, Dictionary<CalibrationType, LCPB_CalibrationConstants>> CalibrationConstants = new()
     {
-        { SensorType.LCPB025D, new()
+        { SensorType.CapFill25, new()
             {
                 { CalibrationType.Factory, new LCPB025D_FactoryCalibrationConstants() },
                 { CalibrationType.Customer, new LCPB025D_CustomerCalibrationConstants() }
             }
         },
-        { SensorType.LCPB096D , new()
+        { SensorType.CapFill96 , new()
             {
                 { CalibrationType.Factory, new LCPB096D_FactoryCalibrationConstants() },
                 { CalibrationType.Customer, new LCPB096D_CustomerCalibrationConstants() }

@@ -55,8 +55,8 @@ public record PwmTwoPointCalibrationModel
     {
         return MeasurementMode switch
         {
-            MeasurementMode.FRQ_0x32 => LowerAveragecapaTEC2,
-            MeasurementMode.FRQ_0x34 => LowerAveragecapaTEC4,
+            MeasurementMode.capaTEC2 => LowerAveragecapaTEC2,
+            MeasurementMode.capaTEC4 => LowerAveragecapaTEC4,
             _ => 0,
         };
     }
@@ -65,8 +65,8 @@ public record PwmTwoPointCalibrationModel
     {
         return MeasurementMode switch
         {
-            MeasurementMode.FRQ_0x32 => UpperAveragecapaTEC2,
-            MeasurementMode.FRQ_0x34 => UpperAveragecapaTEC4,
+            MeasurementMode.capaTEC2 => UpperAveragecapaTEC2,
+            MeasurementMode.capaTEC4 => UpperAveragecapaTEC4,
             _ => 0,
         };
     }

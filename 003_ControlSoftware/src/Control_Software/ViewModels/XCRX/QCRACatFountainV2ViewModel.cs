@@ -175,9 +175,9 @@ namespace ControlSoftware.ViewModels.XCRX
 
             CatFountainModel.SensorName = sensor.Name;
             CatFountainModel.SensorType = sensor.SensorType.SensorType;
-            CatFountainModel.ProtocolVersion = sensor.FirmwareProtocolVersion.ProtocolVersion.GetVersion(VersionVersion.Name);
-            CatFountainModel.FirmwareVersion = sensor.FirmwareProtocolVersion.FirmwareVersion.GetVersion(VersionVersion.Name);
-            CatFountainModel.HardwareVersion = sensor.HardwareVersion.GetVersion(VersionVersion.Id);
+            CatFountainModel.ProtocolVersion = sensor.FirmwareProtocolVersion.ProtocolVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild);
+            CatFountainModel.FirmwareVersion = sensor.FirmwareProtocolVersion.FirmwareVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild);
+            CatFountainModel.HardwareVersion = sensor.HardwareVersion.GetVersion(VersionVersion.Major);
             CatFountainModel.InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(sensor.InterfaceVoltage);
             CatFountainModel.TransmissionType = sensor.TransmissionType.ToString();
             CatFountainModel.Date = DateTime.Now;

@@ -160,8 +160,8 @@ namespace ControlSoftware.ViewModels.XCRX
 
             CatFountainModel.SensorName = sensor.Name;
             CatFountainModel.SensorType = sensor.SensorType.SensorType;
-            CatFountainModel.ProtocolVersion = sensor.FirmwareProtocolVersion.ProtocolVersion.GetVersion(VersionVersion.Major2);
-            CatFountainModel.FirmwareVersion = sensor.FirmwareProtocolVersion.FirmwareVersion.GetVersion(VersionVersion.Major2);
+            CatFountainModel.ProtocolVersion = sensor.FirmwareProtocolVersion.ProtocolVersion.GetVersion(VersionVersion.Major);
+            CatFountainModel.FirmwareVersion = sensor.FirmwareProtocolVersion.FirmwareVersion.GetVersion(VersionVersion.Major);
             CatFountainModel.HardwareVersion = sensor.HardwareVersion.GetVersion(VersionVersion.Minor);
             CatFountainModel.InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(sensor.InterfaceVoltage);
             CatFountainModel.TransmissionType = sensor.TransmissionType.ToString();

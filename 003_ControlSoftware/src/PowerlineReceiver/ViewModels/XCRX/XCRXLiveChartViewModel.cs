@@ -20,8 +20,8 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             switch (sensorType)
             {
-                case SensorType.XCRXRC:
-                case SensorType.XCRXCH:
+                case SensorType.QCRX:
+                case SensorType.QCRA:
                     {
                         Panes = [
                             new(XCRXConstants.PaneName_Capacitive, true, false),
@@ -42,7 +42,7 @@ namespace ControlSoftware.ViewModels.XCRX
                         }
                     }
                     break;
-                case SensorType.XCRXC:
+                case SensorType.LCRX:
                     {
                         Panes = [
                             new(XCRXConstants.PaneName_Capacitive, true, false),

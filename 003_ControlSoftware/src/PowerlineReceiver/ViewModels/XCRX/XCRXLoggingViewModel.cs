@@ -53,8 +53,8 @@ namespace ControlSoftware.ViewModels.XCRX
 
             switch (this.sensorDataViewModel.SensorType)
             {
-                case SensorType.XCRXRC:
-                case SensorType.XCRXCH:
+                case SensorType.QCRX:
+                case SensorType.QCRA:
                     {
                         CapacitiveVisibility = true;
                         ResistanceVisibility = true;
@@ -62,7 +62,7 @@ namespace ControlSoftware.ViewModels.XCRX
                         _resistanceVisibility = true;
                         break;
                     }
-                case SensorType.XCRXC:
+                case SensorType.LCRX:
                     {
                         CapacitiveVisibility = true;
                         ResistanceVisibility = false;

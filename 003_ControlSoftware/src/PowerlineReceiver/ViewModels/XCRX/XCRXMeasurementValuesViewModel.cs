@@ -37,15 +37,15 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             switch (sensorType)
             {
-                case SensorType.XCRXRC:
+                case SensorType.QCRX:
                     CapacitiveVisibility = Visibility.Visible;
                     ResistanceVisibility = Visibility.Visible;
                     break;
-                case SensorType.XCRXC:
+                case SensorType.LCRX:
                     CapacitiveVisibility = Visibility.Visible;
                     ResistanceVisibility = Visibility.Collapsed;
                     break;
-                case SensorType.XCRXCH:
+                case SensorType.QCRA:
                     break;
                 default:
                     break;

@@ -38,7 +38,7 @@ namespace ControlSoftware.Models.XCRX
         public SensorTypeModel SensorType { get; private set; }
         public FirmwareProtocolVersion FirmwareProtocolVersion { get; private set; } = new FirmwareProtocolVersion();
         public ES2P.Models.Version HardwareVersion { get; private set; } = new ES2P.Models.Version();
-        public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage._5V;
+        public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage.V5_0;
         public TransmissionType TransmissionType { get; private set; }
         public int SensorNo { get; }
         public int PollingInterval { get => pollingIntervall; 
@@ -288,10 +288,10 @@ namespace ControlSoftware.Models.XCRX
             {
                 FirmwareProtocolVersion = new FirmwareProtocolVersion();
                 SensorTypeModel n = SensorType;
-                if (n.SensorType == ES2P.SensorType.CFS3 || n.SensorType == ES2P.SensorType.CFS5 || n.SensorType == ES2P.SensorType.CFS10)
+                if (n.SensorType == ES2P.SensorType.LCRX || n.SensorType == ES2P.SensorType.QCRX || n.SensorType == ES2P.SensorType.QCRA)
                 {
                     var sensorType = SensorType.SensorType;
-                    if (sensorType == ES2P.SensorType.CFS3 || sensorType == ES2P.SensorType.CFS5 || sensorType == ES2P.SensorType.CFS10)
+                    if (sensorType == ES2P.SensorType.LCRX || sensorType == ES2P.SensorType.QCRX || sensorType == ES2P.SensorType.QCRA)
                     {
                         if (SensorType.SensorType != n.SensorType)
                             throw new Exception($"SensorType mismatch!\nSelected sensor: {SensorType}\nDetected sensor: {n.SensorType}");
@@ -300,7 +300,7 @@ namespace ControlSoftware.Models.XCRX
                     // load SensorTypeModel
                     SensorType = n;
                 }
-                else if (n.SensorType != ES2P.SensorType.Invalid)
+                else if (n.SensorType != ES2P.SensorType.NA)
                     throw new Exception($"Wrong sensor type!");
             }
         }

@@ -97,8 +97,8 @@ namespace ControlSoftware.ViewModels.LCPB
                 SensorType = sensorType.SensorType,
                 ProtocolVersion = version.ProtocolVersion.GetVersion(),
                 FirmwareVersion = version.FirmwareVersion.GetVersion(),
-                HardwareVersion = hardVersion.GetVersion(VersionVersion.WithoutText),
-                MeasurementMode = GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2_status,
+                HardwareVersion = hardVersion.GetVersion(VersionVersion.MajorMinorRevisionBuild),
+                MeasurementMode = GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2,
                 InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(sensor.InterfaceVoltage),
                 TransmissionType = sensor.TransmissionType.ToString(),
                 Date = DateTime.Now
@@ -221,11 +221,11 @@ namespace ControlSoftware.ViewModels.LCPB
             {
                 measurementValueItem = measurementValue;
 
-                if (calibrationModel.MeasurementMode == GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2_status)
+                if (calibrationModel.MeasurementMode == GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2)
                 {
                     this.measurementValue = measurementValue.OutputValue.capaTEC2.Compensated;
                 }
-                else if (calibrationModel.MeasurementMode == GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4_status)
+                else if (calibrationModel.MeasurementMode == GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4)
                 {
                     this.measurementValue = measurementValue.OutputValue.capaTEC4.Compensated;
                 }
@@ -308,11 +308,11 @@ namespace ControlSoftware.ViewModels.LCPB
                 {
                     if (rb == "rbCT2")
                     {
-                        calibrationModel.MeasurementMode = GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2_status;
+                        calibrationModel.MeasurementMode = GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2;
                     }
                     if (rb == "rbCT4")
                     {
-                        calibrationModel.MeasurementMode = GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4_status;
+                        calibrationModel.MeasurementMode = GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC4;
                     }
                 });
             }

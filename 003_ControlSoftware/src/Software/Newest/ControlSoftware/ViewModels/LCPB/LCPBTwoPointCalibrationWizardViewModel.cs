@@ -240,7 +240,7 @@ namespace ControlSoftware.ViewModels.LCPB
                 SensorType = sensorTypeModel.SensorType,
                 ProtocolVersion = fpv.ProtocolVersion.GetVersion(),
                 FirmwareVersion = fpv.FirmwareVersion.GetVersion(),
-                HardwareVersion = hv.GetVersion(VersionVersion.Full),
+                HardwareVersion = hv.GetVersion(VersionVersion.MajorMinorRevisionBuild),
                 MeasurementMode = measurementMode.Name(),
                 InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(interfaceVoltage),
                 TransmissionType = transmissionType.ToString()
@@ -253,7 +253,7 @@ namespace ControlSoftware.ViewModels.LCPB
                 SensorType = sensorTypeModel.SensorType,
                 ProtocolVersion = fpv.ProtocolVersion.GetVersion(),
                 FirmwareVersion = fpv.FirmwareVersion.GetVersion(),
-                HardwareVersion = hv.GetVersion(VersionVersion.Full),
+                HardwareVersion = hv.GetVersion(VersionVersion.MajorMinorRevisionBuild),
                 MeasurementMode = measurementMode.MeasurementMode,
                 InterfaceVoltage = InterfaceVoltageTypeModel.GetInterfaceVoltageString(interfaceVoltage),
                 TransmissionType = transmissionType.ToString(),

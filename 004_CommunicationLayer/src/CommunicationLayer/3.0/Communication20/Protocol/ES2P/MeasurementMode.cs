@@ -9,16 +9,5 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         SELF_CALIBRATED = 0x44,
         MUTUAL_RAW = 0x4D,
         SELF_RAW = 0x53,
-
-        // Names the Control Software uses for the same values
-        TEC2 = capaTEC2,
-        TEC4 = capaTEC4,
-        FRQ_0x32 = capaTEC2,
-        FRQ_0x34 = capaTEC4,
-        Temp2 = capaTEC2,
-        Temp4 = capaTEC4,
-        capaTEC2_status = capaTEC2,
-        capaTEC4_status = capaTEC4,
-        MedianOf67 = MUTUAL_CALIBRATED,
     }
 }

@@ -7,11 +7,5 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         Serial = 0x02,
         I2C = 0x03,
         SWITCH = 0x04,
-
-        // Names the Control Software uses for the same values
-        Default = NA,
-        Pwm = PWM,
-        Uart = Serial,
-        Switch = SWITCH,
     }
 }

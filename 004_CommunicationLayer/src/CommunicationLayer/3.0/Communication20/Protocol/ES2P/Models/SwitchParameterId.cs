@@ -12,22 +12,5 @@ public enum SwitchParameterId : byte
     Hysteresis = 0x08,
     DelaySetPoint = 0x09,
     DelayResetPoint = 0x0A,
-    MinimumPulseWidth = 0x0B,
-
-    // Names the Control Software uses for the same values
-    SetPoint_X = SetPointXValue,
-    SetPoint_Y = SetPointYValue,
-    ResetPoint_X = ResetPointXValue,
-    ResetPoint_Y = ResetPointYValue,
-    ReadSwitchLogic = Logic,
-    ReadSwitchMode = Mode,
-    ReadSwitchHardwareType = HardwareType,
-    ReadLowerThreshold = SetPointXValue,
-    ReadUpperThreshold = SetPointYValue,
-    ReadSampleCount = ResetPointXValue,
-    ReadFastOnTimeMilliseconds = ResetPointYValue,
-    ReadFastOffTimeMilliseconds = Hysteresis,
-    ReadSlowOnTimeSeconds = DelaySetPoint,
-    ReadSlowOffTimeSeconds = DelayResetPoint,
-    ReadSwitchDelayTimeMilliseconds = MinimumPulseWidth
+    MinimumPulseWidth = 0x0B
 }
