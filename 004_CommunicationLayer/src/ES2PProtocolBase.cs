@@ -158,7 +158,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 using (var cancellationTokenSource = new CancellationTokenSource(Timeout))
                 {
 
-                    var response = Read(cancellationTokenSource.Token, length, responseLength);
+                    var response = Read(cancellationTokenSource.Token, length, CheckSumActive ? responseLength : responseLength - 2);
                     Console.WriteLine("Response:\t" + BitConverter.ToString(response));
                     if (!CheckResponseCrc(response.ToList()))
                     {

@@ -784,6 +784,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
                 Read(out byte[] data, 0);
                 buffer.AddRange(data);
+                if (buffer.Count == 0 || buffer.Count < 3 + buffer[0])
+                {
+                    continue;
+                }
 
                 byte length = buffer[0];
                 daqPacket.DAQ = buffer[1];
@@ -791,7 +795,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
                 daqPacket.Data = buffer.GetRange(3, length).ToArray();
 
                 DaqPacketReceived?.Invoke(this, daqPacket);
-                buffer.RemoveRange(0, length + 2);
+                buffer.RemoveRange(0, length + 3);
             }
         }
         #endregion

@@ -74,12 +74,16 @@ namespace Program.Tests.Communication
         [Fact]
         public void DisablingTheChecksum_SendsLaterFramesWithoutCrc()
         {
-            var ftdi = new FakeFtdi { Device = FakeFtdi.Sensor(c => c.StartsWith("SC") ? "0" : null) };
+            var sensor = FakeFtdi.Sensor(c => c.StartsWith("SC") ? "0" : c == "IT" ? "1" : null);
+            // the sensor answers a frame without CRC without CRC
+            var ftdi = new FakeFtdi { Device = frame => frame.Length == 5 + frame[4] ? sensor(frame)?.SkipLast(2).ToArray() : sensor(frame) };
             IES2PProtocolDifBase es2p = ftdi.Lcpb();
 
             Assert.True(es2p.DisableChecksum_SC().Result);
             Assert.False(es2p.ConnectionHandler.CheckSumActive);
-            es2p.GetSensorType_IT();
+            Assert.Equal(SensorType.CapFill96, es2p.GetSensorType_IT().Result);
+            Assert.True(es2p.EnableChecksum_SC().Result);
+            Assert.True(es2p.ConnectionHandler.CheckSumActive);
 
             Assert.Equal("SC\u0002", FakeFtdi.Command(ftdi.Written[0]));
             Assert.Equal(7, ftdi.Written[1].Length);

@@ -109,5 +109,28 @@ namespace Program.Tests.Communication
             Assert.False(xcp.Connect(userMode: true));
             Assert.Equal(ErrorCode.CmdBusy, xcp.ErrorCode);
         }
+
+        [Fact]
+        public void XcpDaq_ReportsEachPacket_AlsoOneSplitAcrossReads()
+        {
+            var xcp = new XcpProtocol(_ftdi.Layer(), TransmissionType.TwoWire);
+            var packets = new List<string>();
+            xcp.DaqPacketReceived += (_, p) => { lock (packets) packets.Add($"{p.DAQ}/{p.ODT}:{BitConverter.ToString(p.Data)}"); };
+            _ftdi.Device = _ => [1, 0xFF];
+            Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StartSelected));
+
+            // the slave sends what the test writes to it, the second packet in two parts
+            _ftdi.Device = frame => frame;
+            uint n = 0;
+            foreach (byte[] part in new byte[][] { [4, 0, 0, 0x11, 0x22, 0x33, 0x44, 4, 0, 1], [0x55, 0x66, 0x77, 0x88] })
+            {
+                _ftdi.Write(part, part.Length, ref n);
+                SpinWait.SpinUntil(() => _ftdi.GetRxBytesAvailable(ref n) == FTDI.FT_STATUS.FT_OK && n == 0, 2000);
+            }
+            SpinWait.SpinUntil(() => { lock (packets) return packets.Count == 2; }, 2000);
+            _ftdi.Status = FTDI.FT_STATUS.FT_IO_ERROR; // unplugged: ends the reading task
+
+            Assert.Equal(new[] { "0/0:11-22-33-44", "0/1:55-66-77-88" }, packets);
+        }
     }
 }
