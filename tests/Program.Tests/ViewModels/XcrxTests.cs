@@ -4,7 +4,6 @@ using ControlSoftware.Models.XCRX;
 using ControlSoftware.ViewModels.XCRX;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
-using gallanix.tools.devices.labjack;
 using Newtonsoft.Json;
 
 namespace Program.Tests.ViewModels
@@ -149,20 +148,6 @@ namespace Program.Tests.ViewModels
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Theory]
-        [InlineData("NORMALLY_OFF:FIO4;NORMALLY_ON:", "", "FIO4")]
-        [InlineData("NORMALLY_ON:EIO2;NORMALLY_OFF:CIO1", "EIO2", "CIO1")]
-        [InlineData("NORMALLY_OFF:FIO5", "", "FIO5")]
-        [InlineData("NORMALLY_ON", "", "")]
-        public void QcraLabJackSetting_GivesTheDioOfEachOutput(string setting, string normallyOn, string normallyOff)
-        {
-            string[] settings = setting.Split(';');
-
-            Assert.Equal(normallyOn, QCRARCLiveChartLabJackViewModel.GetDigitalOutputSetting(settings, "NORMALLY_ON"));
-            Assert.Equal(normallyOff, QCRARCLiveChartLabJackViewModel.GetDigitalOutputSetting(settings, "NORMALLY_OFF"));
-            Assert.Equal(normallyOff != "", Enum.TryParse(normallyOff, out LabJackT4.DIO dio) && dio != LabJackT4.DIO._None);
         }
     }
 }

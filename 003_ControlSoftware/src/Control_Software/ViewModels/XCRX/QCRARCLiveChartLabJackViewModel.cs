@@ -16,7 +16,6 @@ using ControlSoftware.Models.XCRX;
 using MessageBox = System.Windows.MessageBox;
 using ControlSoftware.Models;
 using ControlSoftware.Models.Helper;
-using ControlSoftware.Helper;
 using ControlSoftware.Helper.Settings;
 
 namespace ControlSoftware.ViewModels.XCRX
@@ -36,9 +35,6 @@ namespace ControlSoftware.ViewModels.XCRX
         private bool disposed;
         private bool settingsOk = false;
         private bool tsnoffnon = false;
-        private readonly LabJackHelper labJackHelper = new LabJackHelper();
-        private DIO dioNormallyOn = DIO._None;
-        private DIO dioNormallyOff = DIO._None;
 
         public event EventHandler ConnectionLost;
         public event EventHandler ReloadSensorMetaDataEvent;
@@ -202,7 +198,6 @@ namespace ControlSoftware.ViewModels.XCRX
                 SetOutputState(false);
             };
             CheckSettings();
-            ConnectLabJack();
         }
 
         ~QCRARCLiveChartLabJackViewModel()
@@ -217,24 +212,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 return;
             }
 
-            if (disposing)
-            {
-                foreach (DIO dio in new[] { dioNormallyOn, dioNormallyOff }.Where(c => c != DIO._None))
-                {
-                    labJackHelper.WriteDigitalIO(dio, false);
-                }
-                labJackHelper.Dispose();
-            }
-
             disposed = true;
-        }
-
-        /// <summary>
-        /// The DIO name after "key:" in the QCRACatFountainLabJack setting ("NORMALLY_ON:x;NORMALLY_OFF:y"), empty when there is none.
-        /// </summary>
-        internal static string GetDigitalOutputSetting(string[] labJackSettingsArray, string key)
-        {
-            return labJackSettingsArray.FirstOrDefault(c => c.StartsWith(key), "").Split(':').ElementAtOrDefault(1) ?? string.Empty;
         }
 
         private void CheckSettings()
@@ -249,8 +227,8 @@ namespace ControlSoftware.ViewModels.XCRX
                 if (!string.IsNullOrEmpty(labJackString))
                 {
                     string[] labJackSettingsArray = labJackString.Split(';');
-                    normallyOnDigitalOutput = GetDigitalOutputSetting(labJackSettingsArray, "NORMALLY_ON");
-                    normallyOffDigitalOutput = GetDigitalOutputSetting(labJackSettingsArray, "NORMALLY_OFF");
+                    normallyOnDigitalOutput = labJackSettingsArray.FirstOrDefault(c => c.StartsWith("NORMALLY_ON"), "").Split(':')[1];
+                    normallyOffDigitalOutput = labJackSettingsArray.FirstOrDefault(c => c.StartsWith("NORMALLY_OFF"), "").Split(':')[1];
 
                 }
 
@@ -258,7 +236,6 @@ namespace ControlSoftware.ViewModels.XCRX
                 {
                     OutputVisibility = Visibility.Visible;
                     NormallyOnVisibility = Visibility.Visible;
-                    dioNormallyOn = normallyOutput;
                     settingsOk = true;
                 }
                 else
@@ -270,7 +247,6 @@ namespace ControlSoftware.ViewModels.XCRX
                 {
                     OutputVisibility = Visibility.Visible;
                     NormallyOffVisibility = Visibility.Visible;
-                    dioNormallyOff = normallyOffOutput;
                     settingsOk = true;
                 }
                 else
@@ -288,37 +264,7 @@ namespace ControlSoftware.ViewModels.XCRX
         private void SetOutputState(bool state)
         {
             OutputState = tsnoffnon ? !state : state;
-            // as in QCRACatFountainV2ViewModel: in range the normally-on output goes off and the normally-off output on
-            if (dioNormallyOn != DIO._None)
-            {
-                labJackHelper.WriteDigitalIO(dioNormallyOn, !OutputState);
-            }
-            if (dioNormallyOff != DIO._None)
-            {
-                labJackHelper.WriteDigitalIO(dioNormallyOff, OutputState);
-            }
             RaisePropertiesChanged(nameof(OutputState));
-        }
-
-        /// <summary>
-        /// Connects the first LabJack device and sets the DIOs from the settings as outputs in their resting state.
-        /// </summary>
-        private void ConnectLabJack()
-        {
-            if (!settingsOk)
-            {
-                return;
-            }
-
-            labJackHelper.InitLabJackDevices();
-            if (labJackHelper.LabJackDevices.Count > 0 && labJackHelper.ConnectLabJackDevice(labJackHelper.LabJackDevices.First()))
-            {
-                foreach (DIO dio in new[] { dioNormallyOn, dioNormallyOff }.Where(c => c != DIO._None))
-                {
-                    labJackHelper.ConfigureDigitalIO(dio, LabJackInterface.DIRECTION.Output);
-                }
-                SetOutputState(false);
-            }
         }
 
         private (int capHysteresisStart, int capHysteresisEnd, int resHysteresisStart, int resHysteresisEnd) CalculateHysteresisValues()
