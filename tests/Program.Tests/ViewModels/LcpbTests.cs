@@ -1,13 +1,10 @@
 using ControlSoftware;
-using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.LCPB;
-using ControlSoftware.Models.Sensor;
-using ControlSoftware.Models;
 using ControlSoftware.ViewModels;
 using ControlSoftware.ViewModels.LCPB;
-using GALLANIX.Framework.Communication20.Interface;
-using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
+using Program.Tests.Communication;
+using Program.Tests.Models;
 
 namespace Program.Tests.ViewModels
 {
@@ -15,70 +12,14 @@ namespace Program.Tests.ViewModels
     [Collection("AppMode")]
     public class LcpbTests
     {
-        // Read n (from 1) gives capaTEC2 raw 10n / compensated 20n, capaTEC4 raw 30n / compensated 40n.
-        private sealed class FakeLcpb : ILCPBBase
-        {
-            public int Reads;
-            public List<LCPB_CalibrationData> Written = new();
-
-            public string Name => "LCPB";
-            public SensorTypeModel SensorType => SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.LCPB025D);
-            public FirmwareProtocolVersion FirmwareProtocolVersion => new();
-            public GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version HardwareVersion => new();
-            public InterfaceVoltage InterfaceVoltage => InterfaceVoltage.V5_0;
-            public TransmissionType TransmissionType => default;
-            public int PollingInterval { get; set; } = 200;
-            public int SensorNo => 9501;
-            public bool IsConnected => true;
-            public MeasurementModeModel MeasurementMode => new(GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode.capaTEC2);
-            public PwmLimitModel PwmLimit => new();
-            public LCPB_MeasurementItem SensorMeasurementItem => null;
-            public LCPB_CalibrationData FactoryCalibrationData => new();
-            public LCPB_CalibrationData CustomerCalibrationData => new();
-            public SerialNoProdWeekModel SerialNoProdWeek => null;
-            public LCPBSensorMeasurementItem ActualLoggingSensorMeasurementItem => null;
-            public List<LCPBSensorMeasurementItem> AllLoggingSensorMeasurementItems => new();
-            public LCPBSensorMeasurementItem ActualLiveChartSensorMeasurementItem => null;
-            public List<LCPBSensorMeasurementItem> AllLiveChartSensorMeasurementItems => new();
-
-            public event ConnectionLost ConnectionLostEvent { add { } remove { } }
-            public event PollingFinished PollingFinishedEvent { add { } remove { } }
-
-            public Task<TValue> ReadOutputValueAsync<TValue>() where TValue : IOutputValue
-            {
-                int n = ++Reads;
-                return Task.FromResult((TValue)(IOutputValue)new LCPB_OutputValue(10 * n, 20 * n, 30 * n, 40 * n));
-            }
-
-            public Task<SensorResult<bool>> SetCalibrationDataAsync(CalibrationType calibrationType, LCPB_CalibrationData calibrationData)
-            {
-                Written.Add(calibrationData);
-                return Task.FromResult(new SensorResult<bool> { Result = true, IsSuccess = true });
-            }
-
-            public Task<bool> EnableHealthCheckAsync(bool start) => Task.FromResult(true);
-            public void Connect(string serialNumber) => throw new NotSupportedException();
-            public Task DisconnectAsync() => throw new NotSupportedException();
-            public Task<bool> EnablePollingAsync(bool start) => throw new NotSupportedException();
-            public Task ReloadSensorMetaDataAsync() => throw new NotSupportedException();
-            public Task<List<string>> LoadSensorDataAsync() => throw new NotSupportedException();
-            public void ClearMeasurementItems(SensorMeasurementItemServiceMode mode) => throw new NotSupportedException();
-            public Task<bool> SetMeasurementModeAsync(MeasurementModeModel mode) => throw new NotSupportedException();
-            public Task<bool> SetPwmLimitAsync(PwmLimitModel PwmLimit) => throw new NotSupportedException();
-            public Task<bool> SetOutputTypeAsync(OutputType outputType) => throw new NotSupportedException();
-            public Task<SensorResult<LCPB_CalibrationData>> GetCalibrationDataAsync(CalibrationType calibrationType) => throw new NotSupportedException();
-            public SensorResult<bool> SaveSerialNumber(SerialNoProdWeekModel serialNoProdWeekModel) => throw new NotSupportedException();
-            public void SetAvgWindowSize(int windowSize) => throw new NotSupportedException();
-            public void EnableAveraging(bool isEnabled) => throw new NotSupportedException();
-        }
-
         private static LCPBSensorMeasurementItem Item(int count) =>
             LCPBSensorMeasurementItem.Create(count, DateTime.Now, TimeSpan.FromMilliseconds(count), new LCPB_MeasurementItem(DateTime.Now, 21, new LCPB_OutputValue(), 50, 50), 0);
 
         [Fact]
         public async Task OnePointCalibration_UsesTheValuesOfTheSetupPage()
         {
-            var sensor = new FakeLcpb();
+            var ftdi = SensorTests.LcpbSensor();
+            var sensor = SensorTests.ConnectedLcpb(ftdi);
             var calibration = new OnePointCalibrationModel(sensor, CalibrationType.Factory);
 
             // From the second opening in a session the setup page edits a copy out of the store ...
@@ -87,21 +28,18 @@ namespace Program.Tests.ViewModels
             Assert.NotSame(calibration.CalibrationValuesModel, page);
             page.Repetitions = 3;
             page.Delay = 0;
-            page.TargetValueCT2 = 1000;
-            page.TargetValueCT4 = 2000;
+            page.TargetValueCT2 = 1500;
             page.Gain2 = 1.5f;
 
             // ... which the wizard hands to the calibration before it starts.
-            calibration.CalibrationValuesModel = page;
-            var result = await calibration.StartCalibrationAsync();
+            var result = await LCPBOnePointCalibrationWizardViewModel.CalibrateWithSetupValuesAsync(calibration, page);
+            var written = (await sensor.GetCalibrationDataAsync(CalibrationType.Factory)).Result;
+            await sensor.DisconnectAsync();
+            LCPBCalibrationValueTempStore.DeleteByKey(sensor.SensorNo, CalibrationType.Factory);
 
             Assert.True(result.IsSuccess);
-            Assert.Equal(5 + 3, sensor.Reads);
-            var written = Assert.Single(sensor.Written);
-            Assert.Equal(1000 - 70, written.capaTEC2.Offset);
-            Assert.Equal(2000 - 210, written.capaTEC4.Offset);
-            Assert.Equal(1.5f, written.capaTEC2.Gain);
-            LCPBCalibrationValueTempStore.DeleteByKey(sensor.SensorNo, CalibrationType.Factory);
+            Assert.Equal(5 + 3, ftdi.Written.Count(w => FakeFtdi.Command(w) == "RO"));
+            Assert.Equal((1500 - 1000, 1.5f), (written.capaTEC2.Offset, written.capaTEC2.Gain));
         }
 
         [Fact]

@@ -178,9 +178,8 @@ public class LCPBOnePointCalibrationWizardViewModel : ViewModelBase
             SplashScreenManager.CreateWaitIndicator().Show();
             WizardIsEnabled = false;
             onePointCalModel?.ResetCalSteps();
-            calibrationModel.CalibrationValuesModel = onePointSetupModel.LCPB_CalibrationModel;
 
-            var result = await calibrationModel.StartCalibrationAsync();
+            var result = await CalibrateWithSetupValuesAsync(calibrationModel, onePointSetupModel.LCPB_CalibrationModel);
 
             if (!result.IsSuccess)
             {
@@ -197,6 +196,13 @@ public class LCPBOnePointCalibrationWizardViewModel : ViewModelBase
             WizardIsEnabled = true;
             SplashScreenManager.CloseAll();
         }
+    }
+
+    // The calibration with the values of the setup page (this part of the step touches no WPF type).
+    internal static Task<SensorResult<bool>> CalibrateWithSetupValuesAsync(OnePointCalibrationModel calibrationModel, LCPB_CalibrationModel setupValues)
+    {
+        calibrationModel.CalibrationValuesModel = setupValues;
+        return calibrationModel.StartCalibrationAsync();
     }
 
     public System.Windows.Input.ICommand NextCommand => new DelegateCommand<object>(s =>
