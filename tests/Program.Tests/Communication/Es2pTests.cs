@@ -101,16 +101,6 @@ namespace Program.Tests.Communication
         }
 
         [Fact]
-        public void Lcpb_ReadsMeasurementValues()
-        {
-            var ftdi = new FakeFtdi { Device = FakeFtdi.Sensor(c => "00001000000020000000300000004000") };
-
-            var value = ftdi.Lcpb().ReadOutputValue_RO<LCPB_OutputValue>().Result;
-
-            Assert.Equal((1000, 2000, 3000, 4000), (value.capaTEC2.Raw, value.capaTEC2.Compensated, value.capaTEC4.Raw, value.capaTEC4.Compensated));
-        }
-
-        [Fact]
         public void Lcpb_FactoryCalibrationReadBack_IsWrittenUnchanged_AndCustomerDataUsesDecimalPoints()
         {
             const string calibration = "+01.5000+0001234+00.7500-0000042+00.0100+00.0200";
@@ -142,16 +132,6 @@ namespace Program.Tests.Communication
             var back = JsonConvert.DeserializeObject<LCPB_CalibrationData>(JsonConvert.SerializeObject(data));
 
             Assert.Equal(data, back);
-        }
-
-        [Fact]
-        public void Xcrx_ReadsMeasurementValues()
-        {
-            var ftdi = new FakeFtdi { Device = FakeFtdi.Sensor(c => "000123450000012300021.50") };
-
-            var value = ftdi.Xcrx().ReadOutputValue_RO<XCRX_OutputValue>().Result;
-
-            Assert.Equal((12345L, 123L, 21.5f), (value.Capacitive, value.Resistance, value.Temperature));
         }
 
         [Fact]

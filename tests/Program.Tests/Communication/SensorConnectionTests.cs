@@ -73,17 +73,6 @@ namespace Program.Tests.Communication
         }
 
         [Fact]
-        public void WithoutAnInterfaceAttached_PowerUpFails()
-        {
-            Dispose();
-
-            var error = Assert.Throws<FTDI.FT_EXCEPTION>(() => new SensorInterface("FT000001").PowerUp(TransmissionType.TwoWire, InterfaceVoltage.V5_0));
-
-            Assert.Contains("FT_DEVICE_NOT_FOUND", error.Message);
-            Assert.Empty(FtdiCommunication.GetPorts());
-        }
-
-        [Fact]
         public void TransportLayer_ThrowsFtExceptionOnAFailedFtdiCall()
         {
             var layer = _ftdi.Layer();

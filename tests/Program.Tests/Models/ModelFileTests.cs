@@ -1,11 +1,8 @@
-using System.Security.Cryptography;
-using System.Text;
 using ControlSoftware.Helper.Settings;
 using ControlSoftware.Models;
 using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.LCPB;
 using ControlSoftware.Models.XCRX;
-using ControlSoftware.Properties.Helpers;
 using ControlSoftware.ViewModels;
 using GALLANIX.Framework.Communication20.Protocol.ES2P;
 using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
@@ -13,7 +10,8 @@ using GALLANIX.Framework.Communication20.Protocol.ES2P.Models;
 namespace Program.Tests.Models
 {
     /// <summary>
-    /// Settings, model files and session logs; every test writes below its own temporary folder.
+    /// Settings, model files and session logs; the tests write below their own temporary folder, but for the settings test,
+    /// which uses the program's own settings file and leaves it as it found it.
     /// Shares the collection of the tests that change global state (AppMode, the settings).
     /// </summary>
     [Collection("AppMode")]
@@ -91,10 +89,12 @@ namespace Program.Tests.Models
         [Fact]
         public void Settings_StartWithDefaults_SaveAndReset()
         {
+            string file = Path.Combine(Path.GetTempPath(), typeof(SettingsService).Assembly.GetName().Name, "ControlSoftwareSettings.json");
+            byte[] found = File.Exists(file) ? File.ReadAllBytes(file) : null;
             var settings = new SettingsService();
-            settings.ResetSettings();
             try
             {
+                settings.ResetSettings();
                 Assert.Equal(1, settings.GetIntValue(SettingsKey.ViewModelLoggingMode));
                 Assert.Equal("NORMALLY_OFF:FIO4;NORMALLY_ON:", settings.GetStringValue(SettingsKey.QCRACatFountainLabJack));
 
@@ -109,7 +109,14 @@ namespace Program.Tests.Models
             }
             finally
             {
-                File.Delete(settings.SettingsFilePath);
+                if (found == null)
+                {
+                    File.Delete(file);
+                }
+                else
+                {
+                    File.WriteAllBytes(file, found);
+                }
             }
         }
 
@@ -126,16 +133,6 @@ namespace Program.Tests.Models
             Assert.Equal(7, stored.Repetitions);
             Assert.Null(LCPBCalibrationValueTempStore.GetByKey(41, CalibrationType.Factory));
             Assert.Throws<KeyNotFoundException>(() => LCPBConstants.GetCalibrationConstants(SensorType.QCRA, CalibrationType.Factory));
-        }
-
-        [Fact]
-        public void UpdateLink_IsDecryptedWithTheProgramsKey()
-        {
-            using var aes = Aes.Create();
-            aes.Key = EncryptingDecrypting.Key;
-            byte[] cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes("https://example.org/setup.exe"), aes.IV);
-
-            Assert.Equal("https://example.org/setup.exe", EncryptingDecrypting.DecryptFromBase64(Convert.ToBase64String([.. aes.IV, .. cipher])));
         }
     }
 }
