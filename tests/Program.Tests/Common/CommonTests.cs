@@ -18,8 +18,9 @@ namespace Program.Tests.Common
             Assert.Equal("06.05.2024 07:08:10.510\t1.02:03:04.500\t21.5\t5\t6\t7\t8", LCPBResultFormatter.FormatOutputValue(Time, Elapsed, value, 21.5));
             Assert.StartsWith("Time(ms)\tTemperature\tcapaTEC2 Raw", LCPBResultTsFormatter.GetTestSuiteTableHeader(SensorType.Custom));
             Assert.Equal("93784500\t21.5\t5\t6\t7\t8", LCPBResultTsFormatter.FormatOutputValueToTestSuite(Elapsed, value, 21.5));
-            Assert.Contains("*\tName: CapFill96\r\n", LCPBResultTsFormatter.GetTestSuiteMetaData_CS(200, SensorType.CapFill96));
-            Assert.Contains("*\tTrigger: Timer, 200ms", LCPBResultTsFormatter.GetTestSuiteMetaData_CS(200, SensorType.CapFill96));
+            string metaData = LCPBResultTsFormatter.GetTestSuiteMetaData_CS(200, SensorType.CapFill96);
+            Assert.Contains("*\tName: CapFill96\r\n", metaData);
+            Assert.Contains("*\tTrigger: Timer, 200ms", metaData);
             Assert.Throws<NotImplementedException>(() => LCPBResultFormatter.GetTableHeader(SensorType.QCRA));
         }
 
