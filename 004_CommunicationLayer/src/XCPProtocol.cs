@@ -44,6 +44,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
         #region global
         private readonly GALLANIX.Framework.Communication20.TransportLayer.ITransportLayer _transportLayer;
         private CancellationTokenSource _cts;
+        private Task _daqTask;
         #endregion
 
         #region construct
@@ -481,6 +482,13 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
                 (byte)mode
             };
 
+            // Stop listening before the command, so that its reply is read here
+            if (mode != DaqStartStopSyncMode.StartSelected && _daqTask != null)
+            {
+                _cts.Cancel();
+                Task.WaitAny(_daqTask);
+            }
+
             // Send command
             int sendLength = Write(dataFrame.ToArray());
 
@@ -503,7 +511,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             if ((Pid)data[1] == Pid.RES)
             {
                 // Start listen
-                Task.Run(() => DaqHandle(_cts.Token));
+                _daqTask = Task.Run(() => DaqHandle(_cts.Token));
                 return true;
             }
 

@@ -117,7 +117,8 @@ namespace Program.Tests.Communication
                 SpinWait.SpinUntil(() => _ftdi.GetRxBytesAvailable(ref n) == FTDI.FT_STATUS.FT_OK && n == 0, 2000);
             }
             SpinWait.SpinUntil(() => { lock (packets) return packets.Count == 2; }, 2000);
-            _ftdi.Status = FTDI.FT_STATUS.FT_IO_ERROR; // unplugged: ends the reading task
+            _ftdi.Device = _ => [1, 0xFF];
+            Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StopAll));
 
             Assert.Equal(new[] { "0/0:11-22-33-44", "0/1:55-66-77-88" }, packets);
         }
