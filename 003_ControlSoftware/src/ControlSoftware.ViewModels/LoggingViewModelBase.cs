@@ -208,7 +208,7 @@ namespace ControlSoftware.ViewModels
                     {
                         SaveFileDialogService.FilterIndex = 1;
                         SaveFileDialogService.Filter = filter;
-                        SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName + "\\Logging";
+                        SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory + "Logging";
                         SaveFileDialogService.RestoreDirectory = true;
                         SaveFileDialogService.DefaultExt = defaultExt;
                         SaveFileDialogService.DefaultFileName = "_" + dateTime + defaultFileNameSuffix;
@@ -254,7 +254,7 @@ namespace ControlSoftware.ViewModels
                     {
                         SaveFileDialogService.FilterIndex = 1;
                         SaveFileDialogService.Filter = I18N.SaveFileDialogServiceFilterTxt;
-                        SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName + "\\Logging";
+                        SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory + "Logging";
                         SaveFileDialogService.RestoreDirectory = true;
                         SaveFileDialogService.DefaultExt = I18N.SaveFileDialogServiceDefaultExtTxt;
                         SaveFileDialogService.DefaultFileName = "_" + dateTime;

@@ -112,7 +112,7 @@ namespace ControlSoftware.ViewModels.XCRX
             {
                 
                 OpenFileDialogService.Filter = I18N.OpenFileDialogServiceFilterJSON;
-                OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                 OpenFileDialogService.RestoreDirectory = true;
                 OpenFileDialogService.FilterIndex = 1;
 
@@ -163,7 +163,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 {
                     SaveFileDialogService.Filter = I18N.SaveFileDialogServiceFilterJSON;
                     SaveFileDialogService.DefaultExt = I18N.SaveFileDialogServiceDefaultExtJSON;
-                    SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                    SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                     SaveFileDialogService.RestoreDirectory = true;
                     SaveFileDialogService.DefaultFileName = "RC_LiveChart_Data";
                     SaveFileDialogService.FilterIndex = 1;

@@ -82,7 +82,7 @@ namespace ControlSoftware.ViewModels.LCPB
                     {
                         //config import file
                         OpenFileDialogService.Filter = I18N.OpenFileDialogServiceFilterJSON;
-                        OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? string.Empty;
+                        OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? string.Empty;
                         OpenFileDialogService.RestoreDirectory = true;
                         OpenFileDialogService.FilterIndex = 1;
 

@@ -171,7 +171,7 @@ namespace ControlSoftware.ViewModels.XCRX
             try
             {
                 OpenFileDialogService.Filter = I18N.OpenFileDialogServiceFilterJSON;
-                OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                 OpenFileDialogService.RestoreDirectory = true;
                 OpenFileDialogService.FilterIndex = 1;
 
@@ -212,7 +212,7 @@ namespace ControlSoftware.ViewModels.XCRX
             {
                 this.SaveFileDialogService.Filter = I18N.SaveFileDialogServiceFilterJSON;
                 this.SaveFileDialogService.DefaultExt = I18N.SaveFileDialogServiceDefaultExtJSON;
-                this.SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                this.SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                 this.SaveFileDialogService.RestoreDirectory = true;
                 this.SaveFileDialogService.DefaultFileName = $"GALLANIX_QCRA" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss");
                 this.SaveFileDialogService.FilterIndex = 1;

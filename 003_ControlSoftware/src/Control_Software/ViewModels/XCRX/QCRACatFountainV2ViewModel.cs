@@ -227,7 +227,7 @@ namespace ControlSoftware.ViewModels.XCRX
                     try
                     {
                         OpenFileDialogService.Filter = I18N.OpenFileDialogServiceFilterJSON;
-                        OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain!.FriendlyName ?? "";
+                        OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain!.BaseDirectory ?? "";
                         OpenFileDialogService.RestoreDirectory = true;
                         OpenFileDialogService.FilterIndex = 1;
 
@@ -277,7 +277,7 @@ namespace ControlSoftware.ViewModels.XCRX
                     {
                         SaveFileDialogService.Filter = I18N.SaveFileDialogServiceFilterJSON;
                         SaveFileDialogService.DefaultExt = I18N.SaveFileDialogServiceDefaultExtJSON;
-                        SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain!.FriendlyName ?? "";
+                        SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain!.BaseDirectory ?? "";
                         SaveFileDialogService.RestoreDirectory = true;
                         SaveFileDialogService.DefaultFileName = $"GALLANIX_{sensor.Name}_RC_Button_Simulation" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss");
                         SaveFileDialogService.FilterIndex = 1;

@@ -142,7 +142,7 @@ public class LCPBOnePointCalibrationWizardViewModel : ViewModelBase
         {
             SaveFileDialogService!.Filter = Properties.I18N.SaveFileDialogServiceFilterJSON;
             SaveFileDialogService.DefaultExt = Properties.I18N.SaveFileDialogServiceDefaultExtJSON;
-            SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+            SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
             SaveFileDialogService.RestoreDirectory = true;
             SaveFileDialogService.DefaultFileName = $"GALLANIX_capaTEC_One_Point_Calibration{DateTime.Now:yyyy-MM-dd-HH-mm-ss}";
             SaveFileDialogService.FilterIndex = 1; //Json

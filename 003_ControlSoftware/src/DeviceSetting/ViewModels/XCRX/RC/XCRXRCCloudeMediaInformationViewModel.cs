@@ -181,7 +181,7 @@ public class XCRXRCCloudeMediaInformationViewModel : ViewModelBase
         try
         {
             OpenFileDialogService.Filter = ControlSoftware.Properties.I18N.OpenFileDialogServiceFilterJSON;
-            OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+            OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
             OpenFileDialogService.RestoreDirectory = true;
             OpenFileDialogService.FilterIndex = 1;
             bool result = OpenFileDialogService.ShowDialog();
@@ -240,7 +240,7 @@ public class XCRXRCCloudeMediaInformationViewModel : ViewModelBase
             {
                 SaveFileDialogService.Filter = ControlSoftware.Properties.I18N.SaveFileDialogServiceFilterJSON;
                 SaveFileDialogService.DefaultExt = ControlSoftware.Properties.I18N.SaveFileDialogServiceDefaultExtJSON;
-                SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                 SaveFileDialogService.RestoreDirectory = true;
                 SaveFileDialogService.DefaultFileName = "RC_CloudeMedia_Data";
                 SaveFileDialogService.FilterIndex = 1;

@@ -128,7 +128,7 @@ namespace ControlSoftware.ViewModels.LCPB
                 try
                 {
                     OpenFileDialogService.Filter = I18N.OpenFileDialogServiceFilterJSON;
-                    OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                    OpenFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                     OpenFileDialogService.RestoreDirectory = true;
                     OpenFileDialogService.FilterIndex = 1;
 
@@ -168,7 +168,7 @@ namespace ControlSoftware.ViewModels.LCPB
                 {
                     SaveFileDialogService.Filter = I18N.SaveFileDialogServiceFilterJSON;
                     SaveFileDialogService.DefaultExt = I18N.SaveFileDialogServiceDefaultExtJSON;
-                    SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                    SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                     SaveFileDialogService.RestoreDirectory = true;
                     SaveFileDialogService.DefaultFileName = $"GALLANIX_capaTEC_Two_Point_Calibration{DateTime.Now:yyyy-MM-dd-HH-mm-ss}";
                     SaveFileDialogService.FilterIndex = 1;

@@ -113,7 +113,7 @@ namespace ControlSoftware.ViewModels.LCPB
             {
                 SaveFileDialogService.Filter = Properties.I18N.SaveFileDialogServiceFilterJSON;
                 SaveFileDialogService.DefaultExt = Properties.I18N.SaveFileDialogServiceDefaultExtJSON;
-                SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.FriendlyName ?? "";
+                SaveFileDialogService.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
                 SaveFileDialogService.RestoreDirectory = true;
                 SaveFileDialogService.DefaultFileName = $"GALLANIX_capaTEC_PWM_Limits_{DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss")}";
                 SaveFileDialogService.FilterIndex = 1;
