@@ -175,8 +175,6 @@ public class LabJackInterface : ILabJackInterface, IDisposable
 
         try
         {
-            LJM.CloseAll();
-
             LJM.ListAllS(DeviceNameToString(LJM.CONSTANTS.dtT4), ConnectionTypeToString(LJM.CONSTANTS.ctUSB), ref numDevices, dAllDeviceTypes, dAllConnectionTypes, dAllSerialNumbers, dAllIpAddresses);
             for (int i = 0; i < numDevices; i++)
             {
@@ -194,10 +192,6 @@ public class LabJackInterface : ILabJackInterface, IDisposable
         catch (LJM.LJMException ex)
         {
             throw new LabJackInterfaceException(ex.ToString());
-        }
-        finally
-        {
-            LJM.CloseAll();
         }
 
         return labjackInterfaces;
@@ -310,7 +304,7 @@ public class LabJackInterface : ILabJackInterface, IDisposable
                 ddStateValue = (0) << bitNo;
             }
 
-            int numFrames = direction == DIRECTION.Analog ? 2 : 4;
+            int numFrames = direction == DIRECTION.Analog ? 2 : direction == DIRECTION.Input ? 3 : 4; // writing DIO_STATE turns the line into an output
             string[] aNames = direction == DIRECTION.Analog ? [DIO_INHIBIT, DIO_ANALOG_ENABLE] : [DIO_INHIBIT, DIO_ANALOG_ENABLE, DIO_DIRECTION, DIO_STATE];
             double[] aValues = direction == DIRECTION.Analog ? [ddinhibitValue, ddAnalogEnableValue] : [ddinhibitValue, ddAnalogEnableValue, ddDirectionValue, ddStateValue];
 
