@@ -54,6 +54,7 @@ namespace Program.Tests.Common
                 }
                 Assert.Equal(new[] { "c" }, File.ReadAllLines(file));
                 Assert.Throws<ArgumentNullException>(() => new FileWriter(""));
+                Assert.Throws<UnauthorizedAccessException>(() => new FileWriter(folder));
             }
             finally
             {

@@ -126,6 +126,7 @@ namespace Common
                 catch (Exception ex)
                 {
                     Console.WriteLine("Error opening file: " + ex.Message);
+                    throw;
                 }
             }
         }
