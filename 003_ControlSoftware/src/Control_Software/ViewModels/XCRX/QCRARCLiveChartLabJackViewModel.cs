@@ -227,8 +227,8 @@ namespace ControlSoftware.ViewModels.XCRX
                 if (!string.IsNullOrEmpty(labJackString))
                 {
                     string[] labJackSettingsArray = labJackString.Split(';');
-                    normallyOnDigitalOutput = labJackSettingsArray.FirstOrDefault(c => c.StartsWith("NORMALLY_ON"), "").Split(':')[1];
-                    normallyOffDigitalOutput = labJackSettingsArray.FirstOrDefault(c => c.StartsWith("NORMALLY_OFF"), "").Split(':')[1];
+                    normallyOnDigitalOutput = labJackSettingsArray.FirstOrDefault(c => c.StartsWith("NORMALLY_ON"), "").Split(':').ElementAtOrDefault(1) ?? string.Empty;
+                    normallyOffDigitalOutput = labJackSettingsArray.FirstOrDefault(c => c.StartsWith("NORMALLY_OFF"), "").Split(':').ElementAtOrDefault(1) ?? string.Empty;
 
                 }
 
