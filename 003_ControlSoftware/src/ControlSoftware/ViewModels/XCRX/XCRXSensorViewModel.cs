@@ -36,6 +36,9 @@ namespace ControlSoftware.ViewModels.XCRX
 
         private IDispatcherService DispatcherService => GetService<IDispatcherService>();
 
+        private ConnectionLost _onConnectionLost;
+        private Task _appendTask = Task.CompletedTask;
+
         // =================================================================================
         // Public Properties
         // =================================================================================
@@ -155,7 +158,7 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             _sensor = sensor ?? throw new ArgumentNullException(nameof(sensor));
 
-            _sensor.ConnectionLostEvent += async () =>
+            _sensor.ConnectionLostEvent += _onConnectionLost = async () =>
             {
                 await OnConnectionLostAsync();
             };
@@ -446,6 +449,7 @@ namespace ControlSoftware.ViewModels.XCRX
             {
                 if (sensorViewModelLoggingHelper != null)
                 {
+                    await _appendTask;
                     await sensorViewModelLoggingHelper.OpenCloseLogFilesAsync(false, SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Chart);
                     await sensorViewModelLoggingHelper.OpenCloseLogFilesAsync(false, SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Log);
 
@@ -496,8 +500,9 @@ namespace ControlSoftware.ViewModels.XCRX
             await _sensor.EnablePollingAsync(false);
             _sensor.PollingFinishedEvent -= UpdateUI;
 
-            _ = Task.Run(async () =>
+            await Task.Run(async () =>
             {
+                await _appendTask;
                 await sensorViewModelLoggingHelper.OpenCloseLogFilesAsync(false, SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Chart);
                 await sensorViewModelLoggingHelper.OpenCloseLogFilesAsync(false, SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Log);
             });
@@ -523,13 +528,15 @@ namespace ControlSoftware.ViewModels.XCRX
             {
                 // saving
 
-                _ = Task.Run(() =>
+                var loggingItem = _sensor.ActualLoggingSensorMeasurementItem;
+                var liveChartItem = _sensor.ActualLiveChartSensorMeasurementItem;
+                _appendTask = _appendTask.ContinueWith(_ =>
                 {
                     // log data
-                    sensorViewModelLoggingHelper.AppendMeasurementDataTo(SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Log, _sensor.ActualLoggingSensorMeasurementItem);
+                    sensorViewModelLoggingHelper.AppendMeasurementDataTo(SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Log, loggingItem);
                     // chart data
-                    sensorViewModelLoggingHelper.AppendMeasurementDataTo(SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Chart, _sensor.ActualLiveChartSensorMeasurementItem);
-                });
+                    sensorViewModelLoggingHelper.AppendMeasurementDataTo(SensorViewModelLoggingHelperStatic.SensorViewModelLoggingType.Chart, liveChartItem);
+                }, TaskScheduler.Default);
 
                 // charts
 
@@ -610,7 +617,7 @@ namespace ControlSoftware.ViewModels.XCRX
             if (_sensor != null)
             {
                 _sensor.PollingFinishedEvent -= UpdateUI;
-                _sensor.ConnectionLostEvent -= () => { };
+                _sensor.ConnectionLostEvent -= _onConnectionLost;
             }
 
             _ = Task.Run(async () => { await CloseAndDisposeLoggerAsync(); });
