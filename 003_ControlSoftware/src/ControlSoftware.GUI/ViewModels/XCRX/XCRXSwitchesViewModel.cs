@@ -161,7 +161,8 @@ public class XCRXSwitchesViewModel : ViewModelBase
                 await _sensor.WriteSwitchParametersAsync(SwitchId.SW2, switch2Commands);
                 
                 // Probe Diagnostic
-                await _sensor.AutoRequestSwitchStatusAsync(true);
+                if (IsAutoRequestSWStatusEnabled)
+                    await _sensor.AutoRequestSwitchStatusAsync(true);
             }
         });
         
