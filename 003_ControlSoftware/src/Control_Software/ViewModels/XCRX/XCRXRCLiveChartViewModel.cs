@@ -219,7 +219,7 @@ namespace ControlSoftware.ViewModels.XCRX
             RaisePropertiesChanged("TableDataSource");
 
             // Update chart data
-            UpdateChartData(null, null);
+            UpdateChartData(currentMeasurementValue, null);
             if (XCRXRCLiveChartSettingsViewModel != null
                 && !this.XCRXRCLiveChartSettingsViewModel.DontUpdateAfterLoad)
             {
