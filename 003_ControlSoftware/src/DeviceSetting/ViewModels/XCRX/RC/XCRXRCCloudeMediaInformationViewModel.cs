@@ -188,9 +188,7 @@ public class XCRXRCCloudeMediaInformationViewModel : ViewModelBase
             if (result)
             {
                 var file = OpenFileDialogService.Files.First();
-                path = file.GetFullName();
-                StatusText = path;
-                XCRXCloudeMediaItemJson? jsonData = ExportImportJsonFileHelperBase<XCRXCloudeMediaItemJson>.ReadFile(path) ?? throw new Exception("Error while reading calibration file");
+                XCRXCloudeMediaItemJson? jsonData = ExportImportJsonFileHelperBase<XCRXCloudeMediaItemJson>.ReadFile(file.GetFullName()) ?? throw new Exception("Error while reading calibration file");
                 // Deserialize the JSON file into the ViewModel's properties
                 if (jsonData != null)
                 {
@@ -216,6 +214,8 @@ public class XCRXRCCloudeMediaInformationViewModel : ViewModelBase
                     {
                         list.Add(item);
                     }
+                    path = file.GetFullName();
+                    StatusText = path;
                     TableDataSource = list;
                     OnDataUpdated();
 
