@@ -58,6 +58,8 @@ namespace ControlSoftware.ViewModels.XCRX
                 foreach (var item in MatchesMediaSource)
                 {
                     item.IsMatchedExtended = false;
+                    item.MatchingInProgress = false;
+                    item.FirstMatch = default;
                 }
 
                 RaisePropertiesChanged(nameof(MatchesMediaSource));
