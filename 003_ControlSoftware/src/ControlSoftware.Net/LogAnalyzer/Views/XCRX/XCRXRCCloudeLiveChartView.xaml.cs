@@ -300,6 +300,7 @@ namespace ControlSoftware.Views.XCRX
 
         private void chart_Loaded(object sender, RoutedEventArgs e)
         {
+            if (chart == sender) return; // handlers already attached on an earlier Loaded
             chart = sender as ChartControl;
 
             if (chart != null)
