@@ -40,7 +40,7 @@ namespace ControlSoftware.Examples
         /// Example 2: Write commands to XCRXM sensor using XCRX_Base.WriteSwitchParametersAsync
         /// This ViewModel is ONLY compatible with XCRXM sensors.
         /// </summary>
-        public static async Task Example2_WriteSwitchCommandsToSensorAsync(
+        public static async Task<bool> Example2_WriteSwitchCommandsToSensorAsync(
             XCRX_Base sensor,
             GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId switchId,
             GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchMode mode,
@@ -57,17 +57,18 @@ namespace ControlSoftware.Examples
             List<GALLANIX.Framework.Communication20.Protocol.ES2P.Models.ISwitchParameterValue> commands = viewModel.GenerateSwitchCommands();
             
             if (commands.Count == 0)
-                return;
+                return false;
             
             // Write all commands to XCRXM sensor
             bool success = await sensor.WriteSwitchParametersAsync(switchId, commands);
+            return success;
         }
         
         /// <summary>
         /// Example 3: Read switch parameters from XCRXM and apply to ViewModel
         /// Only works with XCRXM sensors.
         /// </summary>
-        public static async Task Example3_ReadSwitchParametersFromSensorAsync(
+        public static async Task<bool> Example3_ReadSwitchParametersFromSensorAsync(
             XCRX_Base sensor,
             GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId switchId,
             XCRXSwitchViewModel targetViewModel)
@@ -80,14 +81,16 @@ namespace ControlSoftware.Examples
                 
                 if (commands.Count == 0)
                 {
-                    return;
+                    return false;
                 }
                 
                 // Apply commands to target ViewModel
                 targetViewModel.ApplySwitchCommands(commands);
+                return true;
             }
             catch (Exception ex)
             {
+                return false;
             }
         }
         
@@ -95,7 +98,7 @@ namespace ControlSoftware.Examples
         /// Example 4: Complete round-trip: configure on XCRXM, send, then verify
         /// Only works with XCRXM sensors.
         /// </summary>
-        public static async Task Example4_ConfigureAndVerifyAsync(
+        public static async Task<bool> Example4_ConfigureAndVerifyAsync(
             XCRX_Base sensor,
             GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId switchId)
         {
@@ -117,7 +120,7 @@ namespace ControlSoftware.Examples
                 
                 if (!writeSuccess)
                 {
-                    return;
+                    return false;
                 }
                 
                 // Step 3: Small delay to ensure device processes the command
@@ -129,24 +132,25 @@ namespace ControlSoftware.Examples
                 
                 if (readCommands.Count == 0)
                 {
-                    return;
+                    return false;
                 }
                 
                 var verifyViewModel = new XCRXSwitchViewModel();
                 verifyViewModel.ApplySwitchCommands(readCommands);
                 
                 // Step 5: Verify configuration matches
-                VerifyConfiguration(configViewModel, verifyViewModel);
+                return VerifyConfiguration(configViewModel, verifyViewModel);
             }
             catch (Exception ex)
             {
+                return false;
             }
         }
         
         /// <summary>
         /// Example 5: Working with multiple switches on XCRXM sensor (Switch 1 and Switch 2)
         /// </summary>
-        public static async Task Example5_ConfigureBothSwitchesAsync(
+        public static async Task<bool> Example5_ConfigureBothSwitchesAsync(
             XCRX_Base sensor)
         {
             try
@@ -174,17 +178,19 @@ namespace ControlSoftware.Examples
                 await Task.WhenAll(task1, task2);
 
                 bool result = task1.Result && task2.Result;
+                return result;
             }
             catch (Exception ex)
             {
                 // Write operations failed
+                return false;
             }
         }
         
         /// <summary>
         /// Example 6: Using ViewModel with retry logic for XCRXM communication
         /// </summary>
-        public static async Task Example6_WriteWithRetryAsync(
+        public static async Task<bool> Example6_WriteWithRetryAsync(
             XCRX_Base sensor,
             GALLANIX.Framework.Communication20.Protocol.ES2P.Models.SwitchId switchId,
             List<GALLANIX.Framework.Communication20.Protocol.ES2P.Models.ISwitchParameterValue> commands,
@@ -201,7 +207,7 @@ namespace ControlSoftware.Examples
                     
                     if (success)
                     {
-                        break; // Success
+                        return true; // Success
                     }
                     
                     if (attempt < maxRetries)
@@ -217,6 +223,7 @@ namespace ControlSoftware.Examples
                     }
                 }
             }
+            return false;
         }
         
         /// <summary>
