@@ -120,10 +120,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 {
                     var selectedFile = OpenFileDialogService.Files.First();
 
-                    // Dateipfad extrahieren
-                    path = selectedFile.GetFullName();
-                    StatusText = path;
-                    var fileData = ExportImportJsonFileHelperBase<XCRXMediaItemJson>.ReadFile(path) ?? throw new Exception("Error while reading calibration file");
+                    var fileData = ExportImportJsonFileHelperBase<XCRXMediaItemJson>.ReadFile(selectedFile.GetFullName()) ?? throw new Exception("Error while reading calibration file");
                     if (fileData != null)
                     {
                         ObservableCollection<XCRXMediaItem> tableList = new ObservableCollection<XCRXMediaItem>();
@@ -141,6 +138,9 @@ namespace ControlSoftware.ViewModels.XCRX
                             tableList.Add(item);
                         }
 
+                        // Dateipfad extrahieren
+                        path = selectedFile.GetFullName();
+                        StatusText = path;
                         TableDataSource = tableList;
                         // State Update
                         OnDataUpdated();

@@ -102,7 +102,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 XCRXRCLiveChartSettingsViewModel.UpdateGridSpacing();
             }
             RaisePropertiesChanged("TableDataSource");
-            UpdateChartData(null, null);
+            UpdateChartData(currentMeasurementValue, null);
 
             // Autofit after the data is updated if autofitting hasn't been used yet
             if (XCRXRCLiveChartSettingsViewModel != null && !XCRXRCLiveChartSettingsViewModel.DontUpdateAfterLoad)

@@ -178,7 +178,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 this.XCRXCarouselViewModel.XCRXLiveChartViewModel.UpdateChartData(sensorValues);
 
                 // Update carousel grid match states based on measured value
-                this.XCRXCarouselViewModel.CalculateIsMatched(sensorValue);
+                this.XCRXCarouselViewModel.CalculateIsMatched(sv);
             }
 
 
