@@ -113,7 +113,7 @@ namespace ControlSoftware.Models.LCPB
             SensorNo = sensorNo;
         }
 
-        private static DateTime _lastEventTime;
+        private DateTime _lastEventTime;
         public string DiffTemp { get; private set; }
 
         #region public
@@ -217,6 +217,9 @@ namespace ControlSoftware.Models.LCPB
 
         private async Task PollingAsync(double diff = 0)
         {
+            if (isPollingRunning)
+                return;
+
             isPollingRunning = true;
 
             try
@@ -601,6 +604,10 @@ namespace ControlSoftware.Models.LCPB
         {
             return Task.Run(async () =>
             {
+                // polling and health check take turns: the one that ran starts again if the sensor rejects the output type
+                var wasHealthCheck = _shouldEnableHealthCheckTimer;
+                var wasPolling = _shouldEnablePollingTimer && !wasHealthCheck;
+
                 _shouldEnablePollingTimer = false;
                 _shouldEnableHealthCheckTimer = false;
 
@@ -622,6 +629,14 @@ namespace ControlSoftware.Models.LCPB
                 if (res)
                 {
                     await DisconnectAsync();
+                }
+                else if (wasPolling)
+                {
+                    await StartPollingAsync();
+                }
+                else if (wasHealthCheck)
+                {
+                    StartHealthCheck();
                 }
 
                 return res;
@@ -646,11 +661,11 @@ namespace ControlSoftware.Models.LCPB
             return Task.Run(() => { GetSensorMetadata(); });
         }
 
-        public Task<List<string>> LoadSensorDataAsync()
+        public async Task<List<string>> LoadSensorDataAsync()
         {
             try
             {
-                return Task.Run(() =>
+                return await Task.Run(() =>
                 {
                     List<string> s = new List<string>();
 
@@ -704,7 +719,7 @@ namespace ControlSoftware.Models.LCPB
             }
             catch (Exception ex)
             {
-                return Task.FromResult(new List<string> { ex.Message });
+                return new List<string> { ex.Message };
             }
         }
 

@@ -60,6 +60,8 @@ namespace Program.Tests.Models
 
             Assert.Equal((50.0, 50.0), (sensor.SensorMeasurementItem.DutyCycle, sensor.SensorMeasurementItem.PercentageMeasurement));
             Assert.Equal((1000.0, 5000.0, 21.5), (sensor.ActualLoggingSensorMeasurementItem.capaTEC2raw, sensor.ActualLoggingSensorMeasurementItem.capaTEC2compensated, sensor.ActualLoggingSensorMeasurementItem.SensorTemp));
+            // a rejected output type leaves the sensor connected: its health check goes on
+            Assert.False(await sensor.SetOutputTypeAsync(OutputType.SWITCH));
 
             ftdi.Status = FTDI.FT_STATUS.FT_IO_ERROR;
             await lost.Task.WaitAsync(TimeSpan.FromSeconds(5));
@@ -93,10 +95,47 @@ namespace Program.Tests.Models
             await sensor.EnablePollingAsync(false);
 
             Assert.Equal((12345.0, 123.0, 21.5f), (sensor.ActualLoggingSensorMeasurementItem.Capacitive, sensor.ActualLoggingSensorMeasurementItem.Resistance, sensor.ActualLoggingSensorMeasurementItem.SensorTemp));
+            Assert.False(await sensor.SetOutputTypeAsync(OutputType.PWM));
 
             ftdi.Status = FTDI.FT_STATUS.FT_IO_ERROR;
             await lost.Task.WaitAsync(TimeSpan.FromSeconds(5));
             Assert.False(sensor.IsConnected);
+        }
+
+        [Fact]
+        public async Task Lcpb_PollsNoMoreOnceStopped_WhenAReadTakesLongerThanTheInterval()
+        {
+            var ftdi = LcpbSensor();
+            var device = ftdi.Device;
+            ftdi.Device = frame =>
+            {
+                if (FakeFtdi.Command(frame) == "RO")
+                {
+                    Thread.Sleep(300);
+                }
+                return device(frame);
+            };
+            var sensor = ConnectedLcpb(ftdi);
+
+            await sensor.EnablePollingAsync(true);
+            await Task.Delay(1000);
+            await sensor.EnablePollingAsync(false);
+            int polled = sensor.AllLoggingSensorMeasurementItems.Count;
+            await Task.Delay(700);
+            await sensor.DisconnectAsync();
+
+            Assert.Equal(polled, sensor.AllLoggingSensorMeasurementItems.Count);
+        }
+
+        [Fact]
+        public async Task LoadSensorData_GivesTheErrorMessage_WhenAReadFails()
+        {
+            var lcpb = LCPBBase.Create(InterfaceVoltage.V5_0, TransmissionType.TwoWire, 1);
+            var xcrx = XCRX_Base.Create(SensorTypeModel.FromGALLANIXSensorType(SensorType.QCRA), InterfaceVoltage.V5_0, TransmissionType.TwoWire, 2);
+
+            // not connected: the first read meets no protocol
+            Assert.Single(await lcpb.LoadSensorDataAsync());
+            Assert.Single(await xcrx.LoadSensorDataAsync());
         }
 
         [Fact]

@@ -221,6 +221,9 @@ namespace ControlSoftware.Models.XCRX
 
         private async Task PollingAsync()
         {
+            if (isPollingRunning)
+                return;
+
             isPollingRunning = true;
             try
             {
@@ -429,11 +432,11 @@ namespace ControlSoftware.Models.XCRX
             return Task.Run(() => GetSensorMetadata());
         }
 
-        public Task<List<String>> LoadSensorDataAsync()
+        public async Task<List<String>> LoadSensorDataAsync()
         {
             try
             {
-                return Task.Run(() =>
+                return await Task.Run(() =>
                 {
                     List<string> receivedData = new List<string>();
 
@@ -459,7 +462,7 @@ namespace ControlSoftware.Models.XCRX
                 List<string> list = new List<string>(1);
                 CollectionsMarshal.SetCount(list, 1);
                 CollectionsMarshal.AsSpan(list)[0] = e.Message;
-                return Task.FromResult(list);
+                return list;
             }
         }
 
@@ -536,6 +539,10 @@ namespace ControlSoftware.Models.XCRX
         {
             return Task.Run(async () =>
             {
+                // polling and health check take turns: the one that ran starts again if the sensor rejects the output type
+                bool wasHealthCheck = _shouldEnableHealthCheckTimer;
+                bool wasPolling = _shouldEnablePollingTimer && !wasHealthCheck;
+
                 _shouldEnablePollingTimer = false;
                 _shouldEnableHealthCheckTimer = false;
                 _timerPolling.Stop();
@@ -559,6 +566,14 @@ namespace ControlSoftware.Models.XCRX
                 {
                     await DisconnectAsync();
 
+                }
+                else if (wasPolling)
+                {
+                    await StartPollingAsync();
+                }
+                else if (wasHealthCheck)
+                {
+                    StartHealthCheck();
                 }
 
                 return result;

@@ -161,6 +161,9 @@ public class LCPBBaseMock : ILCPBBase, IConnect
     // ############################################################## Polling ###########################################################################
     private async Task PollingAsync()
     {
+        if (isPollingRunning)
+            return;
+
         isPollingRunning = true;
 
         try
@@ -437,6 +440,10 @@ public class LCPBBaseMock : ILCPBBase, IConnect
     {
         return Task.Run(async () =>
         {
+            // polling and health check take turns: the one that ran starts again if the sensor rejects the output type
+            bool wasHealthCheck = _shouldEnableHealthCheckTimer;
+            bool wasPolling = _shouldEnablePollingTimer && !wasHealthCheck;
+
             _shouldEnablePollingTimer = false;
             _shouldEnableHealthCheckTimer = false;
             _timerPolling.Stop();
@@ -451,6 +458,14 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             if (test == true)
             {
                 await DisconnectAsync();
+            }
+            else if (wasPolling)
+            {
+                await StartPollingAsync();
+            }
+            else if (wasHealthCheck)
+            {
+                StartHealthCheck();
             }
             return test;
         });

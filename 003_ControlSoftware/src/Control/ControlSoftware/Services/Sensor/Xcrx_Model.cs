@@ -183,6 +183,9 @@ namespace ControlSoftware.Models.XCRX
         // Polling
         private async Task PollingAsync()
         {
+            if (isPollingRunning)
+                return;
+
             isPollingRunning = true;
             try
             {
@@ -220,7 +223,7 @@ namespace ControlSoftware.Models.XCRX
 
                     var measureTime = DateTime.Now;
 
-                    SensorMeasurementItem = new XCRXMeasurementItem(dateTime, outputValue.Result.Temperature, outputValue.Result);
+                    SensorMeasurementItem = new XCRXMeasurementItem(measureTime, outputValue.Result.Temperature, outputValue.Result);
 
                     // add item to logging measurement item service
                     sensorMeasurementItemsLogging.AddItem(SensorMeasurementItem,measureTime,enableAverage: false);
