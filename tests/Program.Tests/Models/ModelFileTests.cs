@@ -84,6 +84,11 @@ namespace Program.Tests.Models
             Assert.True(SensorViewModelLoggingHelperStatic.IsLoggingEnabled(new LogSettings(folder, "2")));
             Assert.False(SensorViewModelLoggingHelperStatic.IsLoggingEnabled(new LogSettings(folder, "7")));
             Assert.Equal(SensorViewModelLoggingHelperStatic.ViewModelLoggingMode.Development, SensorViewModelLoggingHelperStatic.ToLoggingMode(new LogSettings(folder, "1")));
+
+            // the log folder is made even while the log is off, and a drive root is a folder too
+            new SensorViewModelLoggingHelper<object>(new LogSettings(Path.Combine(folder, "vm"), "0"), "QCRB001D").Dispose();
+            new SensorViewModelLoggingHelper<object>(new LogSettings(Path.GetPathRoot(folder), "0"), "QCRB001D").Dispose();
+            Assert.True(Directory.Exists(Path.Combine(folder, "vm")));
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace ControlSoftware.Helper.Settings
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                settingsModel = new SettingsModel { SettingsItems = this.DefaultSettings() };
             }
         }
 

@@ -68,9 +68,9 @@ public class SensorViewModelLoggingHelper<Tmodel> : IDisposable
 
         ViewModelLogPath = settingsService.GetStringValue(SettingsKey.ViewModelLogPath);
 
-        if (!Directory.Exists(Path.GetDirectoryName(ViewModelLogPath)))
+        if (!Directory.Exists(ViewModelLogPath))
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(ViewModelLogPath) ?? string.Empty);
+            Directory.CreateDirectory(ViewModelLogPath);
         }
 
         if (SensorViewModelLoggingHelperStatic.IsLoggingEnabled(loggingMode))
