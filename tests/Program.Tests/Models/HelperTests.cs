@@ -19,9 +19,9 @@ namespace Program.Tests.Models
             }
 
             var last = service.ActualSensorMeasurementItem;
-            // all 7 values: 1..64 = 127; the window of 5 (the minimum) holds the 5 items before the last: 2..32 = 62
+            // all 7 values: 1..64 = 127; the window of 5 (the minimum) holds the last 5 items: 4..64 = 124
             Assert.Equal((7, 600.0, 100), (last.Count, last.TS.TotalMilliseconds, last.TsDiff));
-            Assert.Equal((18.14, 12.4, 36.29, 24.8), (last.AvgCapacitive, last.AvgWinCapacitive, last.AvgResistive, last.AvgWinResistive));
+            Assert.Equal((18.14, 24.8, 36.29, 49.6), (last.AvgCapacitive, last.AvgWinCapacitive, last.AvgResistive, last.AvgWinResistive));
 
             service.ClearList();
             service.AddItem(new XCRXMeasurementItem(start, 20, new XCRX_OutputValue(9, 9, 20)), start, true);

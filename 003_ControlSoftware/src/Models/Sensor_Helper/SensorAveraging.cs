@@ -16,9 +16,12 @@ public class SensorAveraging
 	{
 		get
 		{ 
-			if (!_values.Any())
-				return 0.0;
-			return _values.Average();
+			lock (_lock)
+			{
+				if (!_values.Any())
+					return 0.0;
+				return _values.Average();
+			}
 		}
 	}
 	public SensorAveraging(int windowSize)
@@ -31,17 +34,20 @@ public class SensorAveraging
 
     public double CalculateWindowAverage(int? windowSize = null)
     {
-        if (windowSize != null)
+        lock (_lock)
         {
-            if (windowSize <= 0)
-                throw new ArgumentException("Window size must be greater than zero.", nameof(windowSize));
-            if (_values.Count < windowSize)
-                throw new InvalidOperationException("Not enough values to calculate the window average.");
-        }
+            if (windowSize != null)
+            {
+                if (windowSize <= 0)
+                    throw new ArgumentException("Window size must be greater than zero.", nameof(windowSize));
+                if (_values.Count < windowSize)
+                    throw new InvalidOperationException("Not enough values to calculate the window average.");
+            }
 
-        WindowSize = windowSize ?? WindowSize;
-        var windowValues = _values.Skip(Math.Max(0, _values.Count - WindowSize));
-        return windowValues.Any() ? windowValues.Average() : 0.0;
+            WindowSize = windowSize ?? WindowSize;
+            var windowValues = _values.Skip(Math.Max(0, _values.Count - WindowSize));
+            return windowValues.Any() ? windowValues.Average() : 0.0;
+        }
     }
 
     public void AddValue(double newValue)

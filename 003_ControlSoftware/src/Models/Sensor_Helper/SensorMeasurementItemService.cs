@@ -100,14 +100,14 @@ namespace ControlSoftware.Models
                         capaTEC4Sum += lcpbSensorMeasurementItem.OutputValue.capaTEC4.Compensated;
                         double capaTEC2Avg = Math.Round(capaTEC2Sum / itemsCount, 2);
                         double capaTEC4Avg = Math.Round(capaTEC4Sum / itemsCount, 2);
-                        int skip = Math.Max(0, count - windowSize);
+                        int skip = Math.Max(0, count + 1 - windowSize);
                         double capaTEC2WinAvg = capaTEC2Avg;
                         double capaTEC4WinAvg = capaTEC4Avg;
                         if (skip > 0)
                         {
                             var skipItems = (SensorMeasurementItems as List<LCPBSensorMeasurementItem>)?.Skip(skip);
-                            capaTEC2WinSum = skipItems.Sum(i => i.capaTEC2compensated);
-                            capaTEC4WinSum = skipItems.Sum(i => i.capaTEC4compensated);
+                            capaTEC2WinSum = skipItems.Sum(i => i.capaTEC2compensated) + lcpbSensorMeasurementItem.OutputValue.capaTEC2.Compensated;
+                            capaTEC4WinSum = skipItems.Sum(i => i.capaTEC4compensated) + lcpbSensorMeasurementItem.OutputValue.capaTEC4.Compensated;
                             capaTEC2WinAvg = Math.Round(capaTEC2WinSum / windowSize, 2);
                             capaTEC4WinAvg = Math.Round(capaTEC4WinSum / windowSize, 2);
                         }
@@ -127,14 +127,14 @@ namespace ControlSoftware.Models
                         resistiveSum += xrcxSensorMeasurementItem.OutputValue.Resistance;
                         double capacitiveAvg = Math.Round(capacitiveSum / itemsCount, 2);
                         double resistiveAvg = Math.Round(resistiveSum / itemsCount, 2);
-                        int skip = Math.Max(0, count - windowSize);
+                        int skip = Math.Max(0, count + 1 - windowSize);
                         double capacitiveWinAvg = capacitiveAvg;
                         double resistiveWinAvg = resistiveAvg;
                         if (skip > 0)
                         {
                             var skipItems = (SensorMeasurementItems as List<XCRXSensorMeasurementItem>)?.Skip(skip);
-                            capacitiveWinSum = skipItems.Sum(i => i.Capacitive);
-                            resistiveWinSum = skipItems.Sum(i => i.Resistance);
+                            capacitiveWinSum = skipItems.Sum(i => i.Capacitive) + xrcxSensorMeasurementItem.OutputValue.Capacitive;
+                            resistiveWinSum = skipItems.Sum(i => i.Resistance) + xrcxSensorMeasurementItem.OutputValue.Resistance;
                             capacitiveWinAvg = Math.Round(capacitiveWinSum / windowSize, 2);
                             resistiveWinAvg = Math.Round(resistiveWinSum / windowSize, 2);
                         }
