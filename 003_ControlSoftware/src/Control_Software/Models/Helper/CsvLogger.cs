@@ -43,10 +43,16 @@ public class CsvLogger<TMeasurementItem> where TMeasurementItem : ISensorMeasure
 
         CsvStringBuilder.AppendLine($"{Properties.I18N.UcSensorDataViewInterfaceVoltage};{metaData.InterfaceVoltage}");
         CsvStringBuilder.AppendLine($"{Properties.I18N.UcSensorDataViewTransmissionType};{metaData.TransmissionType}");
-        CsvStringBuilder.AppendLine($"Operator;{metaData.LogOperator}");
-        CsvStringBuilder.AppendLine($"Description;{metaData.LogDescription}");
+        CsvStringBuilder.AppendLine($"Operator;{Quote(metaData.LogOperator)}");
+        CsvStringBuilder.AppendLine($"Description;{Quote(metaData.LogDescription)}");
         CsvStringBuilder.AppendLine();
     }
+
+    /// <summary>
+    /// Quotes free text that holds a separator, a quote or a line break, so it stays one field
+    /// </summary>
+    private static string Quote(string text) =>
+        text is not null && text.IndexOfAny([';', '"', '\r', '\n']) >= 0 ? $"\"{text.Replace("\"", "\"\"")}\"" : text;
 
     public void WriteCsv(string fileName)
     {

@@ -224,14 +224,20 @@ public class LCPBMeasurementLogger<TMeasurementItem> : MeasurementLoggerBase<TMe
         MetaData.LogDescription = logDescription;
         ExcelLogger.CreateExcel(fileName, MetaData);
 
-        if (TableHeader is null)
+        try
         {
-            throw new InvalidOperationException();
+            if (TableHeader is null)
+            {
+                throw new InvalidOperationException();
+            }
+            WriteExcelTableHeader_LCPB((LCPB_TableHeaderModel)TableHeader);
+            WriteExcelMeasurementData_LCPB((LCPB_TableHeaderModel)TableHeader, data);
+            ExcelLogger.SaveExcel(fileName);
         }
-        WriteExcelTableHeader_LCPB((LCPB_TableHeaderModel)TableHeader);
-        WriteExcelMeasurementData_LCPB((LCPB_TableHeaderModel)TableHeader, data);
-        ExcelLogger.SaveExcel(fileName);
-        ExcelLogger.Workbook.Dispose();
+        finally
+        {
+            ExcelLogger.Workbook.Dispose();
+        }
     }
 
     /// <inheritdoc/>

@@ -225,14 +225,20 @@ public class XCRXMeasurementLogger<TMeasurementItem>
 		MetaData.LogDescription = logDescription;
 		ExcelLogger.CreateExcel(fileName, MetaData);
 
-		if (TableHeader == null)
-			throw new InvalidOperationException();
+		try
+		{
+			if (TableHeader == null)
+				throw new InvalidOperationException();
 
-		WriteExcelTableHeader_XCRX((XCRX_TableHeaderModel)TableHeader);
-		WriteExcelMeasurementData_XCRX((XCRX_TableHeaderModel)TableHeader, data);
+			WriteExcelTableHeader_XCRX((XCRX_TableHeaderModel)TableHeader);
+			WriteExcelMeasurementData_XCRX((XCRX_TableHeaderModel)TableHeader, data);
 
-		ExcelLogger.SaveExcel(fileName);
-		ExcelLogger.Workbook.Dispose();
+			ExcelLogger.SaveExcel(fileName);
+		}
+		finally
+		{
+			ExcelLogger.Workbook.Dispose();
+		}
 	}
 
 	#endregion
