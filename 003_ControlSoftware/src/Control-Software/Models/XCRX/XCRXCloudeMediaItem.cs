@@ -104,7 +104,7 @@ public class XCRXCloudeMediaItem : DevExpress.Mvvm.ViewModelBase
         double smallEigenVal = (varX + varY - diff) / 2.0;
 
         EllipseWidth = 2 * Math.Sqrt(chi2 * largeEigenVal);
-        EllipseHeight = 2 * Math.Sqrt(chi2 * smallEigenVal);
+        EllipseHeight = 2 * Math.Sqrt(chi2 * Math.Max(0, smallEigenVal));
 
         // angle in degrees:  
         EllipseAngle = (0.5 * Math.Atan2(2 * covXY, (varX - varY))) * (180.0 / Math.PI);

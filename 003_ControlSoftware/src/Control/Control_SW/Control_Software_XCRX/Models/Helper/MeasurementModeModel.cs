@@ -37,7 +37,7 @@ public class MeasurementModeModel
         {
             MeasurementMode.capaTEC2 => "capaTEC2",
             MeasurementMode.capaTEC4 => "capaTEC4",
-            MeasurementMode.MUTUAL_RAW => "MUTAL_RAW",
+            MeasurementMode.MUTUAL_RAW => "MUTUAL_RAW",
             MeasurementMode.SELF_RAW => "SELF_RAW",
             MeasurementMode.MUTUAL_CALIBRATED => "MUTUAL_CALIBRATED",
             MeasurementMode.SELF_CALIBRATED => "SELF_CALIBRATED",
