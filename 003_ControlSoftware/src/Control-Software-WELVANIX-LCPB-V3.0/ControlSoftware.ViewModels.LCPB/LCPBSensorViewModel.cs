@@ -272,7 +272,7 @@ namespace ControlSoftware.ViewModels.LCPB
             OnePointCalibrationIsEnabled = true;
             StartStopButtonViewModel.StartStopButtonIsEnabled = true;
 
-            _sensor.ConnectionLostEvent += async () => await OnConnectionLostAsync();
+            _sensor.ConnectionLostEvent += OnSensorConnectionLost;
             sensorViewModelLoggingHelper.CreateSensorViewModelJson(this);
         }
 
@@ -312,7 +312,7 @@ namespace ControlSoftware.ViewModels.LCPB
                         if (customerCalibrationDataDictionary.TryGetValue("calibrationData",
                                 out var customerCalibrationDataString))
                         {
-                            var customerCalibrationDataToStr = customerCalibrationDataString.ToString() ?? string.Empty;
+                            var customerCalibrationDataToStr = customerCalibrationDataString?.ToString() ?? string.Empty;
 
                             var customerCalibrationDataData = customerCalibrationDataString == null
                                 ? new LCPB_CalibrationData()
@@ -337,7 +337,7 @@ namespace ControlSoftware.ViewModels.LCPB
                         if (factoryCalibrationDataDictionary.TryGetValue("calibrationData",
                                 out var factoryCalibrationDataString))
                         {
-                            var factoryCalibrationDataToStr = factoryCalibrationDataString.ToString() ?? string.Empty;
+                            var factoryCalibrationDataToStr = factoryCalibrationDataString?.ToString() ?? string.Empty;
 
                             var factoryCalibrationDataData = factoryCalibrationDataString == null
                                 ? new LCPB_CalibrationData()
@@ -385,6 +385,8 @@ namespace ControlSoftware.ViewModels.LCPB
                 throw;
             }
         }
+
+        private async void OnSensorConnectionLost() => await OnConnectionLostAsync();
 
         private async Task OnConnectionLostAsync()
         {
@@ -565,8 +567,10 @@ namespace ControlSoftware.ViewModels.LCPB
 
             MeasurementMode = _sensor.MeasurementMode;
             SensorMetaData.MeasurementMode = MeasurementMode.Name();
-            FactoryCalibrationData.SetCalibrationData(_sensor.FactoryCalibrationData);
-            CustomerCalibrationData.SetCalibrationData(_sensor.CustomerCalibrationData);
+            if (_sensor.FactoryCalibrationData != null)
+                FactoryCalibrationData.SetCalibrationData(_sensor.FactoryCalibrationData);
+            if (_sensor.CustomerCalibrationData != null)
+                CustomerCalibrationData.SetCalibrationData(_sensor.CustomerCalibrationData);
 
             PwmLimit.Lower = _sensor.PwmLimit.Lower;
             PwmLimit.Upper = _sensor.PwmLimit.Upper;
@@ -648,7 +652,7 @@ namespace ControlSoftware.ViewModels.LCPB
             if (_sensor != null)
             {
                 _sensor.PollingFinishedEvent -= UpdateUI;
-                _sensor.ConnectionLostEvent -= () => { };
+                _sensor.ConnectionLostEvent -= OnSensorConnectionLost;
             }
 
             _ = Task.Run(async () =>

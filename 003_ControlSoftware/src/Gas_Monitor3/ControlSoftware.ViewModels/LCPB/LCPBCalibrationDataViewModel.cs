@@ -188,11 +188,13 @@ public class LCPBCalibrationDataViewModel : ViewModelBase
             await _sensor.ReloadSensorMetaDataAsync();
             if (calibrationType == CalibrationType.Factory)
             {
-                SetCalibrationData(_sensor.FactoryCalibrationData);
+                if (_sensor.FactoryCalibrationData != null)
+                    SetCalibrationData(_sensor.FactoryCalibrationData);
             }
             else if (calibrationType == CalibrationType.Customer)
             {
-                SetCalibrationData(_sensor.CustomerCalibrationData);
+                if (_sensor.CustomerCalibrationData != null)
+                    SetCalibrationData(_sensor.CustomerCalibrationData);
             }
             else
             {
