@@ -179,7 +179,15 @@ public class LCPBOnePointCalibrationWizardViewModel : ViewModelBase
             WizardIsEnabled = false;
             onePointCalModel?.ResetCalSteps();
 
-            var result = await CalibrateWithSetupValuesAsync(calibrationModel, onePointSetupModel.LCPB_CalibrationModel);
+            SensorResult<bool> result;
+            try
+            {
+                result = await CalibrateWithSetupValuesAsync(calibrationModel, onePointSetupModel.LCPB_CalibrationModel);
+            }
+            catch (Exception ex)
+            {
+                result = new SensorResult<bool> { IsSuccess = false, Exception = ex };
+            }
 
             if (!result.IsSuccess)
             {

@@ -298,7 +298,15 @@ namespace ControlSoftware.ViewModels.LCPB
             {
                 calibrationModel.MeasurementMode = s;
                 upperCalStepViewModel.MeasurementMode = s;
-                await GetLowerValuesAsync();
+                try
+                {
+                    await GetLowerValuesAsync();
+                }
+                catch
+                {
+                    lowerCalStepViewModel.SetCalStateError();
+                    return;
+                }
                 lowerCalStepViewModel.SetCalStateOk();
                 lowerCalStepViewModel.SetLevelData(calibrationModel.LowerAverageByMode(), calibrationModel.UpperAverageByMode());
             };
@@ -306,7 +314,15 @@ namespace ControlSoftware.ViewModels.LCPB
             upperCalStepViewModel.GetUpperValues += async (s) => 
             {
                 calibrationModel.MeasurementMode = s;
-                await GetUpperValuesAsync();
+                try
+                {
+                    await GetUpperValuesAsync();
+                }
+                catch
+                {
+                    upperCalStepViewModel.SetCalStateError();
+                    return;
+                }
                 upperCalStepViewModel.SetCalStateOk();
                 upperCalStepViewModel.SetLevelData(calibrationModel.LowerAverageByMode(), calibrationModel.UpperAverageByMode());
             };
@@ -380,10 +396,16 @@ namespace ControlSoftware.ViewModels.LCPB
             SplashScreenManager waitIndicator = SplashScreenManager.CreateWaitIndicator(); 
             waitIndicator.Show(null, WindowStartupLocation.CenterOwner, true, InputBlockMode.None, 700);
             WizardIsEnabled = false;
-            await sensor.SetMeasurementModeAsync(new MeasurementModeModel(calibrationModel.MeasurementMode));
-            calibrationModel.LowerValues = await GetMeasurementValuesAsync();
-            WizardIsEnabled = true;
-            SplashScreenManager.CloseAll();
+            try
+            {
+                await sensor.SetMeasurementModeAsync(new MeasurementModeModel(calibrationModel.MeasurementMode));
+                calibrationModel.LowerValues = await GetMeasurementValuesAsync();
+            }
+            finally
+            {
+                WizardIsEnabled = true;
+                SplashScreenManager.CloseAll();
+            }
         }
         
         private async Task GetUpperValuesAsync()
@@ -391,9 +413,15 @@ namespace ControlSoftware.ViewModels.LCPB
             SplashScreenManager waitIndicator = SplashScreenManager.CreateWaitIndicator();
             waitIndicator.Show(null, WindowStartupLocation.CenterOwner, true, InputBlockMode.None, 700);
             WizardIsEnabled = false;
-            calibrationModel.UpperValues = await GetMeasurementValuesAsync();
-            WizardIsEnabled = true;
-            SplashScreenManager.CloseAll();
+            try
+            {
+                calibrationModel.UpperValues = await GetMeasurementValuesAsync();
+            }
+            finally
+            {
+                WizardIsEnabled = true;
+                SplashScreenManager.CloseAll();
+            }
         }
 
         private async Task<MeasurementValueModel> GetMeasurementValuesAsync()
@@ -426,8 +454,11 @@ namespace ControlSoftware.ViewModels.LCPB
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxService.ShowMessage(ex.Message, "Error", DevExpress.Mvvm.MessageButton.OK, DevExpress.Mvvm.MessageIcon.Error);
-                    return new MeasurementValueModel();
+                    DispatcherService.Invoke(() =>
+                    {
+                        MessageBoxService.ShowMessage(ex.Message, "Error", DevExpress.Mvvm.MessageButton.OK, DevExpress.Mvvm.MessageIcon.Error);
+                    });
+                    throw;
                 }
             });
         }
