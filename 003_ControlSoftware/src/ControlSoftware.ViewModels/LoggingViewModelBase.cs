@@ -226,7 +226,12 @@ namespace ControlSoftware.ViewModels
 
                     SplashScreenManager.CreateWaitIndicator().Show();
 
-                    createFileFunc(filename, dateTime, Operator, Description, DataSource.ToList(), filterIndex).Wait();
+                    List<TSensorMeasurementItem> items;
+                    lock (sync)
+                    {
+                        items = DataSource.ToList();
+                    }
+                    createFileFunc(filename, dateTime, Operator, Description, items, filterIndex).Wait();
 
                     SplashScreenManager.CloseAll();
                 });
@@ -270,7 +275,12 @@ namespace ControlSoftware.ViewModels
 
                     SplashScreenManager.CreateWaitIndicator().Show();
 
-                    createTestSuiteFunc(filename, DataSource.ToList()).Wait();
+                    List<TSensorMeasurementItem> items;
+                    lock (sync)
+                    {
+                        items = DataSource.ToList();
+                    }
+                    createTestSuiteFunc(filename, items).Wait();
 
                     SplashScreenManager.CloseAll();
                 });
