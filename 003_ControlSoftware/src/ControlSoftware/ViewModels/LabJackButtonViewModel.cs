@@ -69,9 +69,9 @@ namespace ControlSoftware.ViewModels
             }
             else
             {
-                _isStarted = true;
                 if (Started != null)
                     await Started();
+                _isStarted = true;
             }
 
             UpdateButtonState();

@@ -725,17 +725,17 @@ namespace ControlSoftware.ViewModels
 
                     RightContent = new SimpleButton
                     {
-                        Command = new DevExpress.Mvvm.DelegateCommand(() =>
+                        Command = new DevExpress.Mvvm.AsyncCommand(async () =>
                         {
                             try
                             {
-                                sensorViewModel.CloseAsync();
+                                await sensorViewModel.CloseAsync();
                             }
                             catch
                             {
                             }
 
-                            RemoveSensorAsync(sensorViewModel).ConfigureAwait(true);
+                            await RemoveSensorAsync(sensorViewModel).ConfigureAwait(true);
                         }),
 
                         CommandParameter = sensorViewModel,

@@ -146,6 +146,9 @@ public class UcLevelViewModel : ViewModelBase
     private double negativeOffset;
     private Steps steps;
 
+    [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
+
     public UcLevelViewModel()
     {
         UcHeight = 350;
@@ -208,7 +211,9 @@ public class UcLevelViewModel : ViewModelBase
         Bitmap logo = Resources.CapFill25;
         LogoMaxWitdth = 200;
 
-        Logo = Imaging.CreateBitmapSourceFromHBitmap(logo.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        IntPtr hBitmap = logo.GetHbitmap();
+        Logo = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        DeleteObject(hBitmap);
    
 
     }
@@ -242,7 +247,9 @@ public class UcLevelViewModel : ViewModelBase
         }
 
         SensorType = sensorType;
-        this.Logo = Imaging.CreateBitmapSourceFromHBitmap(logo.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        IntPtr hBitmap = logo.GetHbitmap();
+        this.Logo = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        DeleteObject(hBitmap);
 
     }
     
