@@ -83,6 +83,22 @@ namespace Program.Tests.Communication
         }
 
         [Fact]
+        public void TransportLayer_PlacesReadBytesAtTheOffset_AndReportsOnlyThoseReceived()
+        {
+            var layer = _ftdi.Layer();
+            var reported = new List<byte[]>();
+            layer.DataReceived += (_, data) => reported.Add(data);
+            _ftdi.Device = frame => frame;
+            uint n = 0;
+            _ftdi.Write([1, 2, 3], 3, ref n);
+
+            Assert.Equal(3, layer.Read(out byte[] buffer, 2, 4));
+
+            Assert.Equal(new byte[] { 0, 0, 1, 2, 3, 0 }, buffer);
+            Assert.Equal(new byte[] { 1, 2, 3 }, reported.Single());
+        }
+
+        [Fact]
         public void XcpConnect_ParsesTheReply_AndTheErrorReply()
         {
             var xcp = new XcpProtocol(_ftdi.Layer(), TransmissionType.TwoWire);

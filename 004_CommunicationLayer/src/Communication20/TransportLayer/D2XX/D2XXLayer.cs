@@ -110,15 +110,16 @@ namespace GALLANIX.Framework.Communication20.TransportLayer.D2XX
 
         public int Read(out byte[] buffer, int offset, int count)
         {
-            buffer = new byte[count];
+            buffer = new byte[offset + count];
+            byte[] received = new byte[count];
             uint btr = 0;
-            FTDI.FT_STATUS result = ftdiCommunication.Read(buffer, (uint)count, ref btr);
+            FTDI.FT_STATUS result = ftdiCommunication.Read(received, (uint)count, ref btr);
             if (result != FTDI.FT_STATUS.FT_OK)
             {
                 throw new FTDI.FT_EXCEPTION($"Unable to read data. Status: {result}.");
             }
-            Array.Copy(buffer, 0, buffer, offset, btr);
-            DataReceived?.Invoke(this, buffer);
+            Array.Copy(received, 0, buffer, offset, btr);
+            DataReceived?.Invoke(this, received[..(int)btr]);
             return (int)btr;
         }
 
