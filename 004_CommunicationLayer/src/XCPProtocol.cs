@@ -43,7 +43,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
         #region global
         private readonly GALLANIX.Framework.Communication20.TransportLayer.ITransportLayer _transportLayer;
-        private CancellationTokenSource _cts;
+        private CancellationTokenSource _cts = new CancellationTokenSource();
         private Task _daqTask;
         #endregion
 
@@ -483,7 +483,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             };
 
             // Stop listening before the command, so that its reply is read here
-            if (mode != DaqStartStopSyncMode.StartSelected && _daqTask != null)
+            if (_daqTask != null)
             {
                 _cts.Cancel();
                 Task.WaitAny(_daqTask);
@@ -697,7 +697,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             throw new XcpException($"Unknown packet identifier: {data[1]}.\nResponse length: {data.Length}.\nDecoded: {BitConverter.ToString(data)}.");
         }
 
-        public bool WriteDaq(byte bitOffset, byte size, byte addrExtension, UInt16 adress)
+        public bool WriteDaq(byte bitOffset, byte size, byte addrExtension, UInt32 adress)
         {
             // Build request frame
             List<byte> dataFrame = new List<byte>()
@@ -770,6 +770,11 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
             CancellationTokenSource cts = new CancellationTokenSource(Timeout);
             List<byte> recvData = new List<byte>();
+            // Wait up to the timeout for the reply of a sent command
+            while (sendLength > 0 && _transportLayer.BytesToRead == 0 && !cts.Token.IsCancellationRequested)
+            {
+                Thread.Sleep(10);
+            }
             while (_transportLayer.BytesToRead > 0)
             {
                 if (cts.Token.IsCancellationRequested)

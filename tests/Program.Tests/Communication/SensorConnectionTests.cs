@@ -113,6 +113,12 @@ namespace Program.Tests.Communication
             _ftdi.Device = _ => [2, 0xFE, 0x10];
             Assert.False(xcp.Connect(userMode: true));
             Assert.Equal(ErrorCode.CmdBusy, xcp.ErrorCode);
+
+            // a reply that comes later than the first look at the line, within the timeout
+            xcp.Timeout = 2000;
+            _ftdi.Device = frame => frame[0] == 2 ? null : frame;
+            _ = Task.Delay(150).ContinueWith(_ => { uint n = 0; _ftdi.Write([8, 0xFF, 0x15, 0x02, 8, 0x00, 0x01, 1, 2], 9, ref n); });
+            Assert.True(xcp.Connect(userMode: false));
         }
 
         [Fact]
@@ -137,6 +143,31 @@ namespace Program.Tests.Communication
             Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StopAll));
 
             Assert.Equal(new[] { "0/0:11-22-33-44", "0/1:55-66-77-88" }, packets);
+        }
+
+        [Fact]
+        public void XcpDaq_StopBeforeAnyStart_AndStartingAgain_LeaveNoListenerAfterTheStop()
+        {
+            var xcp = new XcpProtocol(_ftdi.Layer(), TransmissionType.TwoWire);
+            int packets = 0;
+            xcp.DaqPacketReceived += (_, _) => Interlocked.Increment(ref packets);
+            // the slave answers each command with RES and sends what the test writes as a 4-byte packet
+            _ftdi.Device = frame => frame.Length == 4 ? frame : [1, 0xFF];
+            uint n = 0;
+
+            Assert.True(xcp.WriteDaq(0xFF, 4, 0, 0x1234));
+            Assert.Equal(new byte[] { 8, 0xE1, 0xFF, 4, 0, 0x34, 0x12, 0, 0 }, _ftdi.Written.Last());
+            Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StopAll));
+            Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StartSelected));
+            _ftdi.Write([1, 0, 0, 0x11], 4, ref n);
+            Assert.True(SpinWait.SpinUntil(() => packets == 1, 2000));
+            Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StartSelected));
+            Assert.True(xcp.StartStopSynch(DaqStartStopSyncMode.StopAll));
+
+            // a packet after the stop stays unread
+            _ftdi.Write([1, 0, 0, 0x22], 4, ref n);
+            Thread.Sleep(300);
+            Assert.Equal(1, packets);
         }
     }
 }
