@@ -155,7 +155,7 @@ namespace Program.Tests.Communication
         }
 
         [Fact]
-        public void OutputTypeAndMeasurementMode_AreWritten_AndTypesTheSensorLacksAreRefused()
+        public void OutputTypeMeasurementModeAndSensorType_AreWritten_AndTypesTheSensorLacksAreRefused()
         {
             var ftdi = new FakeFtdi { Device = FakeFtdi.Sensor(c => "0") };
             var lcpb = ftdi.Lcpb();
@@ -164,8 +164,24 @@ namespace Program.Tests.Communication
             Assert.True(lcpb.SetMeasurementMode_SM(MeasurementMode.capaTEC4).Result);
             Assert.False(lcpb.SetOutputType_SO(OutputType.SWITCH).IsSuccess);
             Assert.False(ftdi.Xcrx().SetOutputType_SO(OutputType.PWM).IsSuccess);
+            Assert.True(ftdi.Xcrx().SetSensorType_PY(SensorType.QCRX).Result);
 
-            Assert.Equal(new[] { "SO2", "SM4" }, ftdi.Written.Select(FakeFtdi.Command));
+            Assert.Equal(new[] { "SO2", "SM4", "PY6" }, ftdi.Written.Select(FakeFtdi.Command));
+        }
+
+        [Fact]
+        public void SwitchPayload_WritesADecimalPointUnderAGermanCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("SV\u0001\u000412.50", SwitchParameterCommand.CreateSetPointXValue(SwitchId.SW1, 12.5f).ToCommandString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

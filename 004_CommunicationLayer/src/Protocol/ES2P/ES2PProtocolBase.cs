@@ -791,7 +791,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         {
             try
             {
-                var response = ConnectionHandler.CommandSender($"PY{sensorType}",0);
+                var response = ConnectionHandler.CommandSender($"PY{(byte)sensorType}",0);
                 return new ES2PResult<bool>()
                 {
                     Result = response.Length == 0,

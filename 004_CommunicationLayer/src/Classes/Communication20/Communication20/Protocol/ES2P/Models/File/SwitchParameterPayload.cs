@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
 {
@@ -176,9 +177,9 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
             // Format with specified decimal places
             if (DecimalPlaces <= 0)
             {
-                return Value.ToString("F0");
+                return Value.ToString("F0", CultureInfo.InvariantCulture);
             }
-            return Value.ToString($"F{DecimalPlaces}");
+            return Value.ToString($"F{DecimalPlaces}", CultureInfo.InvariantCulture);
         }
     }
 
