@@ -35,5 +35,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
                    capaTEC2.Equals(other.capaTEC2) &&
                    capaTEC4.Equals(other.capaTEC4);
         }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(capaTEC2, capaTEC4);
+        }
     }
 }

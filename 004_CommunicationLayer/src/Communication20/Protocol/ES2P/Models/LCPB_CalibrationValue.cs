@@ -33,5 +33,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P.Models
                    Offset == other.Offset &&
                    Temperature == other.Temperature;
         }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(Gain, Offset, Temperature);
+        }
     }
 }
