@@ -150,7 +150,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(read_request);
 
             var response =  await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<int> ReadHoldCurrentAsync()
@@ -232,7 +232,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteHoldCurrentAsync(uint current)
@@ -258,7 +258,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteMotorCurrentAsync(uint current)
@@ -284,7 +284,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WritePushWayAsync(uint path)
@@ -310,7 +310,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WritePullWayAsync(uint path)
@@ -336,7 +336,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteDoorCheckXSecondsAsync(uint seconds)
@@ -362,7 +362,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteDoorCheckSpeedAsync(uint speed)
@@ -388,7 +388,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteDoorCheckTimeAsync(uint miliseconds)
@@ -415,7 +415,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<int> ReadPushDoorHoldingTimeAsync()
@@ -424,7 +424,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WritePushDoorHoldingTimeAsync(uint miliseconds)
@@ -451,7 +451,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WritePullDoorHoldingTimeAsync(uint miliseconds)
@@ -478,7 +478,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request);
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteDrivePowerUpDelayAsync(uint miliseconds)
@@ -505,7 +505,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request.ToArray());
 
             var response = await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> WriteNonSensitiveAfterClosingTimeAsync(int miliseconds)
@@ -578,7 +578,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             Write(request);
 
             var response =  await ReadAsync();
-            return BitConverter.ToInt32((LittleEndian ? response.Skip(0x03).Take(4).Reverse() : response.Skip(0x03).Take(4)).ToArray(), 0);
+            return ToInt32(response);
         }
 
         public async Task<bool> SendRequestIdentificationAsync()
@@ -634,6 +634,21 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         {
             var data = new byte[] { 0x01, 0x06, 0x11, 0x00, 0x29, 0x01 };
             Write(data);
+        }
+
+        /// <summary>
+        /// Liest den Wert ab Byte 3 der Antwort, in der Byte-Reihenfolge, in der er geschrieben wird
+        /// </summary>
+        private int ToInt32(byte[] response)
+        {
+            var content = response.Skip(0x03).Take(4).ToArray();
+
+            if (LittleEndian)
+            {
+                Array.Reverse(content);
+            }
+
+            return BitConverter.ToInt32(content, 0);
         }
 
         /// <summary>
