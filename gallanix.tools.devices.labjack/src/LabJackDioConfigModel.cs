@@ -16,7 +16,7 @@ public class LabJackDioConfigModel
     public LabJackInterface.DIRECTION[] AllowedDirections { get; }
 
     /// <summary>
-    /// Gets the bit value of the DIO configuration.
+    /// Gets the bit number of the DIO configuration.
     /// </summary>
     public int BitNo { get; }
 
@@ -30,14 +30,14 @@ public class LabJackDioConfigModel
     /// </summary>
     /// <param name="name">The name of the DIO configuration.</param>
     /// <param name="allowedDirections">The directions allowed for the DIO configuration.</param>
-    /// <param name="bitValue">The bit value of the DIO configuration.</param>
+    /// <param name="bitNo">The bit number of the DIO configuration.</param>
     /// <param name="analogName">The analog name of the DIO configuration.</param>
     /// <exception cref="ArgumentNullException">Thrown when <paramref name="name"/> or <paramref name="allowedDirections"/> is null, or when <paramref name="analogName"/> is empty although the analog direction is allowed.</exception>
-    public LabJackDioConfigModel(string name, LabJackInterface.DIRECTION[] allowedDirections, int bitValue, string analogName)
+    public LabJackDioConfigModel(string name, LabJackInterface.DIRECTION[] allowedDirections, int bitNo, string analogName)
     {
         Name = name ?? throw new ArgumentNullException(nameof(name));
         AllowedDirections = allowedDirections ?? throw new ArgumentNullException(nameof(allowedDirections));
-        BitNo = bitValue;
+        BitNo = bitNo;
         if (allowedDirections.Contains(LabJackInterface.DIRECTION.Analog) && string.IsNullOrEmpty(analogName))
         {
             throw new ArgumentNullException(nameof(analogName));

@@ -293,20 +293,19 @@ public class LabJackInterface : ILabJackInterface, IDisposable
             {
                 throw new LabJackInterfaceException("The device is not connected.");
             }
-            int bitNo = dioBitNo;
-            int ddinhibitValue = ~(1 << bitNo);
-            int ddAnalogEnableValue = (direction == DIRECTION.Analog ? 1 : 0) << bitNo;
-            int ddDirectionValue = 0;
-            int ddStateValue = 0;
+            int inhibitValue = ~(1 << dioBitNo);
+            int analogEnableValue = (direction == DIRECTION.Analog ? 1 : 0) << dioBitNo;
+            int directionValue = 0;
+            int stateValue = 0;
             if (direction == DIRECTION.Output)
             {
-                ddDirectionValue = (1) << bitNo;
-                ddStateValue = (0) << bitNo;
+                directionValue = 1 << dioBitNo;
+                stateValue = 0 << dioBitNo;
             }
 
             int numFrames = direction == DIRECTION.Analog ? 2 : direction == DIRECTION.Input ? 3 : 4; // writing DIO_STATE turns the line into an output
             string[] aNames = direction == DIRECTION.Analog ? [DIO_INHIBIT, DIO_ANALOG_ENABLE] : [DIO_INHIBIT, DIO_ANALOG_ENABLE, DIO_DIRECTION, DIO_STATE];
-            double[] aValues = direction == DIRECTION.Analog ? [ddinhibitValue, ddAnalogEnableValue] : [ddinhibitValue, ddAnalogEnableValue, ddDirectionValue, ddStateValue];
+            double[] aValues = direction == DIRECTION.Analog ? [inhibitValue, analogEnableValue] : [inhibitValue, analogEnableValue, directionValue, stateValue];
 
             int errorAddress = 0;
 
@@ -351,7 +350,7 @@ public class LabJackInterface : ILabJackInterface, IDisposable
             int errorAddress = 0;
 
             string[] names = [dioName];
-            double[] values = [(Int64)(Convert.ToInt64(state))];
+            double[] values = [Convert.ToInt64(state)];
 
             LJM.eWriteNames(CurrentDeviceInfo.DeviceHandle, 1, names, values, ref errorAddress);
         }
