@@ -10,8 +10,7 @@ namespace Common
     {
         protected override List<MemberInfo> GetSerializableMembers(Type objectType)
         {
-            var memberList = base.GetSerializableMembers(objectType);
-            return memberList;
+            return base.GetSerializableMembers(objectType);
         }
 
         protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
@@ -20,8 +19,7 @@ namespace Common
 
             if (!property.Writable && member is PropertyInfo pi)
             {
-                var hasSetter = pi.GetSetMethod(nonPublic: true) != null;
-                property.Writable = hasSetter;
+                property.Writable = pi.GetSetMethod(nonPublic: true) != null;
             }
 
             return property;
