@@ -129,15 +129,15 @@ namespace ControlSoftware.Helper
         /// <summary>
         /// Configures the digital I/O pin with the specified settings, such as direction.
         /// </summary>
-        /// <param name="dIO">The digital I/O channel to configure. Must be a valid <see cref="LabJackT4.DIO"/> value.</param>
-        /// <param name="dIRECTION">The direction setting for the digital I/O line. Specifies whether the line is configured for input or output operations. </param>
-        public void ConfigureDigitalIO(LabJackT4.DIO dIO, LabJackInterface.DIRECTION dIRECTION)
+        /// <param name="dio">The digital I/O channel to configure. Must be a valid <see cref="LabJackT4.DIO"/> value.</param>
+        /// <param name="direction">The direction setting for the digital I/O line. Specifies whether the line is configured for input or output operations. </param>
+        public void ConfigureDigitalIO(LabJackT4.DIO dio, LabJackInterface.DIRECTION direction)
         {
             try
             {
                 if (isLabJackInstalled && labJackT4.CurrentDeviceInfo.IsConnected)
                 {
-                    labJackT4.ConfigureDio(dIO, dIRECTION);
+                    labJackT4.ConfigureDio(dio, direction);
                 }
             }
             catch (Exception ex)
@@ -149,16 +149,16 @@ namespace ControlSoftware.Helper
         /// <summary>
         /// Writes the specified state to the given digital I/O (DIO) channel on the LabJack device.
         /// </summary>
-        /// <param name="dIO">The digital I/O channel to write to.</param>
+        /// <param name="dio">The digital I/O channel to write to.</param>
         /// <param name="state">The state to set on the specified DIO channel. Use <see langword="true"/> for high or  <see
         /// langword="false"/> for low.</param>
-        public void WriteDigitalIO(LabJackT4.DIO dIO, bool state)
+        public void WriteDigitalIO(LabJackT4.DIO dio, bool state)
         {
             try
             {
                 if (isLabJackInstalled && labJackT4.CurrentDeviceInfo.IsConnected)
                 {
-                    labJackT4.SetDigitalOutput(dIO, state);
+                    labJackT4.SetDigitalOutput(dio, state);
                 }
             }
             catch

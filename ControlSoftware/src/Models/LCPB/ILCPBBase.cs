@@ -22,7 +22,7 @@ public interface ILCPBBase : IConnect
     List<LCPBSensorMeasurementItem> AllLiveChartSensorMeasurementItems { get; }
 
     Task<bool> SetMeasurementModeAsync(MeasurementModeModel mode);
-    Task<bool> SetPwmLimitAsync(PwmLimitModel PwmLimit);
+    Task<bool> SetPwmLimitAsync(PwmLimitModel pwmLimit);
     Task<bool> SetOutputTypeAsync(OutputType outputType);
 
     Task<SensorResult<bool>> SetCalibrationDataAsync(CalibrationType calibrationType, LCPB_CalibrationData calibrationData);

@@ -123,11 +123,11 @@ namespace ControlSoftware.Models.LCPB
             return new LCPBBase(interfaceVoltage, transmissionType, sensorNo);
         }
 
-        public static LCPBBase CreateIsConnected(SensorTypeModel sensorTypeModel, InterfaceVoltage interfaceVoltage, TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase eS2PProtocolDifBase, SensorInterface sensorInterface)
+        public static LCPBBase CreateIsConnected(SensorTypeModel sensorTypeModel, InterfaceVoltage interfaceVoltage, TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase es2pProtocolDifBase, SensorInterface sensorInterface)
         {
             var lcpb = new LCPBBase(interfaceVoltage, transmissionType, sensorNo)
             {
-                _es2p = eS2PProtocolDifBase,
+                _es2p = es2pProtocolDifBase,
                 _sensorInterface = sensorInterface,
                 SensorType = sensorTypeModel,
                 IsConnected = true
@@ -502,13 +502,13 @@ namespace ControlSoftware.Models.LCPB
             });
         }
 
-        public Task<bool> SetPwmLimitAsync(PwmLimitModel PwmLimit)
+        public Task<bool> SetPwmLimitAsync(PwmLimitModel pwmLimit)
         {
             return Task.Run(() =>
             {
                 lock (es2pLock)
                 {
-                    if (_es2p.SetPwmThreshold_SB(lowerLimit: PwmLimit.Lower, upperLimit: PwmLimit.Upper).Result)
+                    if (_es2p.SetPwmThreshold_SB(lowerLimit: pwmLimit.Lower, upperLimit: pwmLimit.Upper).Result)
                     {
                         var res = _es2p.GetPwmThresholdValues_IB().Result;
                         this.PwmLimit = PwmLimitModel.FromGALLANIXPwmLimit(res);

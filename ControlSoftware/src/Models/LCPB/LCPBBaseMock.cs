@@ -295,7 +295,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         }
     }
 
-    private static long CalculateDutyCycle(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel PwmLimit)
+    private static long CalculateDutyCycle(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel pwmLimit)
     {
         long value = 0;
         if (output is null)
@@ -317,8 +317,8 @@ public class LCPBBaseMock : ILCPBBase, IConnect
 
         int measurementValueZero = 100;
         int measurementValueHundred = 900;
-        long measurementSignalUpper = PwmLimit.Lower;
-        long measurementSignalLower = PwmLimit.Upper;
+        long measurementSignalUpper = pwmLimit.Lower;
+        long measurementSignalLower = pwmLimit.Upper;
 
         int percent = Convert.ToInt32(((-1) * (measurementValueHundred - measurementValueZero) * (measurementValue - measurementSignalLower)
              / (measurementSignalUpper - measurementSignalLower) + measurementValueHundred) / 10);
@@ -329,7 +329,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         return percent;
     }
 
-    private static long CalculatePercentageMeasurementValue(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel PwmLimit)
+    private static long CalculatePercentageMeasurementValue(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel pwmLimit)
     {
         long value = 0;
         if (output is null)
@@ -348,9 +348,9 @@ public class LCPBBaseMock : ILCPBBase, IConnect
 
         float measurementValue = value;
 
-        float delta = PwmLimit.Upper - PwmLimit.Lower;
+        float delta = pwmLimit.Upper - pwmLimit.Lower;
 
-        return (long)(((PwmLimit.Lower - measurementValue) / delta) * -1 * 100);
+        return (long)(((pwmLimit.Lower - measurementValue) / delta) * -1 * 100);
     }
 
     public void Connect(string serialNumber)
@@ -384,7 +384,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         });
     }
 
-    public Task<bool> SetPwmLimitAsync(PwmLimitModel PwmLimit)
+    public Task<bool> SetPwmLimitAsync(PwmLimitModel pwmLimit)
     {
         return Task.Run(() =>
         {

@@ -60,17 +60,17 @@ public class LCPBSensorMeasurementItem : ISensorMeasurementItem
         IMeasurementItem measurementItem,
         int tsDiff)
     {
-        var lCPB_MeasurementItem = (LCPB_MeasurementItem)measurementItem;
+        var lcpbMeasurementItem = (LCPB_MeasurementItem)measurementItem;
 
         return new LCPBSensorMeasurementItem(
             count,
             timeStamp,
             timeSpan,
-            lCPB_MeasurementItem.SensorTemp,
-            lCPB_MeasurementItem.OutputValue.capaTEC2.Raw,
-            lCPB_MeasurementItem.OutputValue.capaTEC2.Compensated,
-            lCPB_MeasurementItem.OutputValue.capaTEC4.Raw,
-            lCPB_MeasurementItem.OutputValue.capaTEC4.Compensated)
+            lcpbMeasurementItem.SensorTemp,
+            lcpbMeasurementItem.OutputValue.capaTEC2.Raw,
+            lcpbMeasurementItem.OutputValue.capaTEC2.Compensated,
+            lcpbMeasurementItem.OutputValue.capaTEC4.Raw,
+            lcpbMeasurementItem.OutputValue.capaTEC4.Compensated)
         { TsDiff = tsDiff };
     }
 
@@ -85,17 +85,17 @@ public class LCPBSensorMeasurementItem : ISensorMeasurementItem
         double capaTEC4AvgWin,
         int tsDiff)
     {
-        var lCPB_MeasurementItem = (LCPB_MeasurementItem)measurementItem;
+        var lcpbMeasurementItem = (LCPB_MeasurementItem)measurementItem;
 
         return new LCPBSensorMeasurementItem(
             count,
             timeStamp,
             timeSpan,
-            lCPB_MeasurementItem.SensorTemp,
-            lCPB_MeasurementItem.OutputValue.capaTEC2.Raw,
-            lCPB_MeasurementItem.OutputValue.capaTEC2.Compensated,
-            lCPB_MeasurementItem.OutputValue.capaTEC4.Raw,
-            lCPB_MeasurementItem.OutputValue.capaTEC4.Compensated)
+            lcpbMeasurementItem.SensorTemp,
+            lcpbMeasurementItem.OutputValue.capaTEC2.Raw,
+            lcpbMeasurementItem.OutputValue.capaTEC2.Compensated,
+            lcpbMeasurementItem.OutputValue.capaTEC4.Raw,
+            lcpbMeasurementItem.OutputValue.capaTEC4.Compensated)
         {
             capaTEC2AVG = capaTEC2AVG,
             capaTEC2AvgWin = capaTEC2AvgWin,

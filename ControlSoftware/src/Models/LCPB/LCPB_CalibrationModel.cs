@@ -51,15 +51,15 @@ namespace ControlSoftware.Models.LCPB
         }
 
         // a method to convert to model from device
-        public void SensorCalibrationDataToCalibrationModel(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.LCPB_CalibrationData lCPB_CalibrationData)
+        public void SensorCalibrationDataToCalibrationModel(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.LCPB_CalibrationData calibrationData)
         {
-            Offset2 = lCPB_CalibrationData.capaTEC2.Offset;
-            Gain2 = lCPB_CalibrationData.capaTEC2.Gain;
-            Temp2 = lCPB_CalibrationData.capaTEC2.Temperature;
+            Offset2 = calibrationData.capaTEC2.Offset;
+            Gain2 = calibrationData.capaTEC2.Gain;
+            Temp2 = calibrationData.capaTEC2.Temperature;
 
-            Offset4 = lCPB_CalibrationData.capaTEC4.Offset;
-            Gain4 = lCPB_CalibrationData.capaTEC4.Gain;
-            Temp4 = lCPB_CalibrationData.capaTEC4.Temperature;
+            Offset4 = calibrationData.capaTEC4.Offset;
+            Gain4 = calibrationData.capaTEC4.Gain;
+            Temp4 = calibrationData.capaTEC4.Temperature;
         }
         
     }

@@ -11,7 +11,7 @@ public class OnePointCalibrationModel
     private ILCPBBase sensor;
     private CalibrationType calibrationType;
     private LCPB_CalibrationConstants defaultCalConstants;
-    private LCPB_CalibrationData lCPB_CustomerCalibrationData;
+    private LCPB_CalibrationData customerCalibrationData;
     private FirmwareProtocolVersion firmwareVersion;
     private GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version hardwareVersion;
     private bool isCalibrationDataLoaded;
@@ -292,9 +292,9 @@ public class OnePointCalibrationModel
 
             if (calData.IsSuccess)
             {
-                lCPB_CustomerCalibrationData = calData.Result;
+                customerCalibrationData = calData.Result;
                 isCalibrationDataLoaded = true;
-                CalibrationValuesModel.SensorCalibrationDataToCalibrationModel(lCPB_CustomerCalibrationData);
+                CalibrationValuesModel.SensorCalibrationDataToCalibrationModel(customerCalibrationData);
             }
 
             result.Result = calData.IsSuccess;

@@ -19,19 +19,19 @@ public class PwmLimitModel : BindableBase
         set { SetValue(value); }
     }
 
-    public static PwmLimitModel FromGALLANIXPwmLimit(PwmThreshold PwmLimit)
+    public static PwmLimitModel FromGALLANIXPwmLimit(PwmThreshold pwmLimit)
     {
-        var PwmLimitModel = new PwmLimitModel();
+        var pwmLimitModel = new PwmLimitModel();
 
-        PwmLimitModel.Lower = PwmLimit.Lower;
-        PwmLimitModel.Upper = PwmLimit.Upper;
+        pwmLimitModel.Lower = pwmLimit.Lower;
+        pwmLimitModel.Upper = pwmLimit.Upper;
 
-        return PwmLimitModel;
+        return pwmLimitModel;
     }
 
-    public PwmThreshold ToGALLANIXPwmLimit(PwmLimitModel PwmLimitModel)
+    public PwmThreshold ToGALLANIXPwmLimit(PwmLimitModel pwmLimitModel)
     {
-        PwmThreshold PwmLimit = new PwmThreshold(PwmLimitModel.Lower, PwmLimitModel.Upper);
-        return  PwmLimit;
+        PwmThreshold pwmLimit = new PwmThreshold(pwmLimitModel.Lower, pwmLimitModel.Upper);
+        return pwmLimit;
     }
 }

@@ -22,20 +22,20 @@ public class SerialNoProdWeekModel : BindableBase
         set { SetValue(value); }
     }
 
-    public static SerialNoProdWeekModel FromGALLANIXSerialNoProdWeek(SerialNoProdWeek SerialNoProdWeek)
+    public static SerialNoProdWeekModel FromGALLANIXSerialNoProdWeek(SerialNoProdWeek serialNoProdWeek)
     {
-        var SerialNoProdWeekModel = new SerialNoProdWeekModel();
+        var serialNoProdWeekModel = new SerialNoProdWeekModel();
 
-        SerialNoProdWeekModel.SerialNo = SerialNoProdWeek.SerialNo;
-        SerialNoProdWeekModel.ProdWeek = SerialNoProdWeek.ProdWeek;
-        SerialNoProdWeekModel.ProdYear = SerialNoProdWeek.ProdYear;
+        serialNoProdWeekModel.SerialNo = serialNoProdWeek.SerialNo;
+        serialNoProdWeekModel.ProdWeek = serialNoProdWeek.ProdWeek;
+        serialNoProdWeekModel.ProdYear = serialNoProdWeek.ProdYear;
 
-        return SerialNoProdWeekModel;
+        return serialNoProdWeekModel;
     }
 
-    public static SerialNoProdWeek ToGALLANIXSerialNoProdWeek(SerialNoProdWeekModel SerialNoProdWeekModel)
+    public static SerialNoProdWeek ToGALLANIXSerialNoProdWeek(SerialNoProdWeekModel serialNoProdWeekModel)
     {
-        SerialNoProdWeek SerialNoProdWeek = new SerialNoProdWeek(Convert.ToInt32(SerialNoProdWeekModel.SerialNo), Convert.ToInt32(SerialNoProdWeekModel.ProdYear), Convert.ToInt32(SerialNoProdWeekModel.ProdWeek));
-        return SerialNoProdWeek;
+        SerialNoProdWeek serialNoProdWeek = new SerialNoProdWeek(Convert.ToInt32(serialNoProdWeekModel.SerialNo), Convert.ToInt32(serialNoProdWeekModel.ProdYear), Convert.ToInt32(serialNoProdWeekModel.ProdWeek));
+        return serialNoProdWeek;
     }
 }

@@ -16,12 +16,12 @@ namespace ControlSoftware.Models.Sensor
         public IConnect AutoDetect(int sensorNo, string serialNo, bool disconnect)
         {
             var detector = new ES2P.AutoSensorDetect(serialNo: serialNo);
-            var ES2PSensor = detector.AutoDetectAsync(disconnect);
+            var es2pSensor = detector.AutoDetectAsync(disconnect);
 
-            if (ES2PSensor != null)
+            if (es2pSensor != null)
             {
                 // LCPB sensor
-                if (ES2PSensor is ES2P.ES2PProtocol_LCPB lcpbSensor)
+                if (es2pSensor is ES2P.ES2PProtocol_LCPB lcpbSensor)
                     return LCPBM.LCPBBase.CreateIsConnected(SMH.FromGALLANIXSensorType(lcpbSensor.SensorType),
                                                                                   detector.InterfaceVoltage,
                                                                                   detector.TransmissionType,
@@ -29,7 +29,7 @@ namespace ControlSoftware.Models.Sensor
                                                                                   lcpbSensor,
                                                                                   detector.SensorInterface);
                 // XCRX sensor
-                if (ES2PSensor is ES2P.ES2PProtocol_XCRX xcrxSensor)
+                if (es2pSensor is ES2P.ES2PProtocol_XCRX xcrxSensor)
                     return XCRXM.XCRX_Base.CreateIsConnected(SMH.FromGALLANIXSensorType(xcrxSensor.SensorType),
                                                                                    detector.InterfaceVoltage,
                                                                                    detector.TransmissionType,

@@ -134,13 +134,13 @@ namespace ControlSoftware.Models.XCRX
         }
 
         public static XCRX_Base CreateIsConnected(SensorTypeModel sensorTypeModel, InterfaceVoltage interfaceVoltage,
-            TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase eS2PProtocolDifBase,
+            TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase es2pProtocolDifBase,
             SensorInterface sensorInterface)
         {
-            ArgumentNullException.ThrowIfNull(eS2PProtocolDifBase);
+            ArgumentNullException.ThrowIfNull(es2pProtocolDifBase);
             XCRX_Base sensor = new XCRX_Base(sensorTypeModel, interfaceVoltage, transmissionType, sensorNo)
             {
-                _es2p = eS2PProtocolDifBase,
+                _es2p = es2pProtocolDifBase,
                 _sensorInterface = sensorInterface,
                 IsConnected = true
             };
