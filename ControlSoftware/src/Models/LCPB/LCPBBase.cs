@@ -698,8 +698,8 @@ namespace ControlSoftware.Models.LCPB
                         var pwmThresholdTask = _es2p.GetPwmThresholdValues_IB();
                         s.Add($"Pwm threshold: {pwmThresholdTask.Result}");
 
-                        var temperatureTast = _es2p.GetSensorTemperature_IC();
-                        s.Add($"Sensor temperature: {temperatureTast.Result}");
+                        var temperatureTask = _es2p.GetSensorTemperature_IC();
+                        s.Add($"Sensor temperature: {temperatureTask.Result}");
 
                         var i2CNodeAddressTask = _es2p.GetI2CNodeAddress_IA();
                         s.Add($"I2C node address: {i2CNodeAddressTask.Result}");

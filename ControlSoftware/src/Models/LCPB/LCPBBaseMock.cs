@@ -288,10 +288,10 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             FactoryCalibrationData = new LCPB_CalibrationData();
             CustomerCalibrationData = new LCPB_CalibrationData();
 
-            var speanpResult = new ES2PResult<SerialNoProdWeek>() { IsSuccess = true, Result = new SerialNoProdWeek(123456, 24, 45) };
+            var serialNoProdWeekResult = new ES2PResult<SerialNoProdWeek>() { IsSuccess = true, Result = new SerialNoProdWeek(123456, 24, 45) };
 
-            if (speanpResult.IsSuccess)
-                this.SerialNoProdWeek = SerialNoProdWeekModel.FromGALLANIXSerialNoProdWeek(speanpResult.Result);
+            if (serialNoProdWeekResult.IsSuccess)
+                this.SerialNoProdWeek = SerialNoProdWeekModel.FromGALLANIXSerialNoProdWeek(serialNoProdWeekResult.Result);
         }
     }
 
@@ -449,13 +449,13 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             _timerPolling.Stop();
             _timerHealthCheck.Stop();
 
-            bool test = false;
+            bool res = false;
 
             lock (es2pLock)
             {
-                test = false;
+                res = false;
             }
-            if (test == true)
+            if (res == true)
             {
                 await DisconnectAsync();
             }
@@ -467,7 +467,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             {
                 StartHealthCheck();
             }
-            return test;
+            return res;
         });
     }
 

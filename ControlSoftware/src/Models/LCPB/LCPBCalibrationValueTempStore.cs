@@ -6,7 +6,7 @@ namespace ControlSoftware.Models.LCPB;
 
 internal static class LCPBCalibrationValueTempStore
 {
-    private static Dictionary<string, LCPB_CalibrationModel> _test = new();
+    private static Dictionary<string, LCPB_CalibrationModel> _calibrationModels = new();
 
     private static string KeyBuilder(int sensorNo, CalibrationType calibrationType)
     {
@@ -23,10 +23,10 @@ internal static class LCPBCalibrationValueTempStore
 
             if (!string.IsNullOrEmpty(jsonIn))
             {
-                _test = JsonConvert.DeserializeObject<Dictionary<string, LCPB_CalibrationModel>>(jsonIn) ?? new Dictionary<string, LCPB_CalibrationModel>();
-                if (_test.ContainsKey(key))
+                _calibrationModels = JsonConvert.DeserializeObject<Dictionary<string, LCPB_CalibrationModel>>(jsonIn) ?? new Dictionary<string, LCPB_CalibrationModel>();
+                if (_calibrationModels.ContainsKey(key))
                 {
-                    return _test[key];
+                    return _calibrationModels[key];
                 }
             }
 
@@ -64,25 +64,25 @@ internal static class LCPBCalibrationValueTempStore
 
             if (string.IsNullOrEmpty(jsonIn))
             {
-                if (_test.ContainsKey(key))
-                    _test[key] = calibrationModel;
+                if (_calibrationModels.ContainsKey(key))
+                    _calibrationModels[key] = calibrationModel;
                 else
-                    _test.Add(key, calibrationModel);
+                    _calibrationModels.Add(key, calibrationModel);
 
-                var jsonTmp = JsonConvert.SerializeObject(_test);
+                var jsonTmp = JsonConvert.SerializeObject(_calibrationModels);
 
                 Settings.Default.LCPBCalibrationValueTempStore = jsonTmp;
             }
             else
             {
-                _test = JsonConvert.DeserializeObject<Dictionary<string, LCPB_CalibrationModel>>(jsonIn) ?? new Dictionary<string, LCPB_CalibrationModel>();
+                _calibrationModels = JsonConvert.DeserializeObject<Dictionary<string, LCPB_CalibrationModel>>(jsonIn) ?? new Dictionary<string, LCPB_CalibrationModel>();
 
-                if (_test.ContainsKey(key))
-                    _test[key] = calibrationModel;
+                if (_calibrationModels.ContainsKey(key))
+                    _calibrationModels[key] = calibrationModel;
                 else
-                    _test.Add(key, calibrationModel);
+                    _calibrationModels.Add(key, calibrationModel);
 
-                var jsonTmp = JsonConvert.SerializeObject(_test);
+                var jsonTmp = JsonConvert.SerializeObject(_calibrationModels);
 
                 Settings.Default.LCPBCalibrationValueTempStore = jsonTmp;
             }
@@ -105,13 +105,13 @@ internal static class LCPBCalibrationValueTempStore
 
             if (!string.IsNullOrEmpty(jsonIn))
             {
-                _test = JsonConvert.DeserializeObject<Dictionary<string, LCPB_CalibrationModel>>(jsonIn) ?? new Dictionary<string, LCPB_CalibrationModel>();
-                if (_test.ContainsKey(key))
+                _calibrationModels = JsonConvert.DeserializeObject<Dictionary<string, LCPB_CalibrationModel>>(jsonIn) ?? new Dictionary<string, LCPB_CalibrationModel>();
+                if (_calibrationModels.ContainsKey(key))
                 {
-                  _test.Remove(key);
+                  _calibrationModels.Remove(key);
                 }
 
-                var jsonTmp = JsonConvert.SerializeObject(_test);
+                var jsonTmp = JsonConvert.SerializeObject(_calibrationModels);
 
                 Settings.Default.LCPBCalibrationValueTempStore = jsonTmp;
             }

@@ -82,9 +82,9 @@ public class OnePointCalibrationModel
         InitData();
     }
 
-    private void OnMessageRaised(string propertyName)
+    private void OnMessageRaised(string message)
     {
-        MessageRaised?.Invoke(this, propertyName);
+        MessageRaised?.Invoke(this, message);
     }
 
     private void InitData()
