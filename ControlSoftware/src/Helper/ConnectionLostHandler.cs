@@ -4,7 +4,7 @@ namespace ControlSoftware.Helper
     {
         public event EventHandler? ConnectionLost;
         private bool connectionLostEventRaised = false;
-        internal void OnConnectionLost(object obj)
+        internal void OnConnectionLost(object sender)
         {
             if (this.connectionLostEventRaised == true)
                 return;
@@ -12,7 +12,7 @@ namespace ControlSoftware.Helper
             this.connectionLostEventRaised = true;
 
             if (this.ConnectionLost is not null)
-                this.ConnectionLost(obj, new EventArgs());
+                this.ConnectionLost(sender, new EventArgs());
         }
     }
 }

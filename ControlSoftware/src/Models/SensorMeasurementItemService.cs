@@ -73,21 +73,21 @@ namespace ControlSoftware.Models
             lock (lockObject)
             {
                 TimeSpan timeStampDif = new TimeSpan();
-                TimeSpan previousTS = new TimeSpan();
-                int TDif = 0;
+                TimeSpan currentTS = new TimeSpan();
+                int tsDiff = 0;
                 var previousItem = SensorMeasurementItems.LastOrDefault();
                 int count = SensorMeasurementItems.Count;
                 if (previousItem == null)
                 {
-                    previousTS = new TimeSpan();
+                    currentTS = new TimeSpan();
                     timeStampDif = new TimeSpan();
-                    TDif = 0;
+                    tsDiff = 0;
                 }
                 else
                 {
                     timeStampDif = timeStamp - previousItem.TimeStamp;
-                    previousTS = previousItem.TS.Add(timeStampDif);
-                    TDif = (int)timeStampDif.TotalMilliseconds;
+                    currentTS = previousItem.TS.Add(timeStampDif);
+                    tsDiff = (int)timeStampDif.TotalMilliseconds;
                 }
                 T data = default(T);
                 if (typeof(T_MeasurementItem) == typeof(LCPB_MeasurementItem))
@@ -112,19 +112,19 @@ namespace ControlSoftware.Models
                             capaTEC4WinAvg = Math.Round(capaTEC4WinSum / windowSize, 2);
                         }
 
-                        data = (T)(object)LCPBSensorMeasurementItem.Create(count + 1, timeStamp, previousTS, lcpbSensorMeasurementItem, capaTEC2Avg, capaTEC2WinAvg, capaTEC4Avg, capaTEC4WinAvg, TDif);
+                        data = (T)(object)LCPBSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, lcpbSensorMeasurementItem, capaTEC2Avg, capaTEC2WinAvg, capaTEC4Avg, capaTEC4WinAvg, tsDiff);
                     }
                     else
-                        data = (T)(object)LCPBSensorMeasurementItem.Create(count + 1, timeStamp, previousTS, lcpbSensorMeasurementItem, TDif);
+                        data = (T)(object)LCPBSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, lcpbSensorMeasurementItem, tsDiff);
                 }
                 else if (typeof(T_MeasurementItem) == typeof(XCRXMeasurementItem))
                 {
-                    var xrcxSensorMeasurementItem = sensorMeasurementItem as XCRXMeasurementItem;
+                    var xcrxSensorMeasurementItem = sensorMeasurementItem as XCRXMeasurementItem;
                     if (enableAverage)
                     {
                         ++itemsCount;
-                        capacitiveSum += xrcxSensorMeasurementItem.OutputValue.Capacitive;
-                        resistiveSum += xrcxSensorMeasurementItem.OutputValue.Resistance;
+                        capacitiveSum += xcrxSensorMeasurementItem.OutputValue.Capacitive;
+                        resistiveSum += xcrxSensorMeasurementItem.OutputValue.Resistance;
                         double capacitiveAvg = Math.Round(capacitiveSum / itemsCount, 2);
                         double resistiveAvg = Math.Round(resistiveSum / itemsCount, 2);
                         int skip = Math.Max(0, count + 1 - windowSize);
@@ -133,16 +133,16 @@ namespace ControlSoftware.Models
                         if (skip > 0)
                         {
                             var skipItems = (SensorMeasurementItems as List<XCRXSensorMeasurementItem>)?.Skip(skip);
-                            capacitiveWinSum = skipItems.Sum(i => i.Capacitive) + xrcxSensorMeasurementItem.OutputValue.Capacitive;
-                            resistiveWinSum = skipItems.Sum(i => i.Resistance) + xrcxSensorMeasurementItem.OutputValue.Resistance;
+                            capacitiveWinSum = skipItems.Sum(i => i.Capacitive) + xcrxSensorMeasurementItem.OutputValue.Capacitive;
+                            resistiveWinSum = skipItems.Sum(i => i.Resistance) + xcrxSensorMeasurementItem.OutputValue.Resistance;
                             capacitiveWinAvg = Math.Round(capacitiveWinSum / windowSize, 2);
                             resistiveWinAvg = Math.Round(resistiveWinSum / windowSize, 2);
                         }
 
-                        data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, previousTS, xrcxSensorMeasurementItem, TDif, capacitiveAvg, capacitiveWinAvg, resistiveAvg, resistiveWinAvg);
+                        data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, xcrxSensorMeasurementItem, tsDiff, capacitiveAvg, capacitiveWinAvg, resistiveAvg, resistiveWinAvg);
                     }
                     else
-                        data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, previousTS, xrcxSensorMeasurementItem as XCRXMeasurementItem, TDif);
+                        data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, xcrxSensorMeasurementItem as XCRXMeasurementItem, tsDiff);
                 }
                 else
                     throw new Exception("Unknown type");

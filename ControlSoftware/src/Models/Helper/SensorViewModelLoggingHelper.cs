@@ -12,8 +12,8 @@ namespace ControlSoftware.Models.Helper;
 /// Helper class for sensor data logging and viewmodel logging
 /// and its file operations for log files.
 /// </summary>
-public class SensorViewModelLoggingHelper<Tmodel> : IDisposable
-    where Tmodel : class
+public class SensorViewModelLoggingHelper<TModel> : IDisposable
+    where TModel : class
 {
     #region private fields
 
@@ -92,11 +92,11 @@ public class SensorViewModelLoggingHelper<Tmodel> : IDisposable
     /// Creates and writes the sensor view model to a JSON file.
     /// </summary>
     /// <param name="obj">The object to serialize to JSON.</param>
-    public void CreateSensorViewModelJson(Tmodel obj)
+    public void CreateSensorViewModelJson(TModel obj)
     {
         if (SensorViewModelLoggingHelperStatic.IsLoggingEnabled(loggingMode))
         {
-            Tmodel jsonConvertObj = obj;
+            TModel jsonConvertObj = obj;
 
             var jsonSettings = 
                 new JsonSerializerSettings
@@ -108,7 +108,7 @@ public class SensorViewModelLoggingHelper<Tmodel> : IDisposable
                         },
                     Formatting = Formatting.Indented
                 };
-            string jsonString = ExportImportJsonFileHelperBase<Tmodel>.CreateJsonStringFromModel(jsonConvertObj, jsonSettings);
+            string jsonString = ExportImportJsonFileHelperBase<TModel>.CreateJsonStringFromModel(jsonConvertObj, jsonSettings);
 
             File.WriteAllText(Path.Combine(ViewModelLogPath, ViewModelLogFileName), jsonString);
         }

@@ -349,10 +349,10 @@ public class XCRXMeasurementLogger<TMeasurementItem>
 	{
 		UpdateMetadata();
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-		string xrxTsMetaData = XCRXResultTsFormatter.GetTestSuiteMetaData_CS(sampleRate, sensorType);
-		stringBuilder.AppendLine(xrxTsMetaData);
-		string xrxTsTableHeader = XCRXResultTsFormatter.GetTestSuiteTableHeader(sensorType);
-		stringBuilder.AppendLine(xrxTsTableHeader);
+		string tsMetaData = XCRXResultTsFormatter.GetTestSuiteMetaData_CS(sampleRate, sensorType);
+		stringBuilder.AppendLine(tsMetaData);
+		string tsTableHeader = XCRXResultTsFormatter.GetTestSuiteTableHeader(sensorType);
+		stringBuilder.AppendLine(tsTableHeader);
 		foreach (TMeasurementItem tmi in data)
 		{
 			XCRXSensorMeasurementItem? current = tmi as XCRXSensorMeasurementItem;

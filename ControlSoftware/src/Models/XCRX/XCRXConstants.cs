@@ -82,10 +82,10 @@ public static class XCRXConstants
             _ => throw new NotSupportedException($"Sensor type {sensorType} is not supported for XCRX constants."),
         };
     }
-    public static string GetSensorName(SensorType sensorTypes)
+    public static string GetSensorName(SensorType sensorType)
     {
 
-        switch (sensorTypes)
+        switch (sensorType)
         {
             case SensorType.QCRX:
                 return "QCRB001D";
@@ -94,7 +94,7 @@ public static class XCRXConstants
             case SensorType.QCRA:
                 return "QCRC";
             default:
-                throw new NotSupportedException(sensorTypes.ToString());
+                throw new NotSupportedException(sensorType.ToString());
         }
     }
 

@@ -41,11 +41,11 @@ namespace ControlSoftware.Models.XCRX
         public InterfaceVoltage InterfaceVoltage { get; private set; } = InterfaceVoltage.V5_0;
         public TransmissionType TransmissionType { get; private set; }
         public int SensorNo { get; }
-        public int PollingInterval { get => pollingIntervall; 
+        public int PollingInterval { get => pollingInterval; 
             set 
             { 
-                pollingIntervall = 250; //just one update rate
-                  _timerPolling.Interval = pollingIntervall; } }
+                pollingInterval = 250; //just one update rate
+                  _timerPolling.Interval = pollingInterval; } }
         public int PollingCounter { get; private set; }
         public int HealthCheckCounter { get; private set; }
         public bool IsConnected { get; private set; }
@@ -59,7 +59,7 @@ namespace ControlSoftware.Models.XCRX
         public bool HasMeasurementMode { get; private set; }
         public MeasurementModeModel MeasurementMode { get; private set; }
 
-        private int pollingIntervall = 250; // default polling intervall in milliseconds
+        private int pollingInterval = 250; // default polling intervall in milliseconds
         DateTime dateTime = DateTime.Now;
         private bool isAveragingEnabled = false;
 
@@ -290,20 +290,20 @@ namespace ControlSoftware.Models.XCRX
             lock (es2pLock)
             {
                 FirmwareProtocolVersion = new FirmwareProtocolVersion();
-                SensorTypeModel n = SensorType;
-                if (n.SensorType == ES2P.SensorType.LCRX || n.SensorType == ES2P.SensorType.QCRX || n.SensorType == ES2P.SensorType.QCRA)
+                SensorTypeModel sensorTypeModel = SensorType;
+                if (sensorTypeModel.SensorType == ES2P.SensorType.LCRX || sensorTypeModel.SensorType == ES2P.SensorType.QCRX || sensorTypeModel.SensorType == ES2P.SensorType.QCRA)
                 {
                     var sensorType = SensorType.SensorType;
                     if (sensorType == ES2P.SensorType.LCRX || sensorType == ES2P.SensorType.QCRX || sensorType == ES2P.SensorType.QCRA)
                     {
-                        if (SensorType.SensorType != n.SensorType)
-                            throw new Exception($"SensorType mismatch!\nSelected sensor: {SensorType}\nDetected sensor: {n.SensorType}");
+                        if (SensorType.SensorType != sensorTypeModel.SensorType)
+                            throw new Exception($"SensorType mismatch!\nSelected sensor: {SensorType}\nDetected sensor: {sensorTypeModel.SensorType}");
                     }
 
                     // load SensorTypeModel
-                    SensorType = n;
+                    SensorType = sensorTypeModel;
                 }
-                else if (n.SensorType != ES2P.SensorType.NA)
+                else if (sensorTypeModel.SensorType != ES2P.SensorType.NA)
                     throw new Exception($"Wrong sensor type!");
             }
         }
@@ -342,13 +342,13 @@ namespace ControlSoftware.Models.XCRX
                     long bigTime = new Random().Next(100, 10000);
                     var temp = new Random().Next(1, 30);
 
-                    var tempOutputValue_void = new ES2PResult<XCRX_OutputValue>
+                    var outputValue = new ES2PResult<XCRX_OutputValue>
                     {
                         IsSuccess = true,
                         Result = new XCRX_OutputValue(lowTime, bigTime, temp)
                     };
 
-                    return (TValue)(object)tempOutputValue_void.Result;
+                    return (TValue)(object)outputValue.Result;
                 }
             });
         }
