@@ -56,7 +56,7 @@ namespace ControlSoftware.Models.LCPB
             get => pollingInterval;
             set
             {
-                pollingInterval = value < 200 ? 200 : value > 10000 ? 10000 : value;
+                pollingInterval = value < SensorConstants.MinPollingInterval ? SensorConstants.MinPollingInterval : value > SensorConstants.MaxPollingInterval ? SensorConstants.MaxPollingInterval : value;
 
                 _timerPolling.Interval = pollingInterval;
             }
@@ -328,15 +328,15 @@ namespace ControlSoftware.Models.LCPB
                     switch (SensorType.SensorType)
                     {
                         case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25:
-                            Name = "LCPB025D";
+                            Name = LCPBConstants.LCPB025D;
                             break;
 
                         case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96:
-                            Name = "LCPB096D";
+                            Name = LCPBConstants.LCPB096D;
                             break;
 
                         case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Custom:
-                            Name = "LCPB Custom";
+                            Name = LCPBConstants.LCPBCustom;
                             break;
 
                         default:

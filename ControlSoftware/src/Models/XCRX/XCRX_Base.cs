@@ -54,13 +54,13 @@ namespace ControlSoftware.Models.XCRX
             }
             set
             {
-                if (value < 200)
+                if (value < SensorConstants.MinPollingInterval)
                 {
-                    pollingInterval = 200;
+                    pollingInterval = SensorConstants.MinPollingInterval;
                 }
-                else if (value > 10000)
+                else if (value > SensorConstants.MaxPollingInterval)
                 {
-                    pollingInterval = 10000;
+                    pollingInterval = SensorConstants.MaxPollingInterval;
                 }
                 else
                 {
