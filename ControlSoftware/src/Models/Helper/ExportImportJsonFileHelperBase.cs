@@ -56,7 +56,7 @@ public class ExportImportJsonFileHelperBase<TModel> where TModel : class
             throw new ArgumentException($"'{nameof(path)}' cannot be null or empty.", nameof(path));
         }
 
-        if (!path.EndsWith(".json"))
+        if (!path.EndsWith(ExportImportJsonFileHelperBaseConstants.DefaultJsonExtension))
         {
             throw new ArgumentException($"'{nameof(path)}' must be a json file.", nameof(path));
         }
@@ -67,16 +67,16 @@ public class ExportImportJsonFileHelperBase<TModel> where TModel : class
             var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json);
             TModel result;
 
-            if (jsonObject is not null && jsonObject["metadata"] is not null)
+            if (jsonObject is not null && jsonObject[ExportImportJsonFileHelperBaseConstants.jsonPropMetadata] is not null)
             {
-                var metaData = jsonObject["metadata"]?.ToObject<ControlSoftwareJsonMetadata>();
+                var metaData = jsonObject[ExportImportJsonFileHelperBaseConstants.jsonPropMetadata]?.ToObject<ControlSoftwareJsonMetadata>();
 
                 if (metaData?.ModelName != typeof(TModel).Name)
                 {
                     throw new Exception($"Model in file ({metaData?.ModelName}) is not the same as the expected model ({typeof(TModel).Name}) name!");
                 }
 
-                result = jsonObject["model"]?.ToObject<TModel>();
+                result = jsonObject[ExportImportJsonFileHelperBaseConstants.jsonPropModel]?.ToObject<TModel>();
             }
             else
             {
@@ -94,10 +94,10 @@ public class ExportImportJsonFileHelperBase<TModel> where TModel : class
 
     public class ModelWithMetadata
     {
-        [JsonProperty("metadata")]
+        [JsonProperty(ExportImportJsonFileHelperBaseConstants.jsonPropMetadata)]
         public ControlSoftwareJsonMetadata Metadata { get; set; }
 
-        [JsonProperty("model")]
+        [JsonProperty(ExportImportJsonFileHelperBaseConstants.jsonPropModel)]
         public TModel Model { get; set; }
 
         public ModelWithMetadata(ControlSoftwareJsonMetadata metadata, TModel model)

@@ -87,9 +87,9 @@ namespace ControlSoftware.Models.Helper
             if (jsonObject == null)
                 return new DateTimeOffset();
 
-            if (jsonObject.ContainsKey("timeStamp"))
+            if (jsonObject.ContainsKey(SensorViewModelLoggingHelperConstants.jsonPropTimestamp))
             {
-                _ = DateTimeOffset.TryParse(jsonObject["timeStamp"]?.ToString(), out DateTimeOffset dtO);
+                _ = DateTimeOffset.TryParse(jsonObject[SensorViewModelLoggingHelperConstants.jsonPropTimestamp]?.ToString(), out DateTimeOffset dtO);
                 return dtO;
             }
 
@@ -101,10 +101,10 @@ namespace ControlSoftware.Models.Helper
             if (jsonObject == null)
                 return 0;
 
-            if (!jsonObject.ContainsKey("sensorNo"))
+            if (!jsonObject.ContainsKey(SensorViewModelLoggingHelperConstants.jsonPropSensorNo))
                 return 0;
 
-            return JsonConvert.DeserializeObject<int>(jsonObject["sensorNo"]?.ToString() ?? "0");
+            return JsonConvert.DeserializeObject<int>(jsonObject[SensorViewModelLoggingHelperConstants.jsonPropSensorNo]?.ToString() ?? "0");
         }
 
         public static string GetSensorName(Dictionary<string, object?> jsonObject)
@@ -112,16 +112,16 @@ namespace ControlSoftware.Models.Helper
             if (jsonObject == null)
                 return string.Empty;
 
-            if (!jsonObject.ContainsKey("name"))
+            if (!jsonObject.ContainsKey(SensorViewModelLoggingHelperConstants.jsonPropSensorName))
                 return string.Empty;
 
-            return jsonObject["name"]?.ToString() ?? string.Empty;
+            return jsonObject[SensorViewModelLoggingHelperConstants.jsonPropSensorName]?.ToString() ?? string.Empty;
         }
         public static UcSensorDataViewModel GetMetaData(Dictionary<string, object?> jsonObject)
         {
             ArgumentNullException.ThrowIfNull(jsonObject, nameof(jsonObject));
 
-            string? data = jsonObject.ContainsKey("sensorMetaData") ? jsonObject["sensorMetaData"]?.ToString() : null;
+            string? data = jsonObject.ContainsKey(SensorViewModelLoggingHelperConstants.jsonPropSensorMetaData) ? jsonObject[SensorViewModelLoggingHelperConstants.jsonPropSensorMetaData]?.ToString() : null;
 
             if (data is null)
                 return new UcSensorDataViewModel();
@@ -149,7 +149,7 @@ namespace ControlSoftware.Models.Helper
             try
             {
                 string path = GetPath(settingsService);
-                string[] files = Directory.GetFiles(path).Where(f => f.EndsWith("vm")).ToArray();
+                string[] files = Directory.GetFiles(path).Where(f => f.EndsWith(SensorViewModelLoggingHelperConstants.ViewModelFileNameExt)).ToArray();
 
                 foreach (string file in files)
                 {
@@ -374,10 +374,10 @@ namespace ControlSoftware.Models.Helper
 
             if (jsonObjects is not null && jsonObjects.Count > 0)
             {
-                if (jsonObjects.ContainsKey("metadata") && jsonObjects.ContainsKey("model"))
+                if (jsonObjects.ContainsKey(ExportImportJsonFileHelperBaseConstants.jsonPropMetadata) && jsonObjects.ContainsKey(ExportImportJsonFileHelperBaseConstants.jsonPropModel))
                 {
                     // Metadata/model wrapper: unwrap model
-                    jsonObject = TryGetJsonObjectsByKey(jsonObjects, "model");
+                    jsonObject = TryGetJsonObjectsByKey(jsonObjects, ExportImportJsonFileHelperBaseConstants.jsonPropModel);
                 }
                 else
                 {
