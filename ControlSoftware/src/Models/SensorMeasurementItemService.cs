@@ -142,7 +142,7 @@ namespace ControlSoftware.Models
                         data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, xcrxSensorMeasurementItem, tsDiff, capacitiveAvg, capacitiveWinAvg, resistiveAvg, resistiveWinAvg);
                     }
                     else
-                        data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, xcrxSensorMeasurementItem as XCRXMeasurementItem, tsDiff);
+                        data = (T)(object)XCRXSensorMeasurementItem.Create(count + 1, timeStamp, currentTS, xcrxSensorMeasurementItem, tsDiff);
                 }
                 else
                     throw new Exception("Unknown type");

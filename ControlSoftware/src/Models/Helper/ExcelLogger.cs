@@ -88,11 +88,11 @@ public class ExcelLogger<TMeasurementItem> where TMeasurementItem : ISensorMeasu
         Worksheet.Cell(RowIndex, 1).Style.Font.Bold = true;
         Worksheet.Cell(RowIndex, 2).Value = metaData.TransmissionType;
         RowIndex++;
-        Worksheet.Cell(RowIndex, 1).Value = ("Operator");
+        Worksheet.Cell(RowIndex, 1).Value = "Operator";
         Worksheet.Cell(RowIndex, 1).Style.Font.Bold = true;
         Worksheet.Cell(RowIndex, 2).Value = metaData.LogOperator;
         RowIndex++;
-        Worksheet.Cell(RowIndex, 1).Value = ("Description");
+        Worksheet.Cell(RowIndex, 1).Value = "Description";
         Worksheet.Cell(RowIndex, 1).Style.Font.Bold = true;
         Worksheet.Cell(RowIndex, 2).Value = metaData.LogDescription;
         RowIndex++;

@@ -98,7 +98,7 @@ namespace ControlSoftware.Models.LCPB
             {      
                 DateTime now = DateTime.Now;
                 TimeSpan timeDifference = now - _lastEventTime;
-                DiffTemp += $"Zeitdifferenz: {(timeDifference.TotalMilliseconds)} ms\r\n";
+                DiffTemp += $"Zeitdifferenz: {timeDifference.TotalMilliseconds} ms\r\n";
 
                 _lastEventTime = now;
 

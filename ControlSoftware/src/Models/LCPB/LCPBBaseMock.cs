@@ -277,7 +277,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
                     default:
                         Name = SensorType.Name;
                         break;
-                };
+                }
             }
 
             this.HardwareVersion = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version.Create("1", "0", "0", "0");

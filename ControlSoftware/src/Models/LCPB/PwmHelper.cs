@@ -41,7 +41,7 @@ public static class PwmHelper
             for (int i = from; i <= to; i++)
             {
                 double value = (i <= dutyTo) ? 1 : 0;
-                double argument = ((double)i - 1) / (int)frequency;
+                double argument = ((double)i - 1) / frequencyAsNumber;
 
                 PwmDataPointModel pwmDataPoint = new()
                 {

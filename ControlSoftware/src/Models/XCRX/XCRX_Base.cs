@@ -67,7 +67,7 @@ namespace ControlSoftware.Models.XCRX
                     pollingInterval = value;
                 }
 
-                _timerPolling.Interval = (double)pollingInterval;
+                _timerPolling.Interval = pollingInterval;
             }
         }
 
