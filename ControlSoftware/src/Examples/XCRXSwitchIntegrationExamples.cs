@@ -60,8 +60,7 @@ namespace ControlSoftware.Examples
                 return false;
             
             // Write all commands to XCRXM sensor
-            bool success = await sensor.WriteSwitchParametersAsync(switchId, commands);
-            return success;
+            return await sensor.WriteSwitchParametersAsync(switchId, commands);
         }
         
         /// <summary>
@@ -177,8 +176,7 @@ namespace ControlSoftware.Examples
                 
                 await Task.WhenAll(task1, task2);
 
-                bool result = task1.Result && task2.Result;
-                return result;
+                return task1.Result && task2.Result;
             }
             catch (Exception ex)
             {

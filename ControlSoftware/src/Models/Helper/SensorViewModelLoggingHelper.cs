@@ -96,8 +96,6 @@ public class SensorViewModelLoggingHelper<TModel> : IDisposable
     {
         if (SensorViewModelLoggingHelperStatic.IsLoggingEnabled(loggingMode))
         {
-            TModel jsonConvertObj = obj;
-
             var jsonSettings = 
                 new JsonSerializerSettings
                 {
@@ -108,7 +106,7 @@ public class SensorViewModelLoggingHelper<TModel> : IDisposable
                         },
                     Formatting = Formatting.Indented
                 };
-            string jsonString = ExportImportJsonFileHelperBase<TModel>.CreateJsonStringFromModel(jsonConvertObj, jsonSettings);
+            string jsonString = ExportImportJsonFileHelperBase<TModel>.CreateJsonStringFromModel(obj, jsonSettings);
 
             File.WriteAllText(Path.Combine(ViewModelLogPath, ViewModelLogFileName), jsonString);
         }

@@ -245,8 +245,6 @@ namespace ControlSoftware.Models.Helper
             {
                 var result = JsonConvert.DeserializeObject<Dictionary<string, object?>>(value.ToString() ?? string.Empty) ?? [];
 
-                result ??= [];
-
                 return result;
             }
             else

@@ -163,8 +163,7 @@ public class XCRXMeasurementLogger<TMeasurementItem>
 	{
 		foreach (TMeasurementItem tmi in data)
 		{
-			XCRXSensorMeasurementItem? current = tmi as XCRXSensorMeasurementItem;
-			XCRXSensorMeasurementItem d = current!;
+			XCRXSensorMeasurementItem d = (tmi as XCRXSensorMeasurementItem)!;
 
 			DataRow dataRow = dataTable.NewRow();
 			int count = 1;
@@ -274,8 +273,7 @@ public class XCRXMeasurementLogger<TMeasurementItem>
 	{
 		foreach (TMeasurementItem tmi in data)
 		{
-			XCRXSensorMeasurementItem? current = tmi as XCRXSensorMeasurementItem;
-			XCRXSensorMeasurementItem d = current!;
+			XCRXSensorMeasurementItem d = (tmi as XCRXSensorMeasurementItem)!;
 			CsvLogger.CsvStringBuilder.Append($"{d.Count}");
 			CsvLogger.CsvStringBuilder.Append($";{d.TS.ToString("hh\\:mm\\:ss\\.fff").Replace('.', ',')}");
 			CsvLogger.CsvStringBuilder.Append($";{d.SensorTemp.ToString("#,#0.0", new System.Globalization.CultureInfo("de-DE"))}");
@@ -355,8 +353,7 @@ public class XCRXMeasurementLogger<TMeasurementItem>
 		stringBuilder.AppendLine(tsTableHeader);
 		foreach (TMeasurementItem tmi in data)
 		{
-			XCRXSensorMeasurementItem? current = tmi as XCRXSensorMeasurementItem;
-			XCRXSensorMeasurementItem d = current!;
+			XCRXSensorMeasurementItem d = (tmi as XCRXSensorMeasurementItem)!;
 			XCRX_OutputValue oValue = new XCRX_OutputValue
 			(
 				(long)d.Capacitive,

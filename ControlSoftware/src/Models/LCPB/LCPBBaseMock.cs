@@ -248,8 +248,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
     {
         lock (es2pLock)
         {
-            var firmwareProtocolVersion = new FirmwareProtocolVersion();
-            FirmwareProtocolVersion = firmwareProtocolVersion;
+            FirmwareProtocolVersion = new FirmwareProtocolVersion();
 
             this.SensorType = SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96);
             if (SensorType != null && SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.NA)
@@ -501,8 +500,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         {
             return Task.Run(() =>
             {
-                var list = new List<string>();
-                return list;
+                return new List<string>();
             });
         }
         catch (Exception ex)

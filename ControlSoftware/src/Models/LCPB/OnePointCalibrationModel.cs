@@ -314,11 +314,7 @@ public class OnePointCalibrationModel
 
     public async Task<SensorResult<bool>> StartCalibrationAsync()
     {
-        SensorResult<bool> result = new SensorResult<bool>();
-
-        result = await StartCalibrationInternAsync();
-
-        return result;
+        return await StartCalibrationInternAsync();
     }
 
     public LCPB_CalibrationModel ResetCalibrationValues()

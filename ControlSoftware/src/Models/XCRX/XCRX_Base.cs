@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.Sensor;
 using GALLANIX.Framework.Communication20.Interface;
@@ -459,10 +458,7 @@ namespace ControlSoftware.Models.XCRX
             }
             catch (Exception e)
             {
-                List<string> list = new List<string>(1);
-                CollectionsMarshal.SetCount(list, 1);
-                CollectionsMarshal.AsSpan(list)[0] = e.Message;
-                return list;
+                return new List<string> { e.Message };
             }
         }
 
