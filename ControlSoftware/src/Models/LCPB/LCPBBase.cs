@@ -667,54 +667,54 @@ namespace ControlSoftware.Models.LCPB
             {
                 return await Task.Run(() =>
                 {
-                    List<string> s = new List<string>();
+                    List<string> receivedData = new List<string>();
 
                     lock (es2pLock)
                     {
                         var fwVersionTask = _es2p.GetFirmwareVersion_IV();
-                        s.Add($"FW- /P-Version: {fwVersionTask.Result}");
+                        receivedData.Add($"FW- /P-Version: {fwVersionTask.Result}");
 
                         var customerCalDataTask = _es2p.GetCustomerCalibrationDataset_IK<LCPB_CalibrationData>();
-                        s.Add($"Customer calibration: {customerCalDataTask.Result}");
+                        receivedData.Add($"Customer calibration: {customerCalDataTask.Result}");
 
                         var factoryCalDataTask = _es2p.ReadFactoryCalibration_PR<LCPB_CalibrationData>();
-                        s.Add($"Factory calibration: {factoryCalDataTask.Result}");
+                        receivedData.Add($"Factory calibration: {factoryCalDataTask.Result}");
 
                         var sensorTypeTask = _es2p.GetSensorType_IT();
-                        s.Add($"Type: {sensorTypeTask.Result.ToString()}");
+                        receivedData.Add($"Type: {sensorTypeTask.Result.ToString()}");
 
-                        var hardWareVersionTask = _es2p.GetHardwareVersion_IH();
-                        s.Add($"Hardware version: {hardWareVersionTask.Result.GetVersion(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.VersionVersion.Major)}");
+                        var hardwareVersionTask = _es2p.GetHardwareVersion_IH();
+                        receivedData.Add($"Hardware version: {hardwareVersionTask.Result.GetVersion(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.VersionVersion.Major)}");
 
                         var outputTypeTask = _es2p.GetOutputType_IO();
-                        s.Add($"Output type: {outputTypeTask.Result.ToString()}");
+                        receivedData.Add($"Output type: {outputTypeTask.Result.ToString()}");
 
                         var pwmFreqTask = _es2p.GetPwmFrequency_IP();
-                        s.Add($"Pwm frequency: {pwmFreqTask.Result}");
+                        receivedData.Add($"Pwm frequency: {pwmFreqTask.Result}");
 
                         var measurementModeTask = _es2p.GetMeasurementMode_IM<GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode>();
-                        s.Add($"Measurement mode: {measurementModeTask.Result.ToString()}");
+                        receivedData.Add($"Measurement mode: {measurementModeTask.Result.ToString()}");
 
                         var pwmThresholdTask = _es2p.GetPwmThresholdValues_IB();
-                        s.Add($"Pwm threshold: {pwmThresholdTask.Result}");
+                        receivedData.Add($"Pwm threshold: {pwmThresholdTask.Result}");
 
                         var temperatureTask = _es2p.GetSensorTemperature_IC();
-                        s.Add($"Sensor temperature: {temperatureTask.Result}");
+                        receivedData.Add($"Sensor temperature: {temperatureTask.Result}");
 
                         var i2CNodeAddressTask = _es2p.GetI2CNodeAddress_IA();
-                        s.Add($"I2C node address: {i2CNodeAddressTask.Result}");
+                        receivedData.Add($"I2C node address: {i2CNodeAddressTask.Result}");
 
-                        var snandprodweekTask = _es2p.GetSNandProdWeek_IS();
-                        s.Add($"SN / production week: {snandprodweekTask.Result}");
+                        var snAndProdWeekTask = _es2p.GetSNandProdWeek_IS();
+                        receivedData.Add($"SN / production week: {snAndProdWeekTask.Result}");
 
                         var outputValueTask = _es2p.ReadOutputValue_RO<LCPB_OutputValue>();
-                        s.Add($"Output value: {outputValueTask.Result}");
+                        receivedData.Add($"Output value: {outputValueTask.Result}");
 
                         var stmUidTask = _es2p.ReadStmUid_PU();
-                        s.Add($"STM UID: {stmUidTask.Result}");
+                        receivedData.Add($"STM UID: {stmUidTask.Result}");
                     }
 
-                    return s;
+                    return receivedData;
                 });
             }
             catch (Exception ex)

@@ -50,23 +50,23 @@ public static class PwmHelper
                 };
 
                 // last data point
-                PwmDataPointModel? iLast = null;
+                PwmDataPointModel? lastDataPoint = null;
 
                 if (pwmDataPoints.Count > 0)
                 {
-                    iLast = pwmDataPoints[^1];
+                    lastDataPoint = pwmDataPoints[^1];
                 }
 
                 // Wert ist nicht der gleiche, dann +/- 1 auf alten Wert <- Last
                 // setze Value dannach
-                if (iLast != null)
+                if (lastDataPoint != null)
                 {
-                    if ((pwmDataPoint.Value == 0 && iLast.Value == 1) ||
-                        (pwmDataPoint.Value == 1 && iLast.Value == 0))
+                    if ((pwmDataPoint.Value == 0 && lastDataPoint.Value == 1) ||
+                        (pwmDataPoint.Value == 1 && lastDataPoint.Value == 0))
                     {
                         pwmDataPoints.Add(new PwmDataPointModel()
                         {
-                            Argument = iLast.Argument,
+                            Argument = lastDataPoint.Argument,
                             Value = pwmDataPoint.Value
                         });
                         pwmDataPoints.Add(pwmDataPoint);
