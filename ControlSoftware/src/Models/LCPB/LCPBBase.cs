@@ -56,7 +56,7 @@ namespace ControlSoftware.Models.LCPB
             get => pollingInterval;
             set
             {
-                pollingInterval = value < 200 ? 200 : value > 10000 ? 10000 : value;
+                pollingInterval = value < SensorConstants.MinPollingInterval ? SensorConstants.MinPollingInterval : value > SensorConstants.MaxPollingInterval ? SensorConstants.MaxPollingInterval : value;
 
                 _timerPolling.Interval = pollingInterval;
             }
@@ -98,7 +98,7 @@ namespace ControlSoftware.Models.LCPB
             {      
                 DateTime now = DateTime.Now;
                 TimeSpan timeDifference = now - _lastEventTime;
-                DiffTemp += $"Zeitdifferenz: {(timeDifference.TotalMilliseconds)} ms\r\n";
+                DiffTemp += $"Zeitdifferenz: {timeDifference.TotalMilliseconds} ms\r\n";
 
                 _lastEventTime = now;
 
@@ -123,11 +123,11 @@ namespace ControlSoftware.Models.LCPB
             return new LCPBBase(interfaceVoltage, transmissionType, sensorNo);
         }
 
-        public static LCPBBase CreateIsConnected(SensorTypeModel sensorTypeModel, InterfaceVoltage interfaceVoltage, TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase eS2PProtocolDifBase, SensorInterface sensorInterface)
+        public static LCPBBase CreateIsConnected(SensorTypeModel sensorTypeModel, InterfaceVoltage interfaceVoltage, TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase es2pProtocolDifBase, SensorInterface sensorInterface)
         {
             var lcpb = new LCPBBase(interfaceVoltage, transmissionType, sensorNo)
             {
-                _es2p = eS2PProtocolDifBase,
+                _es2p = es2pProtocolDifBase,
                 _sensorInterface = sensorInterface,
                 SensorType = sensorTypeModel,
                 IsConnected = true
@@ -328,15 +328,15 @@ namespace ControlSoftware.Models.LCPB
                     switch (SensorType.SensorType)
                     {
                         case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill25:
-                            Name = "LCPB025D";
+                            Name = LCPBConstants.LCPB025D;
                             break;
 
                         case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96:
-                            Name = "LCPB096D";
+                            Name = LCPBConstants.LCPB096D;
                             break;
 
                         case GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.Custom:
-                            Name = "LCPB Custom";
+                            Name = LCPBConstants.LCPBCustom;
                             break;
 
                         default:
@@ -502,13 +502,13 @@ namespace ControlSoftware.Models.LCPB
             });
         }
 
-        public Task<bool> SetPwmLimitAsync(PwmLimitModel PwmLimit)
+        public Task<bool> SetPwmLimitAsync(PwmLimitModel pwmLimit)
         {
             return Task.Run(() =>
             {
                 lock (es2pLock)
                 {
-                    if (_es2p.SetPwmThreshold_SB(lowerLimit: PwmLimit.Lower, upperLimit: PwmLimit.Upper).Result)
+                    if (_es2p.SetPwmThreshold_SB(lowerLimit: pwmLimit.Lower, upperLimit: pwmLimit.Upper).Result)
                     {
                         var res = _es2p.GetPwmThresholdValues_IB().Result;
                         this.PwmLimit = PwmLimitModel.FromGALLANIXPwmLimit(res);
@@ -667,54 +667,54 @@ namespace ControlSoftware.Models.LCPB
             {
                 return await Task.Run(() =>
                 {
-                    List<string> s = new List<string>();
+                    List<string> receivedData = new List<string>();
 
                     lock (es2pLock)
                     {
                         var fwVersionTask = _es2p.GetFirmwareVersion_IV();
-                        s.Add($"FW- /P-Version: {fwVersionTask.Result}");
+                        receivedData.Add($"FW- /P-Version: {fwVersionTask.Result}");
 
                         var customerCalDataTask = _es2p.GetCustomerCalibrationDataset_IK<LCPB_CalibrationData>();
-                        s.Add($"Customer calibration: {customerCalDataTask.Result}");
+                        receivedData.Add($"Customer calibration: {customerCalDataTask.Result}");
 
                         var factoryCalDataTask = _es2p.ReadFactoryCalibration_PR<LCPB_CalibrationData>();
-                        s.Add($"Factory calibration: {factoryCalDataTask.Result}");
+                        receivedData.Add($"Factory calibration: {factoryCalDataTask.Result}");
 
                         var sensorTypeTask = _es2p.GetSensorType_IT();
-                        s.Add($"Type: {sensorTypeTask.Result.ToString()}");
+                        receivedData.Add($"Type: {sensorTypeTask.Result.ToString()}");
 
-                        var hardWareVersionTask = _es2p.GetHardwareVersion_IH();
-                        s.Add($"Hardware version: {hardWareVersionTask.Result.GetVersion(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.VersionVersion.Major)}");
+                        var hardwareVersionTask = _es2p.GetHardwareVersion_IH();
+                        receivedData.Add($"Hardware version: {hardwareVersionTask.Result.GetVersion(GALLANIX.Framework.Communication20.Protocol.ES2P.Models.VersionVersion.Major)}");
 
                         var outputTypeTask = _es2p.GetOutputType_IO();
-                        s.Add($"Output type: {outputTypeTask.Result.ToString()}");
+                        receivedData.Add($"Output type: {outputTypeTask.Result.ToString()}");
 
                         var pwmFreqTask = _es2p.GetPwmFrequency_IP();
-                        s.Add($"Pwm frequency: {pwmFreqTask.Result}");
+                        receivedData.Add($"Pwm frequency: {pwmFreqTask.Result}");
 
                         var measurementModeTask = _es2p.GetMeasurementMode_IM<GALLANIX.Framework.Communication20.Protocol.ES2P.MeasurementMode>();
-                        s.Add($"Measurement mode: {measurementModeTask.Result.ToString()}");
+                        receivedData.Add($"Measurement mode: {measurementModeTask.Result.ToString()}");
 
                         var pwmThresholdTask = _es2p.GetPwmThresholdValues_IB();
-                        s.Add($"Pwm threshold: {pwmThresholdTask.Result}");
+                        receivedData.Add($"Pwm threshold: {pwmThresholdTask.Result}");
 
-                        var temperatureTast = _es2p.GetSensorTemperature_IC();
-                        s.Add($"Sensor temperature: {temperatureTast.Result}");
+                        var temperatureTask = _es2p.GetSensorTemperature_IC();
+                        receivedData.Add($"Sensor temperature: {temperatureTask.Result}");
 
                         var i2CNodeAddressTask = _es2p.GetI2CNodeAddress_IA();
-                        s.Add($"I2C node address: {i2CNodeAddressTask.Result}");
+                        receivedData.Add($"I2C node address: {i2CNodeAddressTask.Result}");
 
-                        var snandprodweekTask = _es2p.GetSNandProdWeek_IS();
-                        s.Add($"SN / production week: {snandprodweekTask.Result}");
+                        var snAndProdWeekTask = _es2p.GetSNandProdWeek_IS();
+                        receivedData.Add($"SN / production week: {snAndProdWeekTask.Result}");
 
                         var outputValueTask = _es2p.ReadOutputValue_RO<LCPB_OutputValue>();
-                        s.Add($"Output value: {outputValueTask.Result}");
+                        receivedData.Add($"Output value: {outputValueTask.Result}");
 
                         var stmUidTask = _es2p.ReadStmUid_PU();
-                        s.Add($"STM UID: {stmUidTask.Result}");
+                        receivedData.Add($"STM UID: {stmUidTask.Result}");
                     }
 
-                    return s;
+                    return receivedData;
                 });
             }
             catch (Exception ex)

@@ -248,8 +248,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
     {
         lock (es2pLock)
         {
-            var firmwareProtocolVersion = new FirmwareProtocolVersion();
-            FirmwareProtocolVersion = firmwareProtocolVersion;
+            FirmwareProtocolVersion = new FirmwareProtocolVersion();
 
             this.SensorType = SensorTypeModel.FromGALLANIXSensorType(GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.CapFill96);
             if (SensorType != null && SensorType.SensorType != GALLANIX.Framework.Communication20.Protocol.ES2P.SensorType.NA)
@@ -277,7 +276,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
                     default:
                         Name = SensorType.Name;
                         break;
-                };
+                }
             }
 
             this.HardwareVersion = GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version.Create("1", "0", "0", "0");
@@ -288,14 +287,14 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             FactoryCalibrationData = new LCPB_CalibrationData();
             CustomerCalibrationData = new LCPB_CalibrationData();
 
-            var speanpResult = new ES2PResult<SerialNoProdWeek>() { IsSuccess = true, Result = new SerialNoProdWeek(123456, 24, 45) };
+            var serialNoProdWeekResult = new ES2PResult<SerialNoProdWeek>() { IsSuccess = true, Result = new SerialNoProdWeek(123456, 24, 45) };
 
-            if (speanpResult.IsSuccess)
-                this.SerialNoProdWeek = SerialNoProdWeekModel.FromGALLANIXSerialNoProdWeek(speanpResult.Result);
+            if (serialNoProdWeekResult.IsSuccess)
+                this.SerialNoProdWeek = SerialNoProdWeekModel.FromGALLANIXSerialNoProdWeek(serialNoProdWeekResult.Result);
         }
     }
 
-    private static long CalculateDutyCycle(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel PwmLimit)
+    private static long CalculateDutyCycle(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel pwmLimit)
     {
         long value = 0;
         if (output is null)
@@ -317,8 +316,8 @@ public class LCPBBaseMock : ILCPBBase, IConnect
 
         int measurementValueZero = 100;
         int measurementValueHundred = 900;
-        long measurementSignalUpper = PwmLimit.Lower;
-        long measurementSignalLower = PwmLimit.Upper;
+        long measurementSignalUpper = pwmLimit.Lower;
+        long measurementSignalLower = pwmLimit.Upper;
 
         int percent = Convert.ToInt32(((-1) * (measurementValueHundred - measurementValueZero) * (measurementValue - measurementSignalLower)
              / (measurementSignalUpper - measurementSignalLower) + measurementValueHundred) / 10);
@@ -329,7 +328,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         return percent;
     }
 
-    private static long CalculatePercentageMeasurementValue(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel PwmLimit)
+    private static long CalculatePercentageMeasurementValue(LCPB_OutputValue output, MeasurementMode measurementMode, PwmLimitModel pwmLimit)
     {
         long value = 0;
         if (output is null)
@@ -348,9 +347,9 @@ public class LCPBBaseMock : ILCPBBase, IConnect
 
         float measurementValue = value;
 
-        float delta = PwmLimit.Upper - PwmLimit.Lower;
+        float delta = pwmLimit.Upper - pwmLimit.Lower;
 
-        return (long)(((PwmLimit.Lower - measurementValue) / delta) * -1 * 100);
+        return (long)(((pwmLimit.Lower - measurementValue) / delta) * -1 * 100);
     }
 
     public void Connect(string serialNumber)
@@ -384,7 +383,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         });
     }
 
-    public Task<bool> SetPwmLimitAsync(PwmLimitModel PwmLimit)
+    public Task<bool> SetPwmLimitAsync(PwmLimitModel pwmLimit)
     {
         return Task.Run(() =>
         {
@@ -449,13 +448,13 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             _timerPolling.Stop();
             _timerHealthCheck.Stop();
 
-            bool test = false;
+            bool res = false;
 
             lock (es2pLock)
             {
-                test = false;
+                res = false;
             }
-            if (test == true)
+            if (res == true)
             {
                 await DisconnectAsync();
             }
@@ -467,7 +466,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
             {
                 StartHealthCheck();
             }
-            return test;
+            return res;
         });
     }
 
@@ -501,8 +500,7 @@ public class LCPBBaseMock : ILCPBBase, IConnect
         {
             return Task.Run(() =>
             {
-                var list = new List<string>();
-                return list;
+                return new List<string>();
             });
         }
         catch (Exception ex)

@@ -11,7 +11,7 @@ public class OnePointCalibrationModel
     private ILCPBBase sensor;
     private CalibrationType calibrationType;
     private LCPB_CalibrationConstants defaultCalConstants;
-    private LCPB_CalibrationData lCPB_CustomerCalibrationData;
+    private LCPB_CalibrationData customerCalibrationData;
     private FirmwareProtocolVersion firmwareVersion;
     private GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version hardwareVersion;
     private bool isCalibrationDataLoaded;
@@ -82,9 +82,9 @@ public class OnePointCalibrationModel
         InitData();
     }
 
-    private void OnMessageRaised(string propertyName)
+    private void OnMessageRaised(string message)
     {
-        MessageRaised?.Invoke(this, propertyName);
+        MessageRaised?.Invoke(this, message);
     }
 
     private void InitData()
@@ -292,9 +292,9 @@ public class OnePointCalibrationModel
 
             if (calData.IsSuccess)
             {
-                lCPB_CustomerCalibrationData = calData.Result;
+                customerCalibrationData = calData.Result;
                 isCalibrationDataLoaded = true;
-                CalibrationValuesModel.SensorCalibrationDataToCalibrationModel(lCPB_CustomerCalibrationData);
+                CalibrationValuesModel.SensorCalibrationDataToCalibrationModel(customerCalibrationData);
             }
 
             result.Result = calData.IsSuccess;
@@ -314,11 +314,7 @@ public class OnePointCalibrationModel
 
     public async Task<SensorResult<bool>> StartCalibrationAsync()
     {
-        SensorResult<bool> result = new SensorResult<bool>();
-
-        result = await StartCalibrationInternAsync();
-
-        return result;
+        return await StartCalibrationInternAsync();
     }
 
     public LCPB_CalibrationModel ResetCalibrationValues()

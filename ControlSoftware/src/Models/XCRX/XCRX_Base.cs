@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using ControlSoftware.Models.Helper;
 using ControlSoftware.Models.Sensor;
 using GALLANIX.Framework.Communication20.Interface;
@@ -54,20 +53,20 @@ namespace ControlSoftware.Models.XCRX
             }
             set
             {
-                if (value < 200)
+                if (value < SensorConstants.MinPollingInterval)
                 {
-                    pollingInterval = 200;
+                    pollingInterval = SensorConstants.MinPollingInterval;
                 }
-                else if (value > 10000)
+                else if (value > SensorConstants.MaxPollingInterval)
                 {
-                    pollingInterval = 10000;
+                    pollingInterval = SensorConstants.MaxPollingInterval;
                 }
                 else
                 {
                     pollingInterval = value;
                 }
 
-                _timerPolling.Interval = (double)pollingInterval;
+                _timerPolling.Interval = pollingInterval;
             }
         }
 
@@ -134,13 +133,13 @@ namespace ControlSoftware.Models.XCRX
         }
 
         public static XCRX_Base CreateIsConnected(SensorTypeModel sensorTypeModel, InterfaceVoltage interfaceVoltage,
-            TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase eS2PProtocolDifBase,
+            TransmissionType transmissionType, int sensorNo, IES2PProtocolDifBase es2pProtocolDifBase,
             SensorInterface sensorInterface)
         {
-            ArgumentNullException.ThrowIfNull(eS2PProtocolDifBase);
+            ArgumentNullException.ThrowIfNull(es2pProtocolDifBase);
             XCRX_Base sensor = new XCRX_Base(sensorTypeModel, interfaceVoltage, transmissionType, sensorNo)
             {
-                _es2p = eS2PProtocolDifBase,
+                _es2p = es2pProtocolDifBase,
                 _sensorInterface = sensorInterface,
                 IsConnected = true
             };
@@ -459,10 +458,7 @@ namespace ControlSoftware.Models.XCRX
             }
             catch (Exception e)
             {
-                List<string> list = new List<string>(1);
-                CollectionsMarshal.SetCount(list, 1);
-                CollectionsMarshal.AsSpan(list)[0] = e.Message;
-                return list;
+                return new List<string> { e.Message };
             }
         }
 
