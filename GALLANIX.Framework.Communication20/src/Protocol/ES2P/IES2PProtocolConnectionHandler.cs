@@ -5,7 +5,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         bool CheckSumActive { get; set; }
 
         void ClearBuffers();
-        byte[] CommandSender(string command, int responseLenght, params byte[] payload);
+        byte[] CommandSender(string command, int responseLength, params byte[] payload);
         bool Connect();
         bool Disconnect();
     }
