@@ -99,7 +99,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                     WaitForBytes(sendLength, cancellationToken);
                     _transportLayer.Read(out _, 0, sendLength);
                     break;
-                case default(Interface.TransmissionType):
+                case Interface.TransmissionType.TwoWire:
                     break;
                 default:
                     throw new ES2PException("Invalid transmission type.");
@@ -152,7 +152,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         public byte[] CommandSender(string command, int responseLength, params byte[] payload)
         {
             var commandBytes = CommandBuilder(command, payload);
-            var length = Write(commandBytes.ToArray());
+            var length = Write(commandBytes);
             if (length > 0 && responseLength > 0)
             {
                 using (var cancellationTokenSource = new CancellationTokenSource(Timeout))
