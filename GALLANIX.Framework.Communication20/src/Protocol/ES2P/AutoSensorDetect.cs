@@ -20,7 +20,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 
         private static IES2PProtocolDifBase UniversalSensorAutoDetect(TransportLayer.ITransportLayer transportLayer, TransmissionType transmissionType)
         {
-            IES2PProtocolConnectionHandler connHandler = new ES2PProtocolConnectionHandler(transportLayer, 77, 83, transmissionType);
+            IES2PProtocolConnectionHandler connHandler = new ES2PProtocolConnectionHandler(transportLayer, ConnectionDefaults.SenderAddress, ConnectionDefaults.TargetAddress, transmissionType);
             IES2PProtocolBase universalProtocol = new ES2PProtocolBase(connHandler, null);
 
             // Connect to sensor

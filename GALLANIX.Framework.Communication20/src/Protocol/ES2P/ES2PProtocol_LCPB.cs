@@ -102,14 +102,14 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 				return new ES2PResult<TMeasurementMode>()
 				{
 					Result = System.Enum.IsDefined(typeof(TMeasurementMode), raw[0]) ?
-						(TMeasurementMode)System.Enum.ToObject(typeof(TMeasurementMode), raw[0]) : (TMeasurementMode)System.Enum.ToObject(typeof(TMeasurementMode), (byte)48),
+						(TMeasurementMode)System.Enum.ToObject(typeof(TMeasurementMode), raw[0]) : (TMeasurementMode)System.Enum.ToObject(typeof(TMeasurementMode), (byte)MeasurementMode.NA),
 					IsSuccess = true
 				};
 			}
 			catch (System.Exception ex)
 			{
 				ClearBuffers();
-				return new ES2PResult<TMeasurementMode>() { Result = (TMeasurementMode)System.Enum.ToObject(typeof(TMeasurementMode), (byte)48), IsSuccess = false, Exception = ex };
+				return new ES2PResult<TMeasurementMode>() { Result = (TMeasurementMode)System.Enum.ToObject(typeof(TMeasurementMode), (byte)MeasurementMode.NA), IsSuccess = false, Exception = ex };
 			}
 		}
 
@@ -258,7 +258,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 		{
 			try
 			{
-				if ((byte)outputType == 0 || (outputType == OutputType.SWITCH))
+				if (outputType == OutputType.NA || outputType == OutputType.SWITCH)
 				{
 					throw new ES2PException(string.Format("Output type '{0}' is not allowed for this sensor.", outputType));
 				}

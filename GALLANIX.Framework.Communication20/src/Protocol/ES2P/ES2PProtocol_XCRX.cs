@@ -67,7 +67,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                     OutputType outputType =
                         Enum.IsDefined(typeof(OutputType), outputNumber)
                             ? (OutputType)Enum.ToObject(typeof(OutputType), outputNumber)
-                            : (OutputType)Enum.ToObject(typeof(OutputType), 0);
+                            : OutputType.NA;
 
                     return new ES2PResult<OutputType> { Result = outputType, IsSuccess = true };
                 }
@@ -105,7 +105,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                     TMeasurementMode modeState =
                         Enum.IsDefined(typeof(TMeasurementMode), pwmMode)
                                     ? (TMeasurementMode)Enum.ToObject(typeof(TMeasurementMode), pwmMode)
-                                    : (TMeasurementMode)Enum.ToObject(typeof(TMeasurementMode), 0x30); // '0'
+                                    : (TMeasurementMode)Enum.ToObject(typeof(TMeasurementMode), (byte)MeasurementMode.NA); // '0'
                     return new ES2PResult<TMeasurementMode> { Result = modeState, IsSuccess = true };
                 }
             );
