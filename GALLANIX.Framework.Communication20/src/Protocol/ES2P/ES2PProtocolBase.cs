@@ -107,14 +107,14 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 
         protected internal byte[] WriteSwitchParameter_SV_Raw(byte switchId, byte parameterId, string payload, int responseLength)
         {
-            var payloadString = $"SV{(char)switchId}{(char)parameterId}{payload}";
-            return ConnectionHandler.CommandSender(payloadString, responseLength);
+            var command = $"SV{(char)switchId}{(char)parameterId}{payload}";
+            return ConnectionHandler.CommandSender(command, responseLength);
         }
 
         protected internal byte[] ReadSwitchParameter_SW_Raw(byte switchId, byte parameterId, int responseLength)
         {
-            var payloadString = $"SW{(char)switchId}{(char)parameterId}";
-            return ConnectionHandler.CommandSender(payloadString, responseLength);
+            var command = $"SW{(char)switchId}{(char)parameterId}";
+            return ConnectionHandler.CommandSender(command, responseLength);
         }
 
         protected internal byte[] AutoRequestSwitchStatus_SX_Raw(bool enable, int responseLength)
@@ -163,14 +163,14 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                     protocolMinor = Encoding.UTF8.GetString(response, 12, 2);
                     protocolPatch = Encoding.UTF8.GetString(response, 14, 2);
 
-                    var firmwareProtocolVersion_V3 = Version.Create(major, minor, patch, build);
+                    var firmwareVersion_V3 = Version.Create(major, minor, patch, build);
                     var protocolVersion_V3 = Version.Create(protocolMajor, protocolMinor, protocolPatch);
 
                     isLongResponse = true;
 
                     return new ES2PResult<FirmwareProtocolVersion>()
                     {
-                        Result = new FirmwareProtocolVersion(firmwareProtocolVersion_V3, protocolVersion_V3),
+                        Result = new FirmwareProtocolVersion(firmwareVersion_V3, protocolVersion_V3),
                         IsSuccess = true,
                     };
                 }
@@ -195,10 +195,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                         patch = Encoding.UTF8.GetString(response, 4, 2);
                         build = Encoding.UTF8.GetString(response, 6, 4);
 
-                        var firmwareProtocolVersion_V3 = Version.Create(major, minor, patch, build);
+                        var firmwareVersion_V2 = Version.Create(major, minor, patch, build);
                         return new ES2PResult<FirmwareProtocolVersion>()
                         {
-                            Result = new FirmwareProtocolVersion(firmwareProtocolVersion_V3, new Version()), // empty protocol version
+                            Result = new FirmwareProtocolVersion(firmwareVersion_V2, new Version()), // empty protocol version
                             IsSuccess = true,
                         };
                     }
@@ -238,8 +238,8 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 commandInvoker: () => ConnectionHandler.CommandSender("IT", 10),
                 successMapper: raw =>
                 {
-                    var hexVal = ReadAsciiString(raw, 0, 1);
-                    if (byte.TryParse(hexVal, out var sensorType))
+                    var sensorTypeText = ReadAsciiString(raw, 0, 1);
+                    if (byte.TryParse(sensorTypeText, out var sensorType))
                     {
                         if (Enum.IsDefined(typeof(SensorType), sensorType))
                         {
@@ -251,7 +251,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                         }
                         throw new ES2PException($"Sensor type is not defined. Value: {sensorType}");
                     }
-                    throw new ES2PException("Response is not a valid number. Unable to parse. Response: " + hexVal);
+                    throw new ES2PException("Response is not a valid number. Unable to parse. Response: " + sensorTypeText);
                 });
         }
 

@@ -312,9 +312,9 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
 			try
 			{
 				byte val = System.Convert.ToByte(mode);
-				string array = System.Text.Encoding.ASCII.GetString(new byte[] { val });
+				string modeText = System.Text.Encoding.ASCII.GetString(new byte[] { val });
 
-				byte[] raw = SetMeasurementMode_SM_Raw(array[0], 10);
+				byte[] raw = SetMeasurementMode_SM_Raw(modeText[0], 10);
 				string result = System.Text.Encoding.UTF8.GetString(raw, 0, 1);
 
 				return new ES2PResult<bool>() { Result = result[0] == '0', IsSuccess = true };

@@ -101,10 +101,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 () => GetMeasurementMode_IM_Raw(10),
                 raw =>
                 {
-                    byte pwmMode = raw[0];
+                    byte measurementMode = raw[0];
                     TMeasurementMode modeState =
-                        Enum.IsDefined(typeof(TMeasurementMode), pwmMode)
-                                    ? (TMeasurementMode)Enum.ToObject(typeof(TMeasurementMode), pwmMode)
+                        Enum.IsDefined(typeof(TMeasurementMode), measurementMode)
+                                    ? (TMeasurementMode)Enum.ToObject(typeof(TMeasurementMode), measurementMode)
                                     : (TMeasurementMode)Enum.ToObject(typeof(TMeasurementMode), (byte)MeasurementMode.NA); // '0'
                     return new ES2PResult<TMeasurementMode> { Result = modeState, IsSuccess = true };
                 }
@@ -281,9 +281,9 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             try
             {
                 byte toSend = Convert.ToByte(mode);
-                var toSendByte = System.Text.Encoding.ASCII.GetString(new byte[] { toSend });
+                var modeText = System.Text.Encoding.ASCII.GetString(new byte[] { toSend });
 
-                var raw = SetMeasurementMode_SM_Raw(toSendByte[0], 10);
+                var raw = SetMeasurementMode_SM_Raw(modeText[0], 10);
                 string result = Encoding.UTF8.GetString(raw, 0, 1);
                 return new ES2PResult<bool> { Result = result[0] == '0', IsSuccess = true };
             }
