@@ -31,15 +31,15 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             }
 
             // Request sensor type with universal protocol
-            SensorType Type = SensorType.NA;
+            SensorType sensorType = SensorType.NA;
 
             bool connect_IT = true;
             int count = 0;
             while (connect_IT)
             {
-                Type = universalProtocol.GetSensorType_IT().Result;
+                sensorType = universalProtocol.GetSensorType_IT().Result;
 
-                if (count == 2 || Type != SensorType.NA)
+                if (count == 2 || sensorType != SensorType.NA)
                 {
                     connect_IT = false;
                     break;
@@ -50,22 +50,22 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
             connHandler.ClearBuffers();
 
             // Return dependend protocol instance and set sensor type
-            switch (Type)
+            switch (sensorType)
             {
                 case SensorType.CapFill96:
                 case SensorType.CapFill25:
                 case SensorType.Custom:
                     System.Threading.Thread.Sleep(750);
-                    IES2PProtocolDifBase LCPBProtocol = new ES2PProtocol_LCPB(connHandler);
-                    LCPBProtocol.SetSensorType(Type);
-                    return LCPBProtocol;
+                    IES2PProtocolDifBase lcpbProtocol = new ES2PProtocol_LCPB(connHandler);
+                    lcpbProtocol.SetSensorType(sensorType);
+                    return lcpbProtocol;
 
                 case SensorType.LCRX:
                 case SensorType.QCRX:
                 case SensorType.QCRA:
-                    IES2PProtocolDifBase xCrxProtocol = new ES2PProtocol_XCRX(connHandler);
-                    xCrxProtocol.SetSensorType(Type);
-                    return xCrxProtocol;
+                    IES2PProtocolDifBase xcrxProtocol = new ES2PProtocol_XCRX(connHandler);
+                    xcrxProtocol.SetSensorType(sensorType);
+                    return xcrxProtocol;
 
                 default:
                     // Unknown sensor
@@ -76,26 +76,26 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
         private static IES2PProtocolDifBase SpecialLCPBAutoDetectAsync(TransportLayer.ITransportLayer transportLayer, TransmissionType transmissionType)
         {
             IES2PProtocolConnectionHandler connHandler = new ES2PProtocolConnectionHandler(transportLayer, 00, 83, transmissionType);
-            IES2PProtocolDifBase LCPBProtocol = new ES2PProtocol_LCPB(connHandler);
+            IES2PProtocolDifBase lcpbProtocol = new ES2PProtocol_LCPB(connHandler);
 
             // Connect to sensor
-            bool connected = LCPBProtocol.Connect(OutputType.Serial, 10000);
+            bool connected = lcpbProtocol.Connect(OutputType.Serial, 10000);
             if (!connected)
             {
                 throw new Exception("Sensor not ready!");
             }
 
             // Request sensor type with universal protocol
-            SensorType Type = LCPBProtocol.GetSensorType_IT().Result;
+            SensorType sensorType = lcpbProtocol.GetSensorType_IT().Result;
 
             // Return dependend protocol instance and set sensor type
-            switch (Type)
+            switch (sensorType)
             {
                 case SensorType.CapFill96:
                 case SensorType.CapFill25:
                 case SensorType.Custom:
-                    LCPBProtocol.SetSensorType(Type);
-                    return LCPBProtocol;
+                    lcpbProtocol.SetSensorType(sensorType);
+                    return lcpbProtocol;
 
                 default:
                     // Unknown sensor
