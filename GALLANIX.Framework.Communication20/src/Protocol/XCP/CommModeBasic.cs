@@ -24,9 +24,9 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
                 this.ByteOrder = ByteOrder.Motorola;
             }
 
-            byte[] AdrGranularity = new byte[1];
-            addressGranularity.CopyTo(AdrGranularity, 0);
-            switch (AdrGranularity[0])
+            byte[] adrGranularity = new byte[1];
+            addressGranularity.CopyTo(adrGranularity, 0);
+            switch (adrGranularity[0])
             {
                 case 0:
                     this.AddressGranularity = AddressGranularity.Byte;

@@ -15,10 +15,10 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             this.Programming = false;
         }
 
-        public Resource(bool calibrationPaging, bool dAQListSupported, bool stimulation, bool programming)
+        public Resource(bool calibrationPaging, bool daqListSupported, bool stimulation, bool programming)
         {
             this.CalibrationPaging = calibrationPaging;
-            this.DAQListSupported = dAQListSupported;
+            this.DAQListSupported = daqListSupported;
             this.Stimulation = stimulation;
             this.Programming = programming;
         }

@@ -15,11 +15,11 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             this.ProgrammingProtected = false;
         }
 
-        public ResourceProtectionMask(bool calibrationPagingProtected, bool dAQListProtected, bool sTIMProtected, bool programmingProtected)
+        public ResourceProtectionMask(bool calibrationPagingProtected, bool daqListProtected, bool stimProtected, bool programmingProtected)
         {
             this.CalibrationPagingProtected = calibrationPagingProtected;
-            this.DAQListProtected = dAQListProtected;
-            this.STIMProtected = sTIMProtected;
+            this.DAQListProtected = daqListProtected;
+            this.STIMProtected = stimProtected;
             this.ProgrammingProtected = programmingProtected;
         }
     }

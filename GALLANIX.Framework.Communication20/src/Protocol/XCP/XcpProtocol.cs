@@ -74,11 +74,11 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
             if ((Pid)data[1] == Pid.RES)
             {
-                BitArray bArry = new BitArray(new byte[] { data[2] });
-                Resource = new Resource(bArry[0], bArry[2], bArry[3], bArry[4]);
+                BitArray bitArray = new BitArray(new byte[] { data[2] });
+                Resource = new Resource(bitArray[0], bitArray[2], bitArray[3], bitArray[4]);
 
-                bArry = new BitArray(new byte[] { data[3] });
-                CommModeBasic = new CommModeBasic(bArry[0], new BitArray(new[] { bArry[1], bArry[2] }), bArry[6], bArry[7]);
+                bitArray = new BitArray(new byte[] { data[3] });
+                CommModeBasic = new CommModeBasic(bitArray[0], new BitArray(new[] { bitArray[1], bitArray[2] }), bitArray[6], bitArray[7]);
                 MaxCto = data[4];
                 MaxDto = BitConverter.ToUInt16(data, 5);
                 Version = $"{data[7]}.{data[8]}";
@@ -187,16 +187,14 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             // Get response
             Read(out byte[] data, sendLength);
 
-            Identifcation id;
             // Check response identifier
             if ((Pid)data[1] == Pid.RES)
             {
-                var moder = new BitArray(new byte[] { data[2] });
+                var mode = new BitArray(new byte[] { data[2] });
                 var length = BitConverter.ToUInt32(data, 5);
-                var mta = Encoding.UTF8.GetString(data, 9, (int)length);
+                var id = Encoding.UTF8.GetString(data, 9, (int)length);
 
-                id = new Identifcation(moder[0], moder[1], length, mta);
-                return id;
+                return new Identifcation(mode[0], mode[1], length, id);
             }
 
             // Error
@@ -540,8 +538,8 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
             if ((Pid)data[1] == Pid.RES)
             {
-                BitArray bArry = new BitArray(new byte[] { data[3] });
-                ProgramStartInfo = new ProgramStartInfo(bArry[0], bArry[1], bArry[6], data[4], data[5], data[6], data[7]);
+                BitArray bitArray = new BitArray(new byte[] { data[3] });
+                ProgramStartInfo = new ProgramStartInfo(bitArray[0], bitArray[1], bitArray[6], data[4], data[5], data[6], data[7]);
 
                 return true;
             }
@@ -589,15 +587,15 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
         public bool Program(byte[] data)
         {
-            bool StartResult = false;
-            int Step = 4;
+            bool result = false;
+            int step = 4;
 
-            for (int i = 0; i < data.Length; i += Step)
+            for (int i = 0; i < data.Length; i += step)
             {
                 List<byte> temp = new List<byte>();
-                temp = data.Skip(i).Take(Step).ToList();
+                temp = data.Skip(i).Take(step).ToList();
 
-                while (temp.Count < Step)
+                while (temp.Count < step)
                 {
                     temp.Add(0);
                 }
@@ -620,7 +618,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
 
                 if ((Pid)res[1] == Pid.RES)
                 {
-                    StartResult = true;
+                    result = true;
                     continue;
                 }
 
@@ -633,7 +631,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
                 throw new XcpException($"Unknown packet identifier: {res[1]}.\nResponse length: {res.Length}.\nDecoded: {BitConverter.ToString(res)}.");
             }
 
-            return StartResult;
+            return result;
         }
 
         public bool ProgramReset()
@@ -697,7 +695,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
             throw new XcpException($"Unknown packet identifier: {data[1]}.\nResponse length: {data.Length}.\nDecoded: {BitConverter.ToString(data)}.");
         }
 
-        public bool WriteDaq(byte bitOffset, byte size, byte addrExtension, UInt32 adress)
+        public bool WriteDaq(byte bitOffset, byte size, byte addrExtension, UInt32 address)
         {
             // Build request frame
             List<byte> dataFrame = new List<byte>()
@@ -708,7 +706,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.XCP
                 addrExtension
             };
 
-            dataFrame.AddRange(BitConverter.GetBytes(adress));
+            dataFrame.AddRange(BitConverter.GetBytes(address));
 
             // Send command
             int sendLength = Write(dataFrame.ToArray());
