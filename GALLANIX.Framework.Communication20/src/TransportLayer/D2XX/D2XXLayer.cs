@@ -19,16 +19,16 @@ namespace GALLANIX.Framework.Communication20.TransportLayer.D2XX
         {
             get
             {
-                uint numberBuffer = 0;
-                FTDI.FT_STATUS statusBuffer = ftdiCommunication.GetRxBytesAvailable(ref numberBuffer);
+                uint bytesAvailable = 0;
+                FTDI.FT_STATUS status = ftdiCommunication.GetRxBytesAvailable(ref bytesAvailable);
 
-                if (statusBuffer == FTDI.FT_STATUS.FT_OK)
+                if (status == FTDI.FT_STATUS.FT_OK)
                 {
-                    return (int)numberBuffer;
+                    return (int)bytesAvailable;
                 }
                 else
                 {
-                    throw new FTDI.FT_EXCEPTION($"Unable to get Rx availabe bytes: {statusBuffer}");
+                    throw new FTDI.FT_EXCEPTION($"Unable to get Rx availabe bytes: {status}");
                 }
             }
         }
@@ -112,26 +112,26 @@ namespace GALLANIX.Framework.Communication20.TransportLayer.D2XX
         {
             buffer = new byte[offset + count];
             byte[] received = new byte[count];
-            uint btr = 0;
-            FTDI.FT_STATUS result = ftdiCommunication.Read(received, (uint)count, ref btr);
+            uint bytesRead = 0;
+            FTDI.FT_STATUS result = ftdiCommunication.Read(received, (uint)count, ref bytesRead);
             if (result != FTDI.FT_STATUS.FT_OK)
             {
                 throw new FTDI.FT_EXCEPTION($"Unable to read data. Status: {result}.");
             }
-            Array.Copy(received, 0, buffer, offset, btr);
-            DataReceived?.Invoke(this, received[..(int)btr]);
-            return (int)btr;
+            Array.Copy(received, 0, buffer, offset, bytesRead);
+            DataReceived?.Invoke(this, received[..(int)bytesRead]);
+            return (int)bytesRead;
         }
 
         public int Write(byte[] buffer)
         {
-            uint res = 0;
-            FTDI.FT_STATUS status = ftdiCommunication.Write(buffer, (int)buffer.Length, ref res);
+            uint bytesWritten = 0;
+            FTDI.FT_STATUS status = ftdiCommunication.Write(buffer, buffer.Length, ref bytesWritten);
             if (status != FTDI.FT_STATUS.FT_OK)
             {
                 throw new FTDI.FT_EXCEPTION($"Unable to send data. Status: {status}.");
             }
-            return (int)res;
+            return (int)bytesWritten;
         }
 
         public void ClearBuffers()
