@@ -181,7 +181,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadPressureSensorTrackingNumberAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0xEF };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -220,7 +220,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadMotorTemperatureAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0xF2 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -229,7 +229,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadHoldCurrentAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x49 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -255,7 +255,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadMotorCurrentAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0xCD };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -281,7 +281,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadPushWayAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x44 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -307,7 +307,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadPullWayAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x58 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -333,7 +333,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadDoorCheckXSecondsAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x67 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -359,7 +359,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadDoorCheckSpeedAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x68 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -385,7 +385,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadDoorCheckTimeAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0xA3 };  
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -412,7 +412,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadDoaBoardEnderIdAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0xEE };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -421,7 +421,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadPushDoorHoldingTimeAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x48 };  
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -448,7 +448,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadPullDoorHoldingTimeAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x5C };  
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -502,7 +502,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<int> ReadNonSensitiveAfterClosingTimeAsync()
         {
             var request = new byte[] { 0x25, 0x40, 0x07 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             return ToInt32(response);
@@ -529,7 +529,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
         public async Task<string> ReadSerialLowStringAsync()
         {
             var request = new byte[] { 0xF0, 0x00, Address, 0x1E, 0xFC, 0x10 };
-            Write(request.ToArray());
+            Write(request);
 
             var response = await ReadAsync();
             var serialNumber = Encoding.ASCII.GetString(response.Skip(18).Take(10).ToArray());
@@ -547,7 +547,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.DBus
             var firmwareDate = Encoding.UTF8.GetString(response, 15, 10);
             var firmwareVersion = Encoding.UTF8.GetString(response, 26, 7);
 
-            return new SerialInformation(bshmaterialCode, firmwareDate, firmwareVersion); ;
+            return new SerialInformation(bshmaterialCode, firmwareDate, firmwareVersion);
         }
 
         public async Task<bool> WriteSerialStringAsync(string serialNumber)
