@@ -87,7 +87,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 lcpbProtocol?.Disconnect();
                 SensorInterface?.Close();
                 SensorInterface?.PowerDown();
-                throw (ex);
+                throw ex;
             }
 
             return (retVal, protocol);
@@ -144,7 +144,7 @@ namespace GALLANIX.Framework.Communication20.Protocol.ES2P
                 protocol?.Disconnect();
                 SensorInterface?.Close();
                 SensorInterface?.PowerDown();
-                throw (ex);
+                throw ex;
             }
 
             return (retVal, protocol);
