@@ -177,8 +177,8 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
     }
 
     public event EventHandler Loaded;
-    private XCRXMediaItem xCRXMediaItem = new XCRXMediaItem();
-    private List<XCRXMediaItem> xCRXMediaItems = [];
+    private XCRXMediaItem actualMediaItem = new XCRXMediaItem();
+    private List<XCRXMediaItem> mediaItems = [];
 
     public XCRXRCLiveChartSettingsViewModel(SensorType sensorType)
     {
@@ -246,17 +246,17 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
         return (capMin, capMax, resMin, resMax);
     }
 
-    private (double CapacitiveMin, double CapacitiveMax, double ResistanceMin, double ResistanceMax) CalculateScales(List<XCRXMediaItem> xCRXMediaItems, bool setValuesToScaleProperties)
+    private (double CapacitiveMin, double CapacitiveMax, double ResistanceMin, double ResistanceMax) CalculateScales(List<XCRXMediaItem> mediaItems, bool setValuesToScaleProperties)
     {
-        if (xCRXMediaItems == null || xCRXMediaItems.Count == 0)
+        if (mediaItems == null || mediaItems.Count == 0)
         {
             return (CapScaleStart, CapScaleEnd, ResScaleStart, ResScaleEnd);
         }
 
-        double capacitiveMin = xCRXMediaItems.Min(x => x.Capacitive);
-        double capacitiveMax = xCRXMediaItems.Max(x => x.Capacitive);
-        double resistanceMin = xCRXMediaItems.Min(x => x.Resistance);
-        double resistanceMax = xCRXMediaItems.Max(x => x.Resistance);
+        double capacitiveMin = mediaItems.Min(x => x.Capacitive);
+        double capacitiveMax = mediaItems.Max(x => x.Capacitive);
+        double resistanceMin = mediaItems.Min(x => x.Resistance);
+        double resistanceMax = mediaItems.Max(x => x.Resistance);
 
         var result = CalculateScales(capacitiveMin, capacitiveMax, resistanceMin, resistanceMax);
         if (setValuesToScaleProperties)
@@ -268,14 +268,14 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
         }
         return result;
     }
-    private static bool IsLeftGreaterThanRight(double cMin1, double cMax1, double rMin1, double rMax1, double cMin2, double cMax2, double rMin2, double rMa2x)
+    private static bool IsLeftGreaterThanRight(double cMin1, double cMax1, double rMin1, double rMax1, double cMin2, double cMax2, double rMin2, double rMax2)
     {
-        return cMin1 < cMin2 && cMax1 < cMax2 && rMin1 < rMin2 && rMax1 < rMa2x;
+        return cMin1 < cMin2 && cMax1 < cMax2 && rMin1 < rMin2 && rMax1 < rMax2;
     }
 
-    private void SetActualMeasurementValue(XCRXMediaItem xCRXMediaItem)
+    private void SetActualMeasurementValue(XCRXMediaItem actualMediaItem)
     {
-        this.xCRXMediaItem = xCRXMediaItem;
+        this.actualMediaItem = actualMediaItem;
         if (AutoFitTo == AutoFitToOptions.Actual)
         {
             FitToActualValues();
@@ -284,15 +284,15 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
 
     public void FitToActualValues()
     {
-        if (this.xCRXMediaItem is null) return;
+        if (this.actualMediaItem is null) return;
 
-        var capacitive = xCRXMediaItem.Capacitive;
+        var capacitive = actualMediaItem.Capacitive;
         var variation = 5000;
         var result = CalculateScales(
             capacitive - variation,
             capacitive + variation,
-            xCRXMediaItem.Resistance - variation,
-            xCRXMediaItem.Resistance + variation
+            actualMediaItem.Resistance - variation,
+            actualMediaItem.Resistance + variation
         );
         CapScaleStart = result.capMin;
         CapScaleEnd = result.capMax;
@@ -300,9 +300,9 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
         ResScaleEnd = result.resMax;
     }
 
-    private void SetMeasurementValues(List<XCRXMediaItem> xCRXMediaItems)
+    private void SetMeasurementValues(List<XCRXMediaItem> mediaItems)
     {
-        this.xCRXMediaItems = xCRXMediaItems;
+        this.mediaItems = mediaItems;
         if (AutoFitTo == AutoFitToOptions.All)
         {
             FitToAllValues();
@@ -315,14 +315,14 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
 
     public void FitToAllValues()
     {
-        if (xCRXMediaItems is null || xCRXMediaItems.Count == 0) return;
-        CalculateScales(xCRXMediaItems, true);
+        if (mediaItems is null || mediaItems.Count == 0) return;
+        CalculateScales(mediaItems, true);
     }
 
     public void FitToAllSavedValues()
     {
-        if (xCRXMediaItems is null || xCRXMediaItems.Count == 0) return;
-        CalculateScales(xCRXMediaItems.Where(x => x.IsActive && !x.IsDefault).ToList(), true);
+        if (mediaItems is null || mediaItems.Count == 0) return;
+        CalculateScales(mediaItems.Where(x => x.IsActive && !x.IsDefault).ToList(), true);
     }
 
     /// <summary>
@@ -338,13 +338,13 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
 
     public AutoFitToOptions CompareAndSet()
     {
-        if (xCRXMediaItems == null || xCRXMediaItems.Count == 0)
+        if (mediaItems == null || mediaItems.Count == 0)
         {
             return AutoFitToOptions.All;
         }
 
-        var defaultCalculatedScales = CalculateScales(xCRXMediaItems.Where(x => x.IsDefault).ToList(), false);
-        var actualCalculatedScales = CalculateScales(xCRXMediaItems.Where(x => x.IsActive && !x.IsDefault).ToList(), false);
+        var defaultCalculatedScales = CalculateScales(mediaItems.Where(x => x.IsDefault).ToList(), false);
+        var actualCalculatedScales = CalculateScales(mediaItems.Where(x => x.IsActive && !x.IsDefault).ToList(), false);
         if (!IsLeftGreaterThanRight(
             defaultCalculatedScales.CapacitiveMin,
             defaultCalculatedScales.CapacitiveMax,
@@ -373,21 +373,21 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
     public ICommand FitToActual => new DelegateCommand(
         () =>
         {
-            if (xCRXMediaItem is not null) FitToActualValues();
+            if (actualMediaItem is not null) FitToActualValues();
         }
     );
 
     public ICommand FitToAllPoints => new DelegateCommand(
         () =>
         {
-            if (xCRXMediaItem is not null) FitToAllValues();
+            if (actualMediaItem is not null) FitToAllValues();
         }
     );
 
     public ICommand FitToAllSavedPoints => new DelegateCommand(
         () =>
         {
-            if (xCRXMediaItem is not null) FitToAllSavedValues();
+            if (actualMediaItem is not null) FitToAllSavedValues();
         }
     );
 
@@ -408,9 +408,9 @@ public class XCRXRCLiveChartSettingsViewModel : ViewModelBase
 
     internal void SetActualMeasurementValue<T>(T p)
     {
-        if (p is XCRXMediaItem xCRXMediaItem)
+        if (p is XCRXMediaItem actualMediaItem)
         {
-            SetActualMeasurementValue(xCRXMediaItem);
+            SetActualMeasurementValue(actualMediaItem);
         }
         else if (p is XCRXCloudeMediaItemDataPoint dataPoint)
         {
