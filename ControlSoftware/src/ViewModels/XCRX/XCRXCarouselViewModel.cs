@@ -11,7 +11,7 @@ namespace ControlSoftware.ViewModels.XCRX
     public class XCRXCarouselViewModel : ViewModelBase
     {
         // Felder////////////////////////////////////////////////////////////////////////////////////////////////////////
-        private XCRXRCLiveChartSettingsViewModel xCRXRCLiveChartSettingsViewModel;
+        private XCRXRCLiveChartSettingsViewModel liveChartSettingsViewModel;
 
         // Properties////////////////////////////////////////////////////////////////////////////////////////////////////
         public class ExtendedXCRXMediaItem : XCRXMediaItem
@@ -49,7 +49,7 @@ namespace ControlSoftware.ViewModels.XCRX
             MatchesMediaSource = [];
         }
 
-        public XCRXCarouselViewModel(SensorType sensorType, XCRXRCLiveChartSettingsViewModel xCRXRCLiveChartSettingsViewModel)
+        public XCRXCarouselViewModel(SensorType sensorType, XCRXRCLiveChartSettingsViewModel liveChartSettingsViewModel)
             : this()
         {
             XCRXLiveChartViewModel = new XCRXLiveChartViewModel(sensorType);
@@ -65,7 +65,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 RaisePropertiesChanged(nameof(MatchesMediaSource));
             };
 
-            this.xCRXRCLiveChartSettingsViewModel = xCRXRCLiveChartSettingsViewModel;
+            this.liveChartSettingsViewModel = liveChartSettingsViewModel;
         }
 
         public void UpdateMediaItems(List<XCRXMediaItem> mediaItems)
@@ -104,7 +104,7 @@ namespace ControlSoftware.ViewModels.XCRX
                         item.MatchingInProgress = true;
                     }
 
-                    if ((now - item.FirstMatch) >= TimeSpan.FromMilliseconds(xCRXRCLiveChartSettingsViewModel.MinMatchingTimeMs))
+                    if ((now - item.FirstMatch) >= TimeSpan.FromMilliseconds(liveChartSettingsViewModel.MinMatchingTimeMs))
                     {
                         firstMatchingItem = item;
                         break;
