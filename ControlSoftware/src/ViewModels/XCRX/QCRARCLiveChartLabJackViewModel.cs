@@ -127,7 +127,7 @@ namespace ControlSoftware.ViewModels.XCRX
             set => SetValue(value);
         }
 
-        QCRARCLiveChartLabJackSettingsViewModel qCRARCLiveChartLabJackSettingsViewModel;
+        QCRARCLiveChartLabJackSettingsViewModel labJackSettingsViewModel;
 
         public QCRARCLiveChartLabJackViewModel()
         {
@@ -141,7 +141,7 @@ namespace ControlSoftware.ViewModels.XCRX
             OutputVisibility = Visibility.Visible;
             NormallyOnVisibility = Visibility.Visible;
             NormallyOffVisibility = Visibility.Visible;
-            qCRARCLiveChartLabJackSettingsViewModel = new QCRARCLiveChartLabJackSettingsViewModel();
+            labJackSettingsViewModel = new QCRARCLiveChartLabJackSettingsViewModel();
         }
 
         public QCRARCLiveChartLabJackViewModel(ISettingsService settingsService, IXCRX_Base sensor) : this()
@@ -168,33 +168,33 @@ namespace ControlSoftware.ViewModels.XCRX
             {
             };
 
-            qCRARCLiveChartLabJackSettingsViewModel = new QCRARCLiveChartLabJackSettingsViewModel(sensor.SensorType.SensorType, CatFountainModel);
-            qCRARCLiveChartLabJackSettingsViewModel.CalibrationImportedEvent += (s, e) =>
+            labJackSettingsViewModel = new QCRARCLiveChartLabJackSettingsViewModel(sensor.SensorType.SensorType, CatFountainModel);
+            labJackSettingsViewModel.CalibrationImportedEvent += (s, e) =>
             {
-                if (qCRARCLiveChartLabJackSettingsViewModel.ActualValuesSet)
+                if (labJackSettingsViewModel.ActualValuesSet)
                 {
                     SetLinearHystereseValues();
                     SetBrunnen();
                     RaisePropertiesChanged(nameof(CatFountainModel));
                 }
             };
-            qCRARCLiveChartLabJackSettingsViewModel.CalibrationSavedEvent += (s, e) =>
+            labJackSettingsViewModel.CalibrationSavedEvent += (s, e) =>
             {
             };
-            qCRARCLiveChartLabJackSettingsViewModel.AddActualValuesEvent += (s, e) =>
+            labJackSettingsViewModel.AddActualValuesEvent += (s, e) =>
             {
                 SetLinearHystereseValues();
                 RaisePropertiesChanged(nameof(CatFountainModel));
             };
-            qCRARCLiveChartLabJackSettingsViewModel.SpinEditValueChangedEvent += (s, e) =>
+            labJackSettingsViewModel.SpinEditValueChangedEvent += (s, e) =>
             {
                 SetLinearHystereseValues();
                 SetBrunnen();
                 RaisePropertiesChanged(nameof(CatFountainModel));
             };
-            qCRARCLiveChartLabJackSettingsViewModel.ToggleSwitchIsCheckedEvent += (s, e) =>
+            labJackSettingsViewModel.ToggleSwitchIsCheckedEvent += (s, e) =>
             {
-                tsnoffnon = qCRARCLiveChartLabJackSettingsViewModel.TsNoffNon;
+                tsnoffnon = labJackSettingsViewModel.TsNoffNon;
                 SetOutputState(false);
             };
             CheckSettings();
@@ -232,7 +232,7 @@ namespace ControlSoftware.ViewModels.XCRX
 
                 }
 
-                if (!string.IsNullOrEmpty(normallyOnDigitalOutput) && Enum.TryParse(normallyOnDigitalOutput, out DIO normallyOutput))
+                if (!string.IsNullOrEmpty(normallyOnDigitalOutput) && Enum.TryParse(normallyOnDigitalOutput, out DIO normallyOnOutput))
                 {
                     OutputVisibility = Visibility.Visible;
                     NormallyOnVisibility = Visibility.Visible;
@@ -315,16 +315,16 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             Application.Current?.Dispatcher?.Invoke(() =>
             {
-                if (currentMeasurementValue != null && qCRARCLiveChartLabJackSettingsViewModel.ActualValuesSet)
+                if (currentMeasurementValue != null && labJackSettingsViewModel.ActualValuesSet)
                 {
                     var (capHysteresisStart, capHysteresisEnd, resHysteresisStart, resHysteresisEnd) = CalculateHysteresisValues();
 
-                    if (qCRARCLiveChartLabJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.CandR && currentMeasurementValue.Resistance < resHysteresisEnd && currentMeasurementValue.Resistance > resHysteresisStart && currentMeasurementValue.Capacitive < capHysteresisEnd && currentMeasurementValue.Capacitive > capHysteresisStart)
+                    if (labJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.CandR && currentMeasurementValue.Resistance < resHysteresisEnd && currentMeasurementValue.Resistance > resHysteresisStart && currentMeasurementValue.Capacitive < capHysteresisEnd && currentMeasurementValue.Capacitive > capHysteresisStart)
                     {
                         SetOutputState(true);
                     }
                     else
-                    if (qCRARCLiveChartLabJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.CorR)
+                    if (labJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.CorR)
                     {
                         if ((currentMeasurementValue.Resistance < resHysteresisEnd && currentMeasurementValue.Resistance > resHysteresisStart) || (currentMeasurementValue.Capacitive < capHysteresisEnd && currentMeasurementValue.Capacitive > capHysteresisStart))
                         {
@@ -336,7 +336,7 @@ namespace ControlSoftware.ViewModels.XCRX
                         }
                     }
                     else
-                    if (qCRARCLiveChartLabJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.C)
+                    if (labJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.C)
                     {
                         if (currentMeasurementValue.Capacitive < capHysteresisEnd && currentMeasurementValue.Capacitive > capHysteresisStart)
                         {
@@ -348,7 +348,7 @@ namespace ControlSoftware.ViewModels.XCRX
                         }
                     }
                     else
-                    if (qCRARCLiveChartLabJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.R)
+                    if (labJackSettingsViewModel.SelectedMatchingType.MatchingType == MatchingType.R)
                     {
                         if (currentMeasurementValue.Resistance < resHysteresisEnd && currentMeasurementValue.Resistance > resHysteresisStart)
                         {
@@ -369,7 +369,7 @@ namespace ControlSoftware.ViewModels.XCRX
 
         private void SetLinearHystereseValues()
         {
-            if (currentMeasurementValue != null && qCRARCLiveChartLabJackSettingsViewModel.ActualValuesSet)
+            if (currentMeasurementValue != null && labJackSettingsViewModel.ActualValuesSet)
             {
                 var (capHysteresisStart, capHysteresisEnd, resHysteresisStart, resHysteresisEnd) = CalculateHysteresisValues();
 
@@ -386,11 +386,11 @@ namespace ControlSoftware.ViewModels.XCRX
         public void UpdateChartData(XCRXSensorMeasurementItem item)
         {
             currentMeasurementValue = item;
-            qCRARCLiveChartLabJackSettingsViewModel.CurrentMeasurementValue = item;
+            labJackSettingsViewModel.CurrentMeasurementValue = item;
             List<XCRXMediaItem> list = new List<XCRXMediaItem>();
             if (item != null)
             {
-                XCRXMediaItem xCRXMediaItem = new XCRXMediaItem()
+                XCRXMediaItem measuredItem = new XCRXMediaItem()
                 {
                     Name = "Measured",
                     Capacitive = item.Capacitive,
@@ -398,8 +398,8 @@ namespace ControlSoftware.ViewModels.XCRX
                     Tolerance = 0,
                     ColorCode = Color.FromArgb(255, 227, 53, 41),
                 };
-                list.Add(xCRXMediaItem);
-                XCRXRCLiveChartSettingsViewModel.SetActualMeasurementValue(xCRXMediaItem);
+                list.Add(measuredItem);
+                XCRXRCLiveChartSettingsViewModel.SetActualMeasurementValue(measuredItem);
             }
             lock (sync)
             {
@@ -449,7 +449,7 @@ namespace ControlSoftware.ViewModels.XCRX
                 return new DelegateCommand<object>(s =>
                 {
                     var continueCommand = new UICommand() { Id = "ok", Caption = "OK", IsDefault = true, IsCancel = false };
-                    DialogService.ShowDialog(new[] { continueCommand }, "Settings", "QCRARCLiveChartLabJackSettingsView", qCRARCLiveChartLabJackSettingsViewModel);
+                    DialogService.ShowDialog(new[] { continueCommand }, "Settings", "QCRARCLiveChartLabJackSettingsView", labJackSettingsViewModel);
                 });
             }
 
