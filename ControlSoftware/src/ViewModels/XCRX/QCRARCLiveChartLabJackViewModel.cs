@@ -291,8 +291,8 @@ namespace ControlSoftware.ViewModels.XCRX
             // maximum überschritten
             if (capHysteresisEnd > MinMaxValues.QCRACatFountainCapacitive_Max)
             {
-                capHysteresisStart = (MinMaxValues.QCRACatFountainCapacitive_Max - (int)CatFountainModel.CapHysteresis);
-                capHysteresisEnd = (MinMaxValues.QCRACatFountainCapacitive_Max);
+                capHysteresisStart = MinMaxValues.QCRACatFountainCapacitive_Max - (int)CatFountainModel.CapHysteresis;
+                capHysteresisEnd = MinMaxValues.QCRACatFountainCapacitive_Max;
             }
 
             // minimum unterschritten
@@ -304,8 +304,8 @@ namespace ControlSoftware.ViewModels.XCRX
             // maximum überschritten
             if (resHysteresisEnd > MinMaxValues.QCRACatFountainResistance_Max)
             {
-                resHysteresisStart = (MinMaxValues.QCRACatFountainResistance_Max - (int)CatFountainModel.ResHysteresis);
-                resHysteresisEnd = (MinMaxValues.QCRACatFountainResistance_Max);
+                resHysteresisStart = MinMaxValues.QCRACatFountainResistance_Max - (int)CatFountainModel.ResHysteresis;
+                resHysteresisEnd = MinMaxValues.QCRACatFountainResistance_Max;
             }
 
             return (capHysteresisStart, capHysteresisEnd, resHysteresisStart, resHysteresisEnd);
