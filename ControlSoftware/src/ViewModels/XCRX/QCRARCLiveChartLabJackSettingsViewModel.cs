@@ -255,26 +255,26 @@ namespace ControlSoftware.ViewModels.XCRX
         /// </summary>
         public ICommand SpinEditValueChanged => new DelegateCommand<object>((s)=>
         {
-            if (s is SpinEdit isEdit)
+            if (s is SpinEdit spinEdit)
             {
-                if (isEdit.Name == "spinCapHysteresis")
-                    this.CatFountainModel.CapHysteresis = Convert.ToInt64(isEdit.Value);
+                if (spinEdit.Name == "spinCapHysteresis")
+                    this.CatFountainModel.CapHysteresis = Convert.ToInt64(spinEdit.Value);
 
-                if (isEdit.Name == "spinResHysteresis")
-                    this.CatFountainModel.ResHysteresis = Convert.ToInt64(isEdit.Value);
+                if (spinEdit.Name == "spinResHysteresis")
+                    this.CatFountainModel.ResHysteresis = Convert.ToInt64(spinEdit.Value);
 
-                if (isEdit.Name == "spinRes")
+                if (spinEdit.Name == "spinRes")
                 {
                     this.ActualValuesSet = true;
                     this.SaveCalibrationIsEnabled = true;
-                    this.CatFountainModel.Resistance = Convert.ToInt64(isEdit.Value);
+                    this.CatFountainModel.Resistance = Convert.ToInt64(spinEdit.Value);
                 }
 
-                if (isEdit.Name == "spinCap")
+                if (spinEdit.Name == "spinCap")
                 {
                     this.ActualValuesSet = true;
                     this.SaveCalibrationIsEnabled = true;
-                    this.CatFountainModel.Capacitive = Convert.ToInt64(isEdit.Value);
+                    this.CatFountainModel.Capacitive = Convert.ToInt64(spinEdit.Value);
                 }
 
                 this.SpinEditValueChangedEvent?.Invoke(this, EventArgs.Empty);
@@ -287,11 +287,11 @@ namespace ControlSoftware.ViewModels.XCRX
         /// </summary>
         public ICommand ToggleSwitchIsChecked => new DelegateCommand<object>((s) =>
         {
-            if (s is ToggleSwitch isEdit)
+            if (s is ToggleSwitch toggleSwitch)
             {
-                if (isEdit.Name == "tsnoffnon")
+                if (toggleSwitch.Name == "tsnoffnon")
                 {
-                    this.TsNoffNon = isEdit.IsChecked ?? false;
+                    this.TsNoffNon = toggleSwitch.IsChecked ?? false;
                     this.ToggleSwitchIsCheckedEvent?.Invoke(this, EventArgs.Empty);
                 }
 
