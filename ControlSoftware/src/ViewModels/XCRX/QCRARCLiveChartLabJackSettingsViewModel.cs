@@ -98,7 +98,7 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             // Init
             this.SaveCalibrationIsEnabled = false;
-            this.MatchingTypes = new System.Collections.ObjectModel.ObservableCollection<MatchingTypeModel>()
+            this.MatchingTypes = new ObservableCollection<MatchingTypeModel>()
             {
                 new MatchingTypeModel
                 {
@@ -182,7 +182,7 @@ namespace ControlSoftware.ViewModels.XCRX
                     // Sensor type equal?
                     if (openFile.SensorType != this.sensorType)
                     {
-                        DevExpress.Mvvm.MessageBoxServiceExtensions.ShowMessage(this.MessageBoxService, string.Format(I18N.LCPBSensorViewLevelTabImportConfWrongType, openFile.SensorType.ToString(), this.sensorType.ToString()), "Error", MessageButton.OK, MessageIcon.Error);
+                        this.MessageBoxService.ShowMessage(string.Format(I18N.LCPBSensorViewLevelTabImportConfWrongType, openFile.SensorType.ToString(), this.sensorType.ToString()), "Error", MessageButton.OK, MessageIcon.Error);
                         return;
                     }
 
@@ -199,7 +199,7 @@ namespace ControlSoftware.ViewModels.XCRX
             }
             catch (Exception ex)
             {
-                DevExpress.Mvvm.MessageBoxServiceExtensions.ShowMessage(this.MessageBoxService, I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
+                this.MessageBoxService.ShowMessage(I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
             }
         });
 
@@ -226,7 +226,7 @@ namespace ControlSoftware.ViewModels.XCRX
             }
             catch (Exception ex)
             {
-                DevExpress.Mvvm.MessageBoxServiceExtensions.ShowMessage(this.MessageBoxService, I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
+                this.MessageBoxService.ShowMessage(I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
             }
         });
 
