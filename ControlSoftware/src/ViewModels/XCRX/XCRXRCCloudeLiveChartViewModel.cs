@@ -388,7 +388,7 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             get => new DelegateCommand<object>((s) =>
             {
-                UICommand exportReadSeparatelyCommand = new UICommand()
+                UICommand okCommand = new UICommand()
                 {
                     Id = "ok",
                     Caption = "OK",
@@ -396,7 +396,7 @@ namespace ControlSoftware.ViewModels.XCRX
                     IsCancel = false,
                 };
 
-                DialogService.ShowDialog(new[] { exportReadSeparatelyCommand }, "RC LiveChart settings", "XCRXRCLiveChartSettingsView", XCRXRCLiveChartSettingsViewModel);
+                DialogService.ShowDialog(new[] { okCommand }, "RC LiveChart settings", "XCRXRCLiveChartSettingsView", XCRXRCLiveChartSettingsViewModel);
             });
         }
         #endregion

@@ -162,10 +162,10 @@ namespace ControlSoftware.ViewModels.XCRX
                 {
                     try
                     {
-                        var enm = OutputType.OutputType;
-                        await _sensor.SetOutputTypeAsync(enm);
+                        var outputType = OutputType.OutputType;
+                        await _sensor.SetOutputTypeAsync(outputType);
                         await Task.Delay(2000);
-                        OutputTypeChanged?.Invoke(this, enm.ToString());
+                        OutputTypeChanged?.Invoke(this, outputType.ToString());
                     }
                     catch (Exception ex)
                     {

@@ -301,8 +301,8 @@ namespace ControlSoftware.ViewModels.XCRX
             }
             else
             {
-                XCRXSensorSettingsViewModel xCRXSensorSettingsViewModel = new XCRXSensorSettingsViewModel(sensor);
-                SensorSettings = new SensorSettingsViewModel(sensor, xCRXSensorSettingsViewModel);
+                XCRXSensorSettingsViewModel xcrxSensorSettingsViewModel = new XCRXSensorSettingsViewModel(sensor);
+                SensorSettings = new SensorSettingsViewModel(sensor, xcrxSensorSettingsViewModel);
             }
 
             SensorSettings.SaveSettingsFinished += (s, e) =>
@@ -320,13 +320,13 @@ namespace ControlSoftware.ViewModels.XCRX
 
             switch (SensorSettings.UcSensorSettingsSensorSettingBaseViewModel as XCRXSensorSettingsViewModel)
             {
-                case XCRXSensorSettingsViewModel xCRXSensorSettingsViewModel:
-                    xCRXSensorSettingsViewModel.MeasurementModeChanged += (s, e) =>
+                case XCRXSensorSettingsViewModel xcrxSensorSettingsViewModel:
+                    xcrxSensorSettingsViewModel.MeasurementModeChanged += (s, e) =>
                     {
                         XCRXLiveChartViewModel.ClearData.Execute(null);
                         XCRXLoggingViewModel.ClearData.Execute(null);
                     };
-                    xCRXSensorSettingsViewModel.OutputTypeChanged += (object? s, string e) => OutputTypeChanged?.Invoke(this, e);
+                    xcrxSensorSettingsViewModel.OutputTypeChanged += (object? s, string e) => OutputTypeChanged?.Invoke(this, e);
                     break;
 
                 default:
