@@ -25,7 +25,7 @@ namespace ControlSoftware.ViewModels.XCRX
         #region [Count]
         public double Capacitive { get => GetValue<double>(); set => SetValue(value); }
         public double Resistance { get => GetValue<double>(); set => SetValue(value); }
-        public List<XCRXCloudeMediaItem> TableDataSource { get; internal set; } = new List<Models.XCRX.XCRXCloudeMediaItem>();
+        public List<XCRXCloudeMediaItem> TableDataSource { get; internal set; } = new List<XCRXCloudeMediaItem>();
         public XCRXCloudeMediaItemDataPoint ResultValue { get; private set; }
         public int? SelectedTableItemId { get; set; }
         public bool HasChanges { get => GetValue<bool>(); set => SetValue(value); }

@@ -1,5 +1,3 @@
-using ControlSoftware.Views.XCRX;
-
 namespace ControlSoftware.ViewModels.XCRX
 {
     using ControlSoftware.Models.XCRX;

@@ -154,7 +154,7 @@ namespace ControlSoftware.ViewModels.XCRX
         // Public Constructors
         // =================================================================================
 
-        public XCRXSensorViewModel(ControlSoftware.Models.XCRX.IXCRX_Base sensor, int sensorNo, ISettingsService settingsService) : this(sensorNo)
+        public XCRXSensorViewModel(IXCRX_Base sensor, int sensorNo, ISettingsService settingsService) : this(sensorNo)
         {
             _sensor = sensor ?? throw new ArgumentNullException(nameof(sensor));
 
@@ -588,7 +588,7 @@ namespace ControlSoftware.ViewModels.XCRX
 
                 dispatcherCounter1++;
             }
-            catch (System.Threading.Tasks.TaskCanceledException)
+            catch (TaskCanceledException)
             {
                 // NOP
             }

@@ -169,8 +169,8 @@ public class XCRXSwitchesViewModel : ViewModelBase
         Switch1Data = new ObservableCollection<ChartDatenPunkt>();
         Switch2Data = new ObservableCollection<ChartDatenPunkt>();
         
-        VisualMin = System.DateTime.Now; ; 
-        VisualMax = System.DateTime.Now.Add(_sichtbaresFenster);
+        VisualMin = DateTime.Now;
+        VisualMax = DateTime.Now.Add(_sichtbaresFenster);
     }
 
     public XCRXSwitchesViewModel(IXCRX_Base sensor)
