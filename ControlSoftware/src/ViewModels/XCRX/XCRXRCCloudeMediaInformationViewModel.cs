@@ -168,7 +168,7 @@ public class XCRXRCCloudeMediaInformationViewModel : ViewModelBase
     }
 
     [Command]
-    public void ValidateCildRowDeletion(ValidateRowDeletionArgs args)
+    public void ValidateChildRowDeletion(ValidateRowDeletionArgs args)
     {
         var items = args.Items;
         var item = (XCRXCloudeMediaItemDataPoint)items.Single();
