@@ -168,11 +168,11 @@ namespace ControlSoftware.Views.XCRX
                 double dxM = majorPx.X - center.X;
                 double dyM = majorPx.Y - center.Y;
                 double dxm = minorPx.X - center.X;
-                double dyn = minorPx.Y - center.Y;
+                double dym = minorPx.Y - center.Y;
 
                 double a = dxM * dxM + dyM * dyM;
-                double b = dxM * dxm + dyM * dyn;
-                double c = dxm * dxm + dyn * dyn;
+                double b = dxM * dxm + dyM * dym;
+                double c = dxm * dxm + dym * dym;
 
                 double trace = (a + c) / 2;
                 double det = (a - c) / 2;
@@ -266,7 +266,7 @@ namespace ControlSoftware.Views.XCRX
             double orientation = 0.5 * Math.Atan2(2 * B, A - C);
 
             var dx = Math.Cos(orientation) * (major.X - center.X) + Math.Sin(orientation) * (minor.X - center.X);
-            var dy = Math.Atan2(Math.Cos(orientation) * (major.Y - center.Y) + Math.Sin(orientation) * (minor.Y - center.Y), dx);
+            var rotation = Math.Atan2(Math.Cos(orientation) * (major.Y - center.Y) + Math.Sin(orientation) * (minor.Y - center.Y), dx);
 
             // Skaliert durch Puffer
             double adjustedA = 2 * lambdaMajor * item.GroessenFaktorX + pixelPuffer;
@@ -277,8 +277,8 @@ namespace ControlSoftware.Views.XCRX
             double dy_point = pointPx.Y - center.Y;
 
             // Rotation zurück ins lokale Ellipsenkoordinaten-System
-            double rotatedX = dx_point * Math.Cos(-dy) - dy_point * Math.Sin(-dy);
-            double rotatedY = dx_point * Math.Sin(-dy) + dy_point * Math.Cos(-dy);
+            double rotatedX = dx_point * Math.Cos(-rotation) - dy_point * Math.Sin(-rotation);
+            double rotatedY = dx_point * Math.Sin(-rotation) + dy_point * Math.Cos(-rotation);
 
             // Berechnung der Halbachsen im Pixelraum
             double aa = adjustedA / 2;
