@@ -7,7 +7,7 @@ namespace ControlSoftware.Views.XCRX {
 		public partial class UcMatchesMediaItems : UserControl  {
 
 				public object MatchesMediaSource {
-						get { return (object)GetValue(MatchesMediaSourceProperty); }
+						get { return GetValue(MatchesMediaSourceProperty); }
 						set { SetValue(MatchesMediaSourceProperty, value); }
 				}
 
