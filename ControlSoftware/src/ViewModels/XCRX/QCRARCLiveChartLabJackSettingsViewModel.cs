@@ -98,7 +98,7 @@ namespace ControlSoftware.ViewModels.XCRX
         {
             // Init
             this.SaveCalibrationIsEnabled = false;
-            this.MatchingTypes = new System.Collections.ObjectModel.ObservableCollection<MatchingTypeModel>()
+            this.MatchingTypes = new ObservableCollection<MatchingTypeModel>()
             {
                 new MatchingTypeModel
                 {
@@ -182,7 +182,7 @@ namespace ControlSoftware.ViewModels.XCRX
                     // Sensor type equal?
                     if (openFile.SensorType != this.sensorType)
                     {
-                        DevExpress.Mvvm.MessageBoxServiceExtensions.ShowMessage(this.MessageBoxService, string.Format(I18N.LCPBSensorViewLevelTabImportConfWrongType, openFile.SensorType.ToString(), this.sensorType.ToString()), "Error", MessageButton.OK, MessageIcon.Error);
+                        this.MessageBoxService.ShowMessage(string.Format(I18N.LCPBSensorViewLevelTabImportConfWrongType, openFile.SensorType.ToString(), this.sensorType.ToString()), "Error", MessageButton.OK, MessageIcon.Error);
                         return;
                     }
 
@@ -199,7 +199,7 @@ namespace ControlSoftware.ViewModels.XCRX
             }
             catch (Exception ex)
             {
-                DevExpress.Mvvm.MessageBoxServiceExtensions.ShowMessage(this.MessageBoxService, I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
+                this.MessageBoxService.ShowMessage(I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
             }
         });
 
@@ -226,7 +226,7 @@ namespace ControlSoftware.ViewModels.XCRX
             }
             catch (Exception ex)
             {
-                DevExpress.Mvvm.MessageBoxServiceExtensions.ShowMessage(this.MessageBoxService, I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
+                this.MessageBoxService.ShowMessage(I18N.ImportConfErrorMessage + "\r\n\r\n" + ex.Message, "Error", MessageButton.OK, MessageIcon.Error);
             }
         });
 
@@ -255,26 +255,26 @@ namespace ControlSoftware.ViewModels.XCRX
         /// </summary>
         public ICommand SpinEditValueChanged => new DelegateCommand<object>((s)=>
         {
-            if (s is SpinEdit isEdit)
+            if (s is SpinEdit spinEdit)
             {
-                if (isEdit.Name == "spinCapHysteresis")
-                    this.CatFountainModel.CapHysteresis = Convert.ToInt64(isEdit.Value);
+                if (spinEdit.Name == "spinCapHysteresis")
+                    this.CatFountainModel.CapHysteresis = Convert.ToInt64(spinEdit.Value);
 
-                if (isEdit.Name == "spinResHysteresis")
-                    this.CatFountainModel.ResHysteresis = Convert.ToInt64(isEdit.Value);
+                if (spinEdit.Name == "spinResHysteresis")
+                    this.CatFountainModel.ResHysteresis = Convert.ToInt64(spinEdit.Value);
 
-                if (isEdit.Name == "spinRes")
+                if (spinEdit.Name == "spinRes")
                 {
                     this.ActualValuesSet = true;
                     this.SaveCalibrationIsEnabled = true;
-                    this.CatFountainModel.Resistance = Convert.ToInt64(isEdit.Value);
+                    this.CatFountainModel.Resistance = Convert.ToInt64(spinEdit.Value);
                 }
 
-                if (isEdit.Name == "spinCap")
+                if (spinEdit.Name == "spinCap")
                 {
                     this.ActualValuesSet = true;
                     this.SaveCalibrationIsEnabled = true;
-                    this.CatFountainModel.Capacitive = Convert.ToInt64(isEdit.Value);
+                    this.CatFountainModel.Capacitive = Convert.ToInt64(spinEdit.Value);
                 }
 
                 this.SpinEditValueChangedEvent?.Invoke(this, EventArgs.Empty);
@@ -287,11 +287,11 @@ namespace ControlSoftware.ViewModels.XCRX
         /// </summary>
         public ICommand ToggleSwitchIsChecked => new DelegateCommand<object>((s) =>
         {
-            if (s is ToggleSwitch isEdit)
+            if (s is ToggleSwitch toggleSwitch)
             {
-                if (isEdit.Name == "tsnoffnon")
+                if (toggleSwitch.Name == "tsnoffnon")
                 {
-                    this.TsNoffNon = isEdit.IsChecked ?? false;
+                    this.TsNoffNon = toggleSwitch.IsChecked ?? false;
                     this.ToggleSwitchIsCheckedEvent?.Invoke(this, EventArgs.Empty);
                 }
 
