@@ -11,17 +11,17 @@ namespace ControlSoftware.ViewModels
         public IFolderBrowserDialogService FolderBrowserDialogService => GetService<IFolderBrowserDialogService>();
         public string Path
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
         public bool IsReadOnly
         {
-            get => (bool)GetValue<bool>();
+            get => GetValue<bool>();
             set => SetValue(value);
         }
         public Visibility BtnVisibility
         {
-            get => (Visibility)GetValue<Visibility>();
+            get => GetValue<Visibility>();
             set => SetValue(value);
         }
 

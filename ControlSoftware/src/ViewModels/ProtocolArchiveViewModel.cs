@@ -20,37 +20,37 @@ namespace ControlSoftware.ViewModels
 
         public PathViewModel PathViewModel
         {
-            get => (PathViewModel)GetValue<PathViewModel>();
+            get => GetValue<PathViewModel>();
             set => SetValue(value);
         }
 
         public ObservableCollection<SensorViewModelLoggingFileResult> DataSource
         {
-            get => (ObservableCollection<SensorViewModelLoggingFileResult>)GetValue<ObservableCollection<SensorViewModelLoggingFileResult>>();
+            get => GetValue<ObservableCollection<SensorViewModelLoggingFileResult>>();
             set => SetValue(value);
         }
 
         public string SensorJson
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
 
         public string ChartJson
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
         
         public string DatarecorderJson
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
 
         public Visibility DetailVisibility
         {
-            get => (Visibility)GetValue<Visibility>();
+            get => GetValue<Visibility>();
             set => SetValue(value);
         }
 

@@ -24,37 +24,37 @@ namespace ControlSoftware.ViewModels
 
         public List<string> DevSensorData
         {
-            get => (List<string>)GetValue<List<string>>();
+            get => GetValue<List<string>>();
             set => SetValue(value);
         }
 
         public bool DisableCharts
         {
-            get => (bool)GetValue<bool>();
+            get => GetValue<bool>();
             set => SetValue(value);
         }
 
         public bool DisableDataRecorder
         {
-            get => (bool)GetValue<bool>();
+            get => GetValue<bool>();
             set => SetValue(value);
         }
 
         public Visibility UcSerialNumberViewVisibility
         {
-            get => (Visibility)GetValue<Visibility>();
+            get => GetValue<Visibility>();
             set => SetValue(value);
         }
 
         public UcSerialNumberViewModel UcSerialNumberViewModel
         {
-            get => (UcSerialNumberViewModel)GetValue<UcSerialNumberViewModel>();
+            get => GetValue<UcSerialNumberViewModel>();
             set => SetValue(value);
         }
 
         public bool EnableChartAVG
         {
-            get => (bool)GetValue<bool>();
+            get => GetValue<bool>();
             set
             {
                 SetValue(value);
@@ -64,18 +64,18 @@ namespace ControlSoftware.ViewModels
 
         public int WindowSize
         {
-            get => (int)GetValue<int>();
+            get => GetValue<int>();
             set => SetValue(value);
         }
         public LCPBCalibrationDataViewModel FactoryCalibrationValues
         {
-            get => (LCPBCalibrationDataViewModel)GetValue<LCPBCalibrationDataViewModel>();
+            get => GetValue<LCPBCalibrationDataViewModel>();
             set => SetValue(value);
         }
 
         public LCPBCalibrationDataViewModel CustomCalibrationValues
         {
-            get => (LCPBCalibrationDataViewModel)GetValue<LCPBCalibrationDataViewModel>();
+            get => GetValue<LCPBCalibrationDataViewModel>();
             set => SetValue(value);
         }
 

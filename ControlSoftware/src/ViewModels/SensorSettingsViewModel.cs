@@ -18,24 +18,24 @@ namespace ControlSoftware.ViewModels
 
         public Visibility SsVisibility
         {
-            get => (Visibility)GetValue<Visibility>();
+            get => GetValue<Visibility>();
             private set => SetValue(value);
         }
 
         public Visibility VsVisibility
         {
-            get => (Visibility)GetValue<Visibility>();
+            get => GetValue<Visibility>();
             private set => SetValue(value);
         }
         public ISensorSettingsSensorSettingBase UcSensorSettingsSensorSettingBaseViewModel
         {
-            get => (ISensorSettingsSensorSettingBase)GetValue<ISensorSettingsSensorSettingBase>();
+            get => GetValue<ISensorSettingsSensorSettingBase>();
             set => SetValue(value);
         }
 
         public UcSensorSampleRateViewModel UcSensorSampleRateViewModel
         {
-            get => (UcSensorSampleRateViewModel)GetValue<UcSensorSampleRateViewModel>();
+            get => GetValue<UcSensorSampleRateViewModel>();
             set => SetValue(value);
         }
         public bool UndoAllIsEnabled
