@@ -27,13 +27,13 @@ namespace ControlSoftware.ViewModels.LCPB
                 switch (model.Type)
                 {
                     case OnePointPageType.Start:
-                        return StartStyle ?? null;
+                        return StartStyle;
                     case OnePointPageType.Setup:
-                        return SetupStyle ?? null;
+                        return SetupStyle;
                     case OnePointPageType.Cal:
-                        return CalStyle ?? null;
+                        return CalStyle;
                     case OnePointPageType.CalFin:
-                        return CalFinStyle ?? null;
+                        return CalFinStyle;
                     default:
                         break;
                 }

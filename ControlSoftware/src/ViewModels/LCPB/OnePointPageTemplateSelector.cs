@@ -22,16 +22,16 @@ public class OnePointPageTemplateSelector : DataTemplateSelector
             switch (model.Type)
             {
                 case OnePointPageType.Start:
-                    return StartTemplate ?? null;
+                    return StartTemplate;
 
                 case OnePointPageType.Setup:
-                    return SetupTemplate ?? null;
+                    return SetupTemplate;
 
                 case OnePointPageType.Cal:
-                    return CalTemplate ?? null;
+                    return CalTemplate;
 
                 case OnePointPageType.CalFin:
-                    return CalFinTemplate ?? null;
+                    return CalFinTemplate;
             }
         }
         return base.SelectTemplate(item, container);
