@@ -216,7 +216,7 @@ namespace ControlSoftware.ViewModels
                         filterIndex = SaveFileDialogService.FilterIndex;
 
                         if (onlyCsv)
-                            filterIndex = 2;
+                            filterIndex = _csv;
                     });
 
                     if (!result)

@@ -75,7 +75,7 @@ namespace ControlSoftware.ViewModels.LCPB
             MeasurementModeIsEnabled = true;
             GetValuesIsEnabled = true;
 
-            MeasurementMode = (MeasurementMode)50;
+            MeasurementMode = MeasurementMode.capaTEC2;
 
             RaisePropertiesChanged(nameof(MeasurementModeIsEnabled), nameof(MeasurementMode), nameof(GetValuesIsEnabled));
 

@@ -46,11 +46,11 @@ public class LCPBLoggingViewModel<TSensorMeasurementItem> : LoggingViewModelBase
     {
         await ExportAsync((fullFileName, dateTime, logOperator, logDescription, data, filterIndex) =>
         {
-            if (filterIndex == 1)
+            if (filterIndex == _xlsx)
             {
                 loggingHelper!.CreateExcel(fullFileName, dateTime, logOperator, logDescription, data);
             }
-            else if (filterIndex == 2)
+            else if (filterIndex == _csv)
             {
                 loggingHelper!.CreateCsv(fullFileName, dateTime, logOperator, logDescription, data);
             }
