@@ -14,8 +14,7 @@ namespace ControlSoftware.ViewModels
                 {
                     return null;
                 }
-                IEnumerable children = ((ValueObject)item).SubValues;
-                return children;
+                return ((ValueObject)item).SubValues;
             }
             return null;
         }

@@ -694,15 +694,13 @@ namespace ControlSoftware.ViewModels
                     case SensorType.CapFill96:
                     case SensorType.CapFill25:
                     case SensorType.Custom:
-                        LCPBSensorViewModel lCPBSensorViewModel = await LCPBSensorViewModel.CreateFromLogAsync(e);
-                        sensorViewModel = lCPBSensorViewModel;
+                        sensorViewModel = await LCPBSensorViewModel.CreateFromLogAsync(e);
                         break;
 
                     case SensorType.LCRX:
                     case SensorType.QCRX:
                     case SensorType.QCRA:
-                        XCRXSensorViewModel xCRXSensorViewModel = await XCRXSensorViewModel.CreateFromLogAsync(e);
-                        sensorViewModel = xCRXSensorViewModel;
+                        sensorViewModel = await XCRXSensorViewModel.CreateFromLogAsync(e);
                         break;
                     default:
                         throw new NotImplementedException();

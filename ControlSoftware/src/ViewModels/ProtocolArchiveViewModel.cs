@@ -157,12 +157,9 @@ namespace ControlSoftware.ViewModels
                     {
                         if (g.SelectedItem is SensorViewModelLoggingFileResult item)
                         {
-                            var sensorJson = File.ReadAllText(item.VmFileName);
-                            SensorJson = sensorJson;
-                            var chartJson = File.ReadAllText(item.ChartFileName);
-                            ChartJson = chartJson;
-                            var recorderJson = File.ReadAllText(item.LogFileName);
-                            DatarecorderJson = recorderJson;
+                            SensorJson = File.ReadAllText(item.VmFileName);
+                            ChartJson = File.ReadAllText(item.ChartFileName);
+                            DatarecorderJson = File.ReadAllText(item.LogFileName);
                             RaisePropertiesChanged(nameof(SensorJson), nameof(ChartJson), nameof(DatarecorderJson));
                         }
                     }

@@ -310,9 +310,7 @@ public class UcLevelViewModel : ViewModelBase
                 value = 100.0;
             }
 
-            double tmp = liquidHeight/100 * value;
-
-            LiquidHeight = this.liquidLow + tmp;
+            LiquidHeight = this.liquidLow + liquidHeight/100 * value;
 
             PercentageValue = $"{value}%";
         });
