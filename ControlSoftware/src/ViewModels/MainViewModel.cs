@@ -53,7 +53,7 @@ namespace ControlSoftware.ViewModels
 
         public MainViewModel()
         {
-            _ = NavigateToSensorCommand = new DevExpress.Mvvm.DelegateCommand<ControlSoftware.ViewModels.LCPB.LCPBSensorViewModel>(NavigateToSensor);
+            NavigateToSensorCommand = new DevExpress.Mvvm.DelegateCommand<ControlSoftware.ViewModels.LCPB.LCPBSensorViewModel>(NavigateToSensor);
 
             MenuItems =
             [
@@ -539,7 +539,7 @@ namespace ControlSoftware.ViewModels
                     button.Background = button.CommandParameter != sensorViewModel
                         ? Brushes.Transparent
                         : !sensorViewModel.IsConnected
-                            ? (Brush)(button.Background = new SolidColorBrush(Color.FromArgb(0x19, 0xFF, 0x00, 0x00)))
+                            ? new SolidColorBrush(Color.FromArgb(0x19, 0xFF, 0x00, 0x00))
                             : new SolidColorBrush(Color.FromArgb(0x19, 0x00, 0xFF, 0x00));
                 }
             }
@@ -575,7 +575,7 @@ namespace ControlSoftware.ViewModels
                 IsChecked = osTheme == ThemeHelper.Theme.Dark,
                 Glyph = GetGlyph(osTheme),
             };
-            _ = btn.Command = new DevExpress.Mvvm.DelegateCommand(() =>
+            btn.Command = new DevExpress.Mvvm.DelegateCommand(() =>
             {
                 var newTheme = themeCheckBox.IsChecked.GetValueOrDefault() ? ThemeHelper.Theme.Dark : ThemeHelper.Theme.Light;
                 ThemeHelper.SetAppTheme(newTheme);
@@ -806,7 +806,7 @@ namespace ControlSoftware.ViewModels
                 }.ProvideValue(null) as ImageSource
             };
 
-            _ = button.Command = new DevExpress.Mvvm.DelegateCommand(() =>
+            button.Command = new DevExpress.Mvvm.DelegateCommand(() =>
             {
                 if (NavigationService.Current != "UserControlViewModel")
                 {
