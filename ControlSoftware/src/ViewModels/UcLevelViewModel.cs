@@ -22,7 +22,7 @@ public class UcLevelViewModel : ViewModelBase
 
     #endregion
 
-    private double liquidHeigh
+    private double liquidHigh
     {
         get
         {
@@ -43,7 +43,7 @@ public class UcLevelViewModel : ViewModelBase
     {
         get
         {
-            return this.liquidHeigh - this.liquidLow;
+            return this.liquidHigh - this.liquidLow;
         }
 
     }
@@ -284,7 +284,7 @@ public class UcLevelViewModel : ViewModelBase
         Application.Current?.Dispatcher?.Invoke(() =>
         {
             StopTimer();
-            LiquidHeight = liquidHeigh;
+            LiquidHeight = liquidHigh;
             this.PercentageVisibility = Visibility.Collapsed;
 
             this.RaisePropertiesChanged(nameof(LiquidHeight), nameof(PercentageVisibility));
