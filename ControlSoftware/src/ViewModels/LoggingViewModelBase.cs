@@ -89,17 +89,17 @@ namespace ControlSoftware.ViewModels
 
             }
         }
-        public void UpdateLoggingData(List<TSensorMeasurementItem> item)
+        public void UpdateLoggingData(List<TSensorMeasurementItem> items)
         {
             try
             {
-                if (item == null || item.Count == 0)
+                if (items == null || items.Count == 0)
                     return;
 
                 lock (sync)
                 {
                     dataSource.Clear();
-                    dataSource.AddRange(item);
+                    dataSource.AddRange(items);
 
                 }
             }
@@ -145,8 +145,8 @@ namespace ControlSoftware.ViewModels
         {
             try
             {
-                bool bOperator = string.IsNullOrEmpty(Operator);
-                bool bDescription = string.IsNullOrEmpty(Description);
+                bool operatorEmpty = string.IsNullOrEmpty(Operator);
+                bool descriptionEmpty = string.IsNullOrEmpty(Description);
                 bool cancel = false;
                 int filterIndex = 0;
                 string filter = I18N.SaveFileDialogServiceFilterExcel + "|" + I18N.SaveFileDialogServiceFilterCsv;
@@ -162,20 +162,20 @@ namespace ControlSoftware.ViewModels
                     onlyCsv = true;
                 }
 
-                if (!Settings.Default.UcLogViewModelOperatorDescriptionEmptyQuery && (bOperator | bDescription))
+                if (!Settings.Default.UcLogViewModelOperatorDescriptionEmptyQuery && (operatorEmpty | descriptionEmpty))
                 {
                     DispatcherService.Invoke(() =>
                     {
                         string s = string.Empty;
-                        if (bOperator)
+                        if (operatorEmpty)
                         {
                             s += I18N.UcLoggingViewModelOperatorEmpty;
-                            if (bDescription)
+                            if (descriptionEmpty)
                             {
                                 s += Environment.NewLine;
                             }
                         }
-                        if (bDescription)
+                        if (descriptionEmpty)
                         {
                             s += I18N.UcLoggingViewModelDescriptionEmpty;
                         }

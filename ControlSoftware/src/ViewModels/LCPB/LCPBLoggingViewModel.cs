@@ -37,9 +37,9 @@ public class LCPBLoggingViewModel<TSensorMeasurementItem> : LoggingViewModelBase
         base.UpdateLoggingData(item);
     }
 
-    public void UpdateLoggingData(List<TSensorMeasurementItem> item)
+    public void UpdateLoggingData(List<TSensorMeasurementItem> items)
     {
-        base.UpdateLoggingData(item);
+        base.UpdateLoggingData(items);
     }
 
     public System.Windows.Input.ICommand ExportCommand => new AsyncCommand(async () =>
