@@ -170,15 +170,15 @@ public class LCPBCalibrationDataViewModel : ViewModelBase
         RaisePropertiesChanged(nameof(CalibrationConstants));
     }
 
-    internal void SetCalibrationData(LCPB_CalibrationData customerCalibrationData)
+    internal void SetCalibrationData(LCPB_CalibrationData calibrationData)
     {
-        ArgumentNullException.ThrowIfNull(customerCalibrationData, nameof(customerCalibrationData));
-        capaTEC2Gain = customerCalibrationData.capaTEC2.Gain;
-        capaTEC2Offset = customerCalibrationData.capaTEC2.Offset;
-        capaTEC2Temperature = customerCalibrationData.capaTEC2.Temperature;
-        capaTEC4Gain = customerCalibrationData.capaTEC4.Gain;
-        capaTEC4Offset = customerCalibrationData.capaTEC4.Offset;
-        capaTEC4Temperature = customerCalibrationData.capaTEC4.Temperature;
+        ArgumentNullException.ThrowIfNull(calibrationData, nameof(calibrationData));
+        capaTEC2Gain = calibrationData.capaTEC2.Gain;
+        capaTEC2Offset = calibrationData.capaTEC2.Offset;
+        capaTEC2Temperature = calibrationData.capaTEC2.Temperature;
+        capaTEC4Gain = calibrationData.capaTEC4.Gain;
+        capaTEC4Offset = calibrationData.capaTEC4.Offset;
+        capaTEC4Temperature = calibrationData.capaTEC4.Temperature;
     }
 
     internal async Task ReloadCalibrationDataAsync()
@@ -210,16 +210,16 @@ public class LCPBCalibrationDataViewModel : ViewModelBase
             {
                 if (_sensor != null)
                 {
-                    var customerCalibrationData = new LCPB_CalibrationData(capaTEC2Gain, capaTEC2Offset,
+                    var calibrationData = new LCPB_CalibrationData(capaTEC2Gain, capaTEC2Offset,
                         capaTEC2Temperature, capaTEC4Gain, capaTEC4Offset, capaTEC4Temperature);
 
                     if (calibrationType == CalibrationType.Factory)
                     {
-                        await _sensor.SetCalibrationDataAsync(calibrationType, customerCalibrationData);
+                        await _sensor.SetCalibrationDataAsync(calibrationType, calibrationData);
                     }
                     else if (calibrationType == CalibrationType.Customer)
                     {
-                        await _sensor.SetCalibrationDataAsync(calibrationType, customerCalibrationData);
+                        await _sensor.SetCalibrationDataAsync(calibrationType, calibrationData);
                     }
                     else
                     {
