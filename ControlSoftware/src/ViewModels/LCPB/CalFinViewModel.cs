@@ -67,14 +67,14 @@ namespace ControlSoftware.ViewModels.LCPB
             RaisePropertiesChanged(nameof(BtnPanelVisibility));
         }
 
-        public override void Next(SensorType sensorTypes)
+        public override void Next(SensorType sensorType)
         {
             SetCalibrationType();
         }
 
-        public override void Back(SensorType sensorTypes)
+        public override void Back(SensorType sensorType)
         {
-            Next(sensorTypes);
+            Next(sensorType);
         }
 
         public override void DisableAll()

@@ -112,14 +112,14 @@ namespace ControlSoftware.ViewModels.LCPB
             }
         }
 
-        public override void Next(SensorType sensorTypes)
+        public override void Next(SensorType sensorType)
         {
             AllowNext = false;
             SetViewData();
 
             GetValuesIsEnabled = true;
 
-            LevelViewModel = new UcLevelViewModel(sensorTypes);
+            LevelViewModel = new UcLevelViewModel(sensorType);
 
             if (Type == TwoPointPageTypes.LowerCal)
             {
@@ -133,13 +133,13 @@ namespace ControlSoftware.ViewModels.LCPB
             RaisePropertiesChanged(nameof(LevelViewModel), nameof(MeasurementModeIsEnabled));
         }
 
-        public override void Back(SensorType sensorTypes)
+        public override void Back(SensorType sensorType)
         {
             AllowNext = false;
             AllowBack = true;
             AllowFinish = false;
 
-            Next(sensorTypes);
+            Next(sensorType);
         }
 
 

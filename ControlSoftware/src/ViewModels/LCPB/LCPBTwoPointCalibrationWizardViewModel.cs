@@ -79,7 +79,7 @@ namespace ControlSoftware.ViewModels.LCPB
             {
                 Wizard wizard = (Wizard)s;
                 TwoPointPageViewModel model = (TwoPointPageViewModel)wizard.Items[wizard.SelectedIndex + 1];
-                model.Next(sensorTypes);
+                model.Next(sensorType);
                 model.SetLevelData(calibrationModel.LowerAverageByMode(), calibrationModel.UpperAverageByMode());
 
                 if (model.Type == TwoPointPageTypes.CalFin)
@@ -102,7 +102,7 @@ namespace ControlSoftware.ViewModels.LCPB
             {
                 Wizard wizard = (Wizard)s;
                 TwoPointPageViewModel model = (TwoPointPageViewModel)wizard.Items[wizard.SelectedIndex - 1];
-                model.Back(sensorTypes);
+                model.Back(sensorType);
                 model.SetLevelData(calibrationModel.LowerAverageByMode(), calibrationModel.UpperAverageByMode());
             });
         }
@@ -203,7 +203,7 @@ namespace ControlSoftware.ViewModels.LCPB
         private CalStepViewModel upperCalStepViewModel;
         private CalFinViewModel calFinViewModel;
 
-        private SensorType sensorTypes = 0;
+        private SensorType sensorType = SensorType.NA;
         private CalibrationType calibrationType;
 
         #endregion
@@ -227,7 +227,7 @@ namespace ControlSoftware.ViewModels.LCPB
             this.WizardIsEnabled = true;
             string name = sensor.Name;
             SensorTypeModel sensorTypeModel = sensor.SensorType;
-            sensorTypes = sensorTypeModel.SensorType;
+            sensorType = sensorTypeModel.SensorType;
             var fpv = sensor.FirmwareProtocolVersion;
             GALLANIX.Framework.Communication20.Protocol.ES2P.Models.Version hv = sensor.HardwareVersion;
             measurementMode = sensor.MeasurementMode;
@@ -264,7 +264,7 @@ namespace ControlSoftware.ViewModels.LCPB
 
             #region Pages
 
-            UcLevelViewModel ucLevelViewModel = new UcLevelViewModel(sensorTypes);
+            UcLevelViewModel ucLevelViewModel = new UcLevelViewModel(sensorType);
 
             // STEP 1
             lowerLevelTimerModel = new LevelTimerModel(
@@ -294,10 +294,10 @@ namespace ControlSoftware.ViewModels.LCPB
                 TwoPointPageTypes.UpperCal,
                 ucLevelViewModel);
 
-            lowerCalStepViewModel.GetLowerValues += async (s) => 
+            lowerCalStepViewModel.GetLowerValues += async (mode) => 
             {
-                calibrationModel.MeasurementMode = s;
-                upperCalStepViewModel.MeasurementMode = s;
+                calibrationModel.MeasurementMode = mode;
+                upperCalStepViewModel.MeasurementMode = mode;
                 try
                 {
                     await GetLowerValuesAsync();
@@ -311,9 +311,9 @@ namespace ControlSoftware.ViewModels.LCPB
                 lowerCalStepViewModel.SetLevelData(calibrationModel.LowerAverageByMode(), calibrationModel.UpperAverageByMode());
             };
 
-            upperCalStepViewModel.GetUpperValues += async (s) => 
+            upperCalStepViewModel.GetUpperValues += async (mode) => 
             {
-                calibrationModel.MeasurementMode = s;
+                calibrationModel.MeasurementMode = mode;
                 try
                 {
                     await GetUpperValuesAsync();
@@ -354,7 +354,7 @@ namespace ControlSoftware.ViewModels.LCPB
                 this.calFinViewModel
             };
 
-            lowerLevelTimerModel.Next(sensorTypes);
+            lowerLevelTimerModel.Next(sensorType);
             #endregion
 
             #region Events

@@ -137,7 +137,7 @@ namespace ControlSoftware.ViewModels.LCPB
 
         public abstract void Next(SensorType sensorType);
 
-        public abstract void Back(SensorType sensorTypes);
+        public abstract void Back(SensorType sensorType);
 
         public abstract void DisableAll();
     }
@@ -156,7 +156,7 @@ namespace ControlSoftware.ViewModels.LCPB
 
         #endregion
 
-        public override void Next(SensorType sensorTypes)
+        public override void Next(SensorType sensorType)
         {
             AllowNext = false;
 
@@ -181,7 +181,7 @@ namespace ControlSoftware.ViewModels.LCPB
             });
         }
 
-        public override void Back(SensorType sensorTypes)
+        public override void Back(SensorType sensorType)
         {
             AllowNext = false;
             AllowFinish = false;
@@ -197,7 +197,7 @@ namespace ControlSoftware.ViewModels.LCPB
                 AllowBack = true;
             }
 
-            this.Next(sensorTypes);
+            this.Next(sensorType);
         }
 
         public override void DisableAll()
