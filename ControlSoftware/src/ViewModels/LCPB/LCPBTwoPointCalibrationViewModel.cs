@@ -232,17 +232,17 @@ namespace ControlSoftware.ViewModels.LCPB
             }
             CurrentMeasurementValue = $"({this.measurementValue})";
 
-            float FNmeasurementValue = Convert.ToInt64(this.measurementValue);
-            float FNdelta = UpperValue - LowerValue;
+            float sensorValue = Convert.ToInt64(this.measurementValue);
+            float delta = UpperValue - LowerValue;
             float lower = LowerValue;
 
-            if (Math.Abs(FNdelta) < 0.000001f)
+            if (Math.Abs(delta) < 0.000001f)
             {
                 percentage = 0;
             }
             else
             {
-                percentage = ((lower - FNmeasurementValue) / FNdelta) * -1 * 100;
+                percentage = ((lower - sensorValue) / delta) * -1 * 100;
             }
             UcLevelView.SetPercentageLiquidHeight((int)percentage);
             RaisePropertiesChanged(new string[] { nameof(UcLevelView) });
@@ -278,18 +278,18 @@ namespace ControlSoftware.ViewModels.LCPB
         {
             get => new DelegateCommand<object>((s) =>
             {
-                if (s is DevExpress.Xpf.Editors.SpinEdit ca)
+                if (s is DevExpress.Xpf.Editors.SpinEdit spinEdit)
                 {
-                    if (ca.Name == "spinUpper")
+                    if (spinEdit.Name == "spinUpper")
                     {
-                        calibrationModel.UpperValue = Convert.ToInt64(ca.Value);
-                        UcLevelView.SensorUpper = Convert.ToDouble(ca.Value);
+                        calibrationModel.UpperValue = Convert.ToInt64(spinEdit.Value);
+                        UcLevelView.SensorUpper = Convert.ToDouble(spinEdit.Value);
                         return;
                     }
-                    else if (ca.Name == "spinLower")
+                    else if (spinEdit.Name == "spinLower")
                     {
-                        calibrationModel.LowerValue = Convert.ToInt64(ca.Value);
-                        UcLevelView.SensorLower = Convert.ToDouble(ca.Value);
+                        calibrationModel.LowerValue = Convert.ToInt64(spinEdit.Value);
+                        UcLevelView.SensorLower = Convert.ToDouble(spinEdit.Value);
                         return;
                     }
 
