@@ -41,10 +41,10 @@ public class LCPBLiveChartViewModel : UcLiveChartViewModel<LCPBSensorMeasurement
 
     public void SeriesVisibility(bool visibility)
     {
-        var visibilityValue = SensorDataSeries.Where(c => c.LabelName is "capaTEC4AvgWin" or "capaTEC2AvgWin" or "capaTEC2AVG" or "capaTEC4AVG");
-        foreach (var visibilityOf in visibilityValue)
+        var averageSeries = SensorDataSeries.Where(c => c.LabelName is "capaTEC4AvgWin" or "capaTEC2AvgWin" or "capaTEC2AVG" or "capaTEC4AVG");
+        foreach (var series in averageSeries)
         {
-            visibilityOf.Visible = visibility;
+            series.Visible = visibility;
         }
         RaisePropertiesChanged(nameof(SensorDataSeries));
     }
