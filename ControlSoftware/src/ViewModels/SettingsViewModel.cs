@@ -51,12 +51,12 @@ public class SettingsViewModel : ViewModelBase
         {
             return new DelegateCommand<object>((s) =>
             {
-                SettingsItemViewModel obj = (SettingsItemViewModel)s;
-                SettingsItemViewModel? resettedItem = SettingsService.ResetSettings(obj.Key);
+                SettingsItemViewModel settingsItem = (SettingsItemViewModel)s;
+                SettingsItemViewModel? resettedItem = SettingsService.ResetSettings(settingsItem.Key);
 
                 if (resettedItem is not null)
                 {
-                    this.SettingsCollection[this.SettingsCollection.IndexOf(obj)] = resettedItem;
+                    this.SettingsCollection[this.SettingsCollection.IndexOf(settingsItem)] = resettedItem;
                     RaisePropertiesChanged(nameof(this.SettingsCollection));
                 }
             });
@@ -69,13 +69,13 @@ public class SettingsViewModel : ViewModelBase
         {
             return new DelegateCommand<object>((s) =>
             {
-                SettingsItemViewModel obj = (SettingsItemViewModel)s;
+                SettingsItemViewModel settingsItem = (SettingsItemViewModel)s;
 
-                SettingsItemViewModel? resettedItem = SettingsService.SaveSettings(obj.Key, obj.Value.Value ?? string.Empty);
+                SettingsItemViewModel? savedItem = SettingsService.SaveSettings(settingsItem.Key, settingsItem.Value.Value ?? string.Empty);
 
-                if (resettedItem is not null)
+                if (savedItem is not null)
                 {
-                    this.SettingsCollection[this.SettingsCollection.IndexOf(obj)] = resettedItem;
+                    this.SettingsCollection[this.SettingsCollection.IndexOf(settingsItem)] = savedItem;
                     RaisePropertiesChanged(nameof(this.SettingsCollection));
                 }
             });
