@@ -215,14 +215,14 @@ public class LCPBOnePointCalibrationWizardViewModel : ViewModelBase
 
     public System.Windows.Input.ICommand NextCommand => new DelegateCommand<object>(s =>
     {
-        var selectedWizardpage = (Wizard)s;
-        ((OnePointPageViewModel)selectedWizardpage.Items[selectedWizardpage.SelectedIndex + 1]).Next();
+        var wizard = (Wizard)s;
+        ((OnePointPageViewModel)wizard.Items[wizard.SelectedIndex + 1]).Next();
     });
 
     public System.Windows.Input.ICommand BackCommand => new DelegateCommand<object>(s =>
     {
-        var selectedWizardpage = (Wizard)s;
-        ((OnePointPageViewModel)selectedWizardpage.Items[selectedWizardpage.SelectedIndex - 1]).Back();
+        var wizard = (Wizard)s;
+        ((OnePointPageViewModel)wizard.Items[wizard.SelectedIndex - 1]).Back();
     });
 
     public System.Windows.Input.ICommand CancelCommand => new DelegateCommand(() =>
