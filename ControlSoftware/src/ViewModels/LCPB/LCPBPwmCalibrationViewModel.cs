@@ -59,16 +59,16 @@ namespace ControlSoftware.ViewModels.LCPB
             };
         }
 
-        async Task SaveSettingsToSensorAsync(MeasurementModeModel measurementModeModel, PwmLimitModel PwmLimitModel)
+        async Task SaveSettingsToSensorAsync(MeasurementModeModel measurementModeModel, PwmLimitModel pwmLimitModel)
         {
             if (measurementModeModel != null)
             {
                 await _sensor.SetMeasurementModeAsync(measurementModeModel);
             }
 
-            if (PwmLimitModel != null)
+            if (pwmLimitModel != null)
             {
-                await _sensor.SetPwmLimitAsync(PwmLimitModel);
+                await _sensor.SetPwmLimitAsync(pwmLimitModel);
             }
         }
 
