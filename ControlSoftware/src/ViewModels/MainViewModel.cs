@@ -816,9 +816,9 @@ namespace ControlSoftware.ViewModels
                         return;
                     }
 
-                    XCRXSwitchesViewModel viewModel1 = new XCRXSwitchesViewModel();
+                    XCRXSwitchesViewModel viewModel = new XCRXSwitchesViewModel();
                     isCreated = true;
-                    NavigationService.Navigate("XCRXSwitchesView", viewModel1, null, null, false);
+                    NavigationService.Navigate("XCRXSwitchesView", viewModel, null, null, false);
                 }
             });
 
