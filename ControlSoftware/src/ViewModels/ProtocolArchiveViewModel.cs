@@ -20,37 +20,37 @@ namespace ControlSoftware.ViewModels
 
         public PathViewModel PathViewModel
         {
-            get => (PathViewModel)GetValue<PathViewModel>();
+            get => GetValue<PathViewModel>();
             set => SetValue(value);
         }
 
         public ObservableCollection<SensorViewModelLoggingFileResult> DataSource
         {
-            get => (ObservableCollection<SensorViewModelLoggingFileResult>)GetValue<ObservableCollection<SensorViewModelLoggingFileResult>>();
+            get => GetValue<ObservableCollection<SensorViewModelLoggingFileResult>>();
             set => SetValue(value);
         }
 
         public string SensorJson
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
 
         public string ChartJson
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
         
         public string DatarecorderJson
         {
-            get => (string)GetValue<string>();
+            get => GetValue<string>();
             set => SetValue(value);
         }
 
         public Visibility DetailVisibility
         {
-            get => (Visibility)GetValue<Visibility>();
+            get => GetValue<Visibility>();
             set => SetValue(value);
         }
 
@@ -157,12 +157,9 @@ namespace ControlSoftware.ViewModels
                     {
                         if (g.SelectedItem is SensorViewModelLoggingFileResult item)
                         {
-                            var sensorJson = File.ReadAllText(item.VmFileName);
-                            SensorJson = sensorJson;
-                            var chartJson = File.ReadAllText(item.ChartFileName);
-                            ChartJson = chartJson;
-                            var recorderJson = File.ReadAllText(item.LogFileName);
-                            DatarecorderJson = recorderJson;
+                            SensorJson = File.ReadAllText(item.VmFileName);
+                            ChartJson = File.ReadAllText(item.ChartFileName);
+                            DatarecorderJson = File.ReadAllText(item.LogFileName);
                             RaisePropertiesChanged(nameof(SensorJson), nameof(ChartJson), nameof(DatarecorderJson));
                         }
                     }

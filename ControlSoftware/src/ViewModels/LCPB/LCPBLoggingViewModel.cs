@@ -37,20 +37,20 @@ public class LCPBLoggingViewModel<TSensorMeasurementItem> : LoggingViewModelBase
         base.UpdateLoggingData(item);
     }
 
-    public void UpdateLoggingData(List<TSensorMeasurementItem> item)
+    public void UpdateLoggingData(List<TSensorMeasurementItem> items)
     {
-        base.UpdateLoggingData(item);
+        base.UpdateLoggingData(items);
     }
 
     public System.Windows.Input.ICommand ExportCommand => new AsyncCommand(async () =>
     {
         await ExportAsync((fullFileName, dateTime, logOperator, logDescription, data, filterIndex) =>
         {
-            if (filterIndex == 1)
+            if (filterIndex == _xlsx)
             {
                 loggingHelper!.CreateExcel(fullFileName, dateTime, logOperator, logDescription, data);
             }
-            else if (filterIndex == 2)
+            else if (filterIndex == _csv)
             {
                 loggingHelper!.CreateCsv(fullFileName, dateTime, logOperator, logDescription, data);
             }
