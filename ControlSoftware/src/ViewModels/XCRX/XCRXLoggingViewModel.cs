@@ -90,10 +90,10 @@ namespace ControlSoftware.ViewModels.XCRX
         /// <summary>
         /// Sets the current measurement list.
         /// </summary>
-        public void UpdateLoggingData(List<TSensorMeasurementItem> item)
+        public void UpdateLoggingData(List<TSensorMeasurementItem> items)
         {
             // Set Log Data 
-            base.UpdateLoggingData(item);
+            base.UpdateLoggingData(items);
         }
 
         // Befehle ////////////////////////////////////////////////////////////////////////////////////////////////////
